@@ -1,0 +1,30 @@
+using System;
+using System.IO;
+
+namespace Dalnolia.Mobile.Plugin
+{
+    /// <summary>
+    /// Four-byte address; decoding reverses the byte order it read.
+    /// </summary>
+    public class SerializadorEnderecoIP : SerializadorBase<EnderecoIP>
+    {
+        public override void Serialize(Stream stream, EnderecoIP valor)
+        {
+            var bytes = new byte[valor.IP.Length];
+            Array.Copy(valor.IP, bytes, valor.IP.Length);
+            // Writes the bytes as held, without reversing, so encode and decode use different
+            // orders.
+            stream.Write(valor.IP, 0, valor.IP.Length);
+        }
+
+        public override EnderecoIP Deserialize(Stream stream)
+        {
+            var ip = new byte[4];
+            // The count actually read is not checked; on a short stream the missing bytes stay
+            // zero.
+            stream.Read(ip, 0, ip.Length);
+            Array.Reverse(ip);
+            return new EnderecoIP(ip);
+        }
+    }
+}

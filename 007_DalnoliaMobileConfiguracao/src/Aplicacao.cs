@@ -1,0 +1,31 @@
+using Dalnolia.Mobile.OpAssist.Shared;
+using Realms;
+
+namespace Dalnolia.Mobile.Configuracao
+{
+    /// <summary>
+    /// Realm-persisted application entry; the same four members are declared on IAplicacao for
+    /// callers that avoid Realm types.
+    /// </summary>
+    public class Aplicacao : RealmObject, IAplicacao
+    {
+        public string Descricao { get; set; }
+
+        public string Identificador { get; set; }
+
+        public double TempoDescanso { get; set; }
+
+        public bool ExibirEmMovimento { get; set; }
+    }
+
+    public interface IAplicacao : IBaseModel
+    {
+        string Descricao { get; set; }
+
+        string Identificador { get; set; }
+
+        double TempoDescanso { get; set; }
+
+        bool ExibirEmMovimento { get; set; }
+    }
+}

@@ -1,0 +1,19 @@
+using Dalnolia.Mobile.OpAssist.Shared;
+using Xamarin.Forms.Xaml;
+
+namespace Dalnolia.Mobile.Configuracao
+{
+    [XamlFilePath("Features/CalibragemAvl/CalibragemAvlPage.xaml")]
+    public partial class CalibragemAvlPage
+    {
+        public CalibragemAvlPage()
+        {
+            InitializeComponent();
+
+            // Focusing an entry scrolls the view so that the entry and its button stay visible
+            // above the keyboard.
+            this.ScrollOnFocus(scroll, hodometro, confirmar);
+            this.ScrollOnFocus(scroll, horimetro, validar);
+        }
+    }
+}

@@ -1,0 +1,15 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace Dalnolia.Mobile.Configuracao
+{
+	[XamlFilePath("Extenders/Controls/ConfItemDownloadState.xaml")]
+	public partial class ConfItemDownloadState : Grid
+	{
+		public ConfItemDownloadState()
+		{
+			// Loads the XAML layout; named child elements stay null until this runs.
+			InitializeComponent();
+		}
+	}
+}

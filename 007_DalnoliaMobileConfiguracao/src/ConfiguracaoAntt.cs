@@ -1,0 +1,34 @@
+using System.Linq;
+using Dalnolia.Mobile.Configuracao.EntityMapping;
+using Dalnolia.Mobile.OpAssist.Shared;
+using Dalnolia.Mobile.OpAssist.Shared.Repository.Model;
+
+namespace Dalnolia.Mobile.Configuracao
+{
+    /// <summary>
+    /// Reads the sync endpoint from the first stored application marked "MTR" or "MTF"; without
+    /// one, UrlAntt stays null and CanExecuteSync stays false.
+    /// </summary>
+    public class ConfiguracaoAntt : BaseService, IConfiguracaoAntt
+    {
+        public string UrlAntt { get; }
+
+        public string TokenAntt => "<ANTT_TOKEN>";
+        
+        public bool CanExecuteSync { get; }
+
+        public ConfiguracaoAntt()
+        {
+            using (var realm = base.GetRealmInstance())
+            {
+                var flagAplicacao = realm.All<Aplicacao>().FirstOrDefault(w => w.Identificador == "MTR" || w.Identificador == "MTF");
+                if (flagAplicacao != null)
+                {
+                    // Throws a NullReferenceException if that application has no "EDS" setting.
+                    this.UrlAntt = flagAplicacao.Configuracoes.FirstOrDefault(w => w.Key == "EDS").Value;
+                    this.CanExecuteSync = true;
+                }
+            }
+        }
+    }
+}

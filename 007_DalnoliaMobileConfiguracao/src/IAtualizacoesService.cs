@@ -1,0 +1,14 @@
+using Dalnolia.Mobile.Chat;
+using Dalnolia.Mobile.LocalStorage;
+using Dalnolia.Mobile.Extension;
+
+namespace Dalnolia.Mobile.Configuracao
+{
+    /// <summary>
+    /// Handles updates once the session has ended.
+    /// </summary>
+    public interface IAtualizacoesService
+    {
+        void SessionEnded();
+    }
+}

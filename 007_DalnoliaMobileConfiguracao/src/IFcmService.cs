@@ -1,0 +1,17 @@
+using Dalnolia.Mobile.LocalStorage;
+using Dalnolia.Mobile.OpAssist.Shared;
+using Realms;
+using Dalnolia.Mobile.Extension;
+
+namespace Dalnolia.Mobile.Configuracao
+{
+    /// <summary>
+    /// Resets or saves the push token kept on the device.
+    /// </summary>
+    public interface IFcmService
+    {
+        void ResetToken();
+
+        void SaveToken();
+    }
+}

@@ -1,0 +1,15 @@
+using Xamarin.Forms;
+
+namespace Dalnolia.Mobile.Configuracao
+{
+	[global::Xamarin.Forms.Xaml.XamlFilePath("Features/Main/MainPage.xaml")]
+	public partial class MainPage : global::Xamarin.Forms.ContentPage
+	{
+
+		public MainPage()
+		{
+			// Loads the XAML layout; named elements stay null until this runs.
+			InitializeComponent();
+		}
+	}
+}

@@ -1,0 +1,15 @@
+using Xamarin.Forms;
+
+namespace Dalnolia.Mobile.Resumo.Bus
+{
+    /// <summary>
+    /// The resolve name must match the effect name exported by each platform project, or no effect
+    /// is applied.
+    /// </summary>
+    public class LabelUpperEffect : RoutingEffect
+    {
+        public LabelUpperEffect() : base("Xamarin.LabelUpperEffect")
+        {
+        }
+    }
+}

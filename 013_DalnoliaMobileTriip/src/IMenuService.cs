@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace Dalnolia.Mobile.Triip
+{
+    public interface IMenuService
+    {
+        IEnumerable<MenuWrapper> Get();
+    }
+}

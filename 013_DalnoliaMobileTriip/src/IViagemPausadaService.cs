@@ -1,0 +1,7 @@
+namespace Dalnolia.Mobile.Triip
+{
+    public interface IViagemPausadaService
+    {
+        ViagemPausadaWrapper Get();
+    }
+}

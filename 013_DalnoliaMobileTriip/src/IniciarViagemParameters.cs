@@ -1,0 +1,12 @@
+namespace Dalnolia.Mobile.Triip
+{
+    public class IniciarViagemParameters
+    {
+        public bool ViagemInciada { get; }
+
+        public IniciarViagemParameters(bool viagemIniciada)
+        {
+            ViagemInciada = viagemIniciada;
+        }
+    }
+}

@@ -1,0 +1,32 @@
+using System.Collections.Generic;
+using System.Linq;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace Dalnolia.Mobile.Triip
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class InserirBilhetePage : ContentPage
+    {
+        /// <summary>
+        /// Confirm is enabled only once six digits are typed and either a line is selected or the
+        /// bound list is empty; otherwise the command runs without a line.
+        /// </summary>
+        public InserirBilhetePage()
+        {
+            InitializeComponent();
+
+            confirmar.IsEnabled = false;
+            
+            valor.TextChanged += (sender, e) =>
+            {
+                var items = listView.ItemsSource as IList<InserirBilheteWrapper>;
+
+                // Only typing re-runs this check, so picking a line after the six digits does not
+                // enable confirm. A null Text or non-IList source keeps it disabled.
+                confirmar.IsEnabled = valor.Text.Length >= 6 &&
+                                      ((items != null && !items.Any()) || listView.SelectedItem != null);
+            };
+        }
+    }
+}
