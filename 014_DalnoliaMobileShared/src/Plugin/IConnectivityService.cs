@@ -1,0 +1,7 @@
+namespace Dalnolia.Mobile.Plugin
+{
+    public interface IConnectivityService
+    {
+        bool IsConnected { get; }
+    }
+}

@@ -1,0 +1,11 @@
+namespace Dalnolia.Mobile.Plugin
+{
+    public interface IDeviceIdService
+    {
+        string DeviceId { get; }
+
+        string TelephonyId { get; }
+
+        string HashId { get; }
+    }
+}

@@ -1,0 +1,15 @@
+// Stand-in for the phone's connectivity (001 ConnectivityService): connected as the device settings say.
+using Dalnolia.Mobile.IoC;
+
+namespace Dalnolia.Mobile.Plugin.Host
+{
+    public class ConnectivityService : IConnectivityService
+    {
+        public static void Init()
+        {
+            IoCContainer.Instance.RegisterSingleton<IConnectivityService, ConnectivityService>();
+        }
+
+        public bool IsConnected => DeviceSettings.Current.Connected;
+    }
+}
