@@ -1,7 +1,5 @@
-using Dalnolia.Mobile.Avl;
 using Dalnolia.Mobile.IoC;
 using Dalnolia.Mobile.Plugin;
-using Dalnolia.Mobile.Shared.Serializadores;
 
 namespace Dalnolia.Mobile.Plugin
 {
@@ -18,12 +16,12 @@ namespace Dalnolia.Mobile.Plugin
 
         public static void Init()
         {
-            IoCContainer.Instance.Register<ICommunicationService, CommunicationService>();
+            IoCContainer.Instance.RegisterSingleton<ICommunicationService, CommunicationService>();
             IoCContainer.Instance.Register<IAVLDecoder, Decoder>();
             IoCContainer.Instance.Register<IInterpretationService, InterpretationService>();
             IoCContainer.Instance.Register<ISerializersFactory, SerializersFactory>();
-            // Only the info service is a singleton, so the vehicle data written by each
-            // CommunicationService is shared by every reader.
+            // The communication service and the info service are singletons, so the transport
+            // delivers the logins queued by RegisterUser and every reader sees the vehicle data.
             IoCContainer.Instance.RegisterSingleton<IAvlInfoService, AvlInfoService>();
             IoCContainer.Instance.Register<IAvlCommunication, AvlCommunication>();
         }

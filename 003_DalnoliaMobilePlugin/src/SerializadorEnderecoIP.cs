@@ -12,9 +12,9 @@ namespace Dalnolia.Mobile.Plugin
         {
             var bytes = new byte[valor.IP.Length];
             Array.Copy(valor.IP, bytes, valor.IP.Length);
-            // Writes the bytes as held, without reversing, so encode and decode use different
-            // orders.
-            stream.Write(valor.IP, 0, valor.IP.Length);
+            // Written reversed, the order decoding reads.
+            Array.Reverse(bytes);
+            stream.Write(bytes, 0, bytes.Length);
         }
 
         public override EnderecoIP Deserialize(Stream stream)

@@ -8,7 +8,7 @@ namespace Dalnolia.Mobile.OpAssist.Shared
 
     public static class ContentPageExtensios
     {
-        public static void ScrollOnFocus(this ContentPage page, ScrollView scroll, Entry entry, Button button)
+        public static void ScrollOnFocus(this ContentPage page, ScrollView scroll, Xamarin.Forms.Entry entry, Xamarin.Forms.Button button)
         {
             // Resize mode shrinks the window for the keyboard, so the scroll view can bring the
             // button into view; this is applied app-wide on every call.

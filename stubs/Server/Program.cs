@@ -25,8 +25,9 @@ public static class Program
         var builder = WebApplication.CreateBuilder();
         builder.Logging.ClearProviders();
         builder.WebHost.UseUrls(url);
-        var app = builder.Build();
         var state = new ServerState(url.TrimEnd('/'), dataDir);
+        builder.Services.AddSingleton(state);
+        var app = builder.Build();
         foreach (var type in typeof(Program).Assembly.GetTypes().Where(t => t.Name.EndsWith("Endpoints")))
             type.GetMethod("Map", BindingFlags.Public | BindingFlags.Static)?.Invoke(null, new object[] { app, state });
         return app;

@@ -1,0 +1,9 @@
+namespace Dalnolia.Mobile.OpAssist.Shared
+{
+    /// <summary>
+    /// Marks the stored models.
+    /// </summary>
+    public interface IBaseModel
+    {
+    }
+}

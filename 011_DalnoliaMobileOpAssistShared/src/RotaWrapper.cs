@@ -1,0 +1,9 @@
+namespace Dalnolia.Mobile.OpAssist.Shared
+{
+    public class RotaWrapper
+    {
+        public long Codigo { get; set; }
+
+        public string Descricao { get; set; }
+    }
+}

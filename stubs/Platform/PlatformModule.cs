@@ -1,0 +1,21 @@
+// Stand-in for 005's PlatformSpecificModules: registers this machine's platform services, as MainActivity does
+// on Android, plus the two services that the Android head would provide through intents.
+using Autofac;
+using Dalnolia.Mobile.OpAssist.Shared;
+
+namespace Dalnolia.Mobile.Platform.Host
+{
+    public class PlatformModule : Module
+    {
+        protected override void Load(ContainerBuilder builder)
+        {
+            base.Load(builder);
+            builder.RegisterType<PermissionsService>().As<IPermissionsService>();
+            builder.RegisterType<VersionAppService>().As<IVersionAppService>();
+            builder.RegisterType<UserInteractionService>().As<IUserInteractionService>().SingleInstance();
+            builder.RegisterType<RequestSyncService>().As<IRequestSyncService>().SingleInstance();
+            builder.RegisterType<BroadcastSenderService>().As<IBroadcastSenderService>().SingleInstance();
+            builder.RegisterType<ThirdPartyAppService>().As<IThirdPartyAppService>().SingleInstance();
+        }
+    }
+}
