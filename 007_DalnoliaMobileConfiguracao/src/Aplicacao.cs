@@ -1,5 +1,6 @@
 using Dalnolia.Mobile.OpAssist.Shared;
 using Realms;
+using System.Collections.Generic;
 
 namespace Dalnolia.Mobile.Configuracao
 {
@@ -9,6 +10,14 @@ namespace Dalnolia.Mobile.Configuracao
     /// </summary>
     public class Aplicacao : RealmObject, IAplicacao
     {
+        [PrimaryKey] public string Id { get; set; }
+
+        public ConfiguracaoApp ConfiguracaoApp { get; set; }
+
+        public AplicacaoDescanso Descanso { get; set; }
+
+        public IList<FlagAplicacao> Configuracoes { get; }
+
         public string Descricao { get; set; }
 
         public string Identificador { get; set; }

@@ -8,6 +8,8 @@ namespace Dalnolia.Mobile.Configuracao
     /// </summary>
     public class AplicacaoDescanso : RealmObject, IAplicacaoDescanso
     {
+        [PrimaryKey] public string Id { get; set; }
+
         public string Descricao { get; set; }
 
         public string Identificador { get; set; }

@@ -19,7 +19,7 @@ namespace Dalnolia.Mobile.Configuracao
         {
             if (!urlBase.Contains("http"))
                 urlBase = $"http://{urlBase}";
-            Api = RestService.For<IApiRestfull>(urlBase);
+            Api = RestService.For<IApiRestfull>(urlBase, new RefitSettings(new NewtonsoftJsonContentSerializer()));
         }
         
 

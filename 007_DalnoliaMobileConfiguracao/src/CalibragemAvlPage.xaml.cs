@@ -3,7 +3,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Dalnolia.Mobile.Configuracao
 {
-    [XamlFilePath("Features/CalibragemAvl/CalibragemAvlPage.xaml")]
     public partial class CalibragemAvlPage
     {
         public CalibragemAvlPage()

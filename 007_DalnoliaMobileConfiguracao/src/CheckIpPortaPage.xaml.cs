@@ -3,7 +3,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Dalnolia.Mobile.Configuracao
 {
-    [XamlFilePath("Features/CheckIpPorta/CheckIpPortaPage.xaml")]
     public partial class CheckIpPortaPage
     {
         /// <summary>

@@ -3,7 +3,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Dalnolia.Mobile.Configuracao
 {
-    [XamlFilePath("Features/CnpjEmpresa/CnpjEmpresaPage.xaml")]
     public partial class CnpjEmpresaPage
     {
         public CnpjEmpresaPage()

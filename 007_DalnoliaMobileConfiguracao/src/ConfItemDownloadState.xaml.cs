@@ -3,7 +3,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Dalnolia.Mobile.Configuracao
 {
-	[XamlFilePath("Extenders/Controls/ConfItemDownloadState.xaml")]
 	public partial class ConfItemDownloadState : Grid
 	{
 		public ConfItemDownloadState()

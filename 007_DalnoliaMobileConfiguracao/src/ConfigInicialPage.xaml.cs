@@ -3,7 +3,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Dalnolia.Mobile.Configuracao
 {
-    [XamlFilePath("Features/Download/ConfigInicialPage.xaml")]
     public partial class ConfigInicialPage
     {
         public ConfigInicialPage()

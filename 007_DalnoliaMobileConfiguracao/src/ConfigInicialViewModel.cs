@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using Dalnolia.Mobile.Base;
 using Dalnolia.Mobile.Extensions;
-using Dalnolia.Mobile.LocalStorage;
 using Dalnolia.Mobile.OpAssist.Shared;
 using Dalnolia.Mobile.Services;
 using Xamarin.Forms;

@@ -1,7 +1,5 @@
 using System.Linq;
-using Dalnolia.Mobile.Configuracao.EntityMapping;
 using Dalnolia.Mobile.OpAssist.Shared;
-using Dalnolia.Mobile.OpAssist.Shared.Repository.Model;
 
 namespace Dalnolia.Mobile.Configuracao
 {

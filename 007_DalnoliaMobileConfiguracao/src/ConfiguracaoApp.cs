@@ -1,5 +1,6 @@
 using Dalnolia.Mobile.OpAssist.Shared;
 using Realms;
+using System.Linq;
 
 namespace Dalnolia.Mobile.Configuracao
 {
@@ -8,6 +9,12 @@ namespace Dalnolia.Mobile.Configuracao
     /// </summary>
     public class ConfiguracaoApp : RealmObject, IConfiguracaoApp
     {
+        [PrimaryKey] public string Id { get; set; }
+
+        [Backlink(nameof(Aplicacao.ConfiguracaoApp))] public IQueryable<Aplicacao> Aplicacoes { get; }
+
+        [Backlink(nameof(TabelaDinamica.ConfiguracaoApp))] public IQueryable<TabelaDinamica> MacroConfig { get; }
+
         public int IdOperacao { get; set; }
 
         public string Descricao { get; set; }

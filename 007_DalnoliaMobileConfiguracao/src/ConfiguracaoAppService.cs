@@ -3,8 +3,6 @@ using Realms;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Dalnolia.Mobile.Configuracao.EntityMapping;
-using Dalnolia.Mobile.OpAssist.Shared.Repository.Model;
 
 namespace Dalnolia.Mobile.Configuracao
 {

@@ -1,5 +1,4 @@
 using Dalnolia.Mobile.OpAssist.Shared;
-using Dalnolia.Mobile.OpAssist.Shared.IoT;
 using Realms;
 using System;
 using System.Collections.Generic;
@@ -7,13 +6,11 @@ using System.Linq;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Threading.Tasks;
-using static Dalnolia.Mobile.Helpers.Constants;
 using System.Text.RegularExpressions;
 using Task = System.Threading.Tasks.Task;
 using Dalnolia.Mobile.Plugin;
 using Dalnolia.Mobile.Helpers;
 using Newtonsoft.Json;
-using Dalnolia.Mobile.OpAssist.Shared.LastLocation;
 using static Dalnolia.Mobile.OpAssist.Shared.Constants;
 
 namespace Dalnolia.Mobile.Configuracao

@@ -1,6 +1,3 @@
-using Dalnolia.Mobile.Chat;
-using Dalnolia.Mobile.LocalStorage;
-using Dalnolia.Mobile.Extension;
 
 namespace Dalnolia.Mobile.Configuracao
 {

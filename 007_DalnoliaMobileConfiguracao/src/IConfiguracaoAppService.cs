@@ -1,10 +1,6 @@
 using System.Collections.Generic;
-using Dalnolia.Mobile.LocalStorage;
 using Realms;
-using Dalnolia.Mobile.Chat;
-using Dalnolia.Mobile.Connectivity;
 using Dalnolia.Mobile.OpAssist.Shared;
-using Dalnolia.Mobile.Extension;
 
 namespace Dalnolia.Mobile.Configuracao
 {

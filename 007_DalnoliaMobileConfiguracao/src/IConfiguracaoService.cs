@@ -1,11 +1,8 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using Dalnolia.Mobile.LocalStorage;
-using Dalnolia.Mobile.Extension;
 using Dalnolia.Mobile.OpAssist.Shared;
 using Newtonsoft.Json;
 using Realms;
-using Dalnolia.Mobile.Chat;
 using Xamarin.Forms;
 
 namespace Dalnolia.Mobile.Configuracao

@@ -1,7 +1,5 @@
-using Dalnolia.Mobile.LocalStorage;
 using Dalnolia.Mobile.OpAssist.Shared;
 using Realms;
-using Dalnolia.Mobile.Extension;
 
 namespace Dalnolia.Mobile.Configuracao
 {

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
-using Dalnolia.Mobile.LocalStorage;
 using Dalnolia.Mobile.OpAssist.Shared;
 using Realms;
-using Dalnolia.Mobile.Extension;
 
 namespace Dalnolia.Mobile.Configuracao
 {

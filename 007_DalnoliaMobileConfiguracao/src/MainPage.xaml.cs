@@ -2,7 +2,6 @@ using Xamarin.Forms;
 
 namespace Dalnolia.Mobile.Configuracao
 {
-	[global::Xamarin.Forms.Xaml.XamlFilePath("Features/Main/MainPage.xaml")]
 	public partial class MainPage : global::Xamarin.Forms.ContentPage
 	{
 

@@ -1,6 +1,4 @@
 using System;
-using Dalnolia.Mobile.Extension;
-using Dalnolia.Mobile.LocalStorage;
 using Dalnolia.Mobile.OpAssist.Shared;
 using Realms;
 

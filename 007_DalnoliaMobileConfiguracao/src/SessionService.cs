@@ -1,7 +1,6 @@
 using Dalnolia.Mobile.OpAssist.Shared;
 using System;
 using Dalnolia.Mobile.Plugin;
-using Dalnolia.Mobile.Shared.Resource;
 
 namespace Dalnolia.Mobile.Configuracao
 {

@@ -8,6 +8,10 @@ namespace Dalnolia.Mobile.Configuracao
     /// </summary>
     public class TabelaDinamica : RealmObject, ITabelaDinamica
     {
+        [PrimaryKey] public string Id { get; set; }
+
+        public ConfiguracaoApp ConfiguracaoApp { get; set; }
+
         public int CodigoTabela { get; set; }
 
         public string PosicaoMacro { get; set; }

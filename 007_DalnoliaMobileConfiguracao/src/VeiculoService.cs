@@ -1,4 +1,3 @@
-using Dalnolia.Mobile.Avl.Services;
 using Dalnolia.Mobile.Configuracao;
 using Dalnolia.Mobile.OpAssist.Shared;
 using Dalnolia.Mobile.Services;

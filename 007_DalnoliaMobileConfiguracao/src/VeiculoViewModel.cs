@@ -1,7 +1,6 @@
 using Dalnolia.Mobile.Base;
 using Dalnolia.Mobile.OpAssist.Shared;
 using Dalnolia.Mobile.Plugin;
-using Dalnolia.Mobile.Shared.Data;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -3,8 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using Dalnolia.Mobile.Configuracao.EntityMapping;
-using Dalnolia.Mobile.OpAssist.Shared.Repository.Model;
 
 namespace Dalnolia.Mobile.Configuracao
 {
