@@ -8,6 +8,7 @@ namespace Dalnolia.Mobile.OpAssist.Shared
         Taxi = 1,
         Bus = 2,
         Chat = 3,
-        TripResume = 4
+        TripResume = 4,
+        Apontamento = 5
     }
 }
