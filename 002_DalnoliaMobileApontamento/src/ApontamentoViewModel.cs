@@ -1,6 +1,5 @@
 using Xamarin.Forms;
 using Dalnolia.Mobile.OpAssist.Shared;
-using Dalnolia.Mobile.Api;
 using Dalnolia.Mobile.Base;
 using Dalnolia.Mobile.Extensions;
 using Dalnolia.Mobile.IoC;

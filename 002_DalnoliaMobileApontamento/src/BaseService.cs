@@ -1,5 +1,3 @@
-using Dalnolia.Mobile.Services.Extension;
-using Dalnolia.Mobile.Services.Refit;
 using Realms;
 using Refit;
 using System;
@@ -22,7 +20,7 @@ namespace Dalnolia.Mobile.Apontamento
                 urlBase = $"http://{urlBase}";
             }
 
-            this.Api = RestService.For<IApiRestfull>(urlBase);
+            this.Api = RestService.For<IApiRestfull>(urlBase, new RefitSettings(new NewtonsoftJsonContentSerializer()));
         }
 
         /// <summary>

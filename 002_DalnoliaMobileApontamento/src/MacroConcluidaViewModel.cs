@@ -3,9 +3,7 @@ using System;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Dalnolia.Mobile.Services;
-using Resource = Apontamento.Resources.Resource;
 using Xamarin.Forms;
-using Dalnolia.Mobile.Apontamento.Core.Main;
 using Dalnolia.Mobile.OpAssist.Shared;
 
 namespace Dalnolia.Mobile.Apontamento

@@ -1,7 +1,5 @@
-using Dalnolia.Mobile.Apontamento.Core.Main;
 using Dalnolia.Mobile.Base;
 using Dalnolia.Mobile.Services;
-using Resource = Apontamento.Resources.Resource;
 using System.Threading.Tasks;
 using Dalnolia.Mobile.OpAssist.Shared;
 

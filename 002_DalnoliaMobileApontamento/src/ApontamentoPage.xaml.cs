@@ -1,0 +1,7 @@
+namespace Dalnolia.Mobile.Apontamento {
+    public partial class ApontamentoPage {
+        public ApontamentoPage() {
+            InitializeComponent();
+        }
+    }
+}
