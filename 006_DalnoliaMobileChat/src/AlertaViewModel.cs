@@ -25,9 +25,9 @@ namespace Dalnolia.Mobile.Chat
 
         protected override async Task ExecuteItemClickCommand(AlertaWrapper item)
         {
-            // A null sender id and the alert's icon as the resource id are how an alert is stored
+            // A null chat id (the individual chat) and the alert's icon are how an alert is stored
             // as a message.
-            _mensagemService.SaveMensagem(item.Descricao, idRemetente: null, idRecurso: item.Icone);
+            _mensagemService.SaveMensagem(item.Descricao, chatId: null, icone: item.Icone);
             // Syncing right away means the alert goes out now instead of waiting for the next
             // scheduled sync.
             _requestSyncService.ExecuteNow(RequestSyncType.DispositivoComunicacoes);

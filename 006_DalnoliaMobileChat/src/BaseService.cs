@@ -1,5 +1,4 @@
 using System;
-using Dalnolia.Mobile.OpAssist.Shared.ApiClients;
 using Realms;
 using Refit;
 
@@ -15,7 +14,7 @@ namespace Dalnolia.Mobile.Chat
             configuration.SchemaVersion = SchemaVersion;
             // Every model stored in chat.db must be listed here; a type left out can't be read or
             // written through this realm.
-            configuration.ObjectClasses = new Type[] { typeof(Alerta), typeof(Modelo.Chat), typeof(ChatInfo), typeof(Mensagem),
+            configuration.ObjectClasses = new Type[] { typeof(Alerta), typeof(Chat), typeof(ChatInfo), typeof(Mensagem),
                 typeof(RespostaRapida), typeof(Remetente)};
             return Realm.GetInstance(configuration);
         }
@@ -37,7 +36,7 @@ namespace Dalnolia.Mobile.Chat
             if (!urlBase.Contains("http"))
                 urlBase = "http://" + urlBase;
 
-            Api = RestService.For<IApiRestfull>(urlBase);
+            Api = RestService.For<IApiRestfull>(urlBase, new RefitSettings(new NewtonsoftJsonContentSerializer()));
         }
     }
 }

@@ -1,7 +1,5 @@
-using Dalnolia.Mobile.Shared.ViewModels;
 using Dalnolia.Mobile.Shared;
 using Realms;
-using Dalnolia.Mobile.LocalStorage;
 using System.Linq;
 using System.Collections;
 using System.Collections.Generic;

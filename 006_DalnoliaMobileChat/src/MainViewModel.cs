@@ -1,7 +1,6 @@
 using System;
 using System.Threading.Tasks;
 using Dalnolia.Mobile.Base;
-using Dalnolia.Mobile.Shared.PopUp;
 
 namespace Dalnolia.Mobile.Chat
 {

@@ -1,4 +1,3 @@
-using Dalnolia.Mobile.Chat.Bases;
 using Realms;
 using System;
 

@@ -1,4 +1,3 @@
-using Dalnolia.Mobile.Shared.DataBinding;
 using System.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -104,8 +104,8 @@ namespace Dalnolia.Mobile.Chat
 
 
         /// <summary>
-        /// Stores an outgoing message as Pendente so the next sync posts it. A non-empty icone
-        /// marks it as a quick reply with high priority; otherwise it is plain text with low
+        /// Stores an outgoing message as AguardandoEnvio so the next sync posts it. A non-empty icone
+        /// marks it as an alert with urgent priority; otherwise it is plain text with normal
         /// priority.
         /// </summary>
         public void SaveMensagem(string mensagem, string grupoId, string icone = null)
@@ -135,12 +135,12 @@ namespace Dalnolia.Mobile.Chat
                         {
                             Conteudo = mensagem,
                             Icone = icone,
-                            TipoMensagem = isMensagemRapida ? (int)TipoMensagem.MensagemRapida : (int)TipoMensagem.BaseText,
-                            EstadoEnvio = (int)EstadoEnvio.Pendente,
+                            TipoMensagem = isMensagemRapida ? (int)TipoMensagem.Alerta : (int)TipoMensagem.Saida,
+                            EstadoEnvio = (int)EstadoEnvio.AguardandoEnvio,
                             DataRecebimento = System.DateTimeOffset.UtcNow.ToLocalTime(),
                             DataHora = System.DateTimeOffset.UtcNow.ToLocalTime(),
                             Chave = System.Guid.NewGuid().ToString(),
-                            Prioridade = isMensagemRapida ? (int)PrioridadeMensagem.Alta : (int)PrioridadeMensagem.Baixa,
+                            Prioridade = isMensagemRapida ? (int)PrioridadeMensagem.Urgente : (int)PrioridadeMensagem.Normal,
                             Chat = chat,
                             Remetente = remetente
                         };

@@ -35,8 +35,8 @@ namespace Dalnolia.Mobile.Chat
         }
 
         /// <summary>
-        /// Groups pending messages by chat and posts them together, then marks them Enviado only on
-        /// HTTP 200. Any failure is swallowed, so the messages stay Pendente and are retried on the
+        /// Groups pending messages by chat and posts them together, then marks them Enviada only on
+        /// HTTP 200. Any failure is swallowed, so the messages stay AguardandoEnvio and are retried on the
         /// next run.
         /// </summary>
         private async Task EnviarMensagensAsync()
@@ -46,7 +46,7 @@ namespace Dalnolia.Mobile.Chat
             {
                 using (var realm = GetRealmInstance())
                 {
-                    var estadoEnvio = (int)EstadoEnvio.Pendente;
+                    var estadoEnvio = (int)EstadoEnvio.AguardandoEnvio;
 
                     var chatsRequest = new List<ChatRequest>();
                     foreach (var item in realm.All<Mensagem>().Where(s => s.EstadoEnvio == estadoEnvio))
@@ -108,7 +108,7 @@ namespace Dalnolia.Mobile.Chat
                                 foreach (var item in idMessages)
                                 {
                                     var msg = realm.Find<Mensagem>(item.Chave);
-                                    msg.EstadoEnvio = (int)EstadoEnvio.Enviado;
+                                    msg.EstadoEnvio = (int)EstadoEnvio.Enviada;
                                     realm.Add(msg, true);
                                 }
 
@@ -268,12 +268,12 @@ namespace Dalnolia.Mobile.Chat
                             Conteudo = mensagemRequest.Conteudo,
                             DataHora = DateTimeOffset.Parse(mensagemRequest.DataHora.Substring(0, 19)),
                             DataRecebimento = DateTimeOffset.UtcNow,
-                            EstadoEnvio = (int)EstadoEnvio.Recebido,
-                            Estado = (int)Estado.Pendente,
+                            EstadoEnvio = (int)EstadoEnvio.Recebida,
+                            Estado = (int)Estado.Nova,
                             Icone = mensagemRequest.Icone,
                             Remetente = remetente,
                             Prioridade = (int)mensagemRequest.Prioridade.ToEnum<PrioridadeMensagem>(),
-                            TipoMensagem = (int)TipoMensagem.Recebida
+                            TipoMensagem = (int)TipoMensagem.Entrada
                         };
 
                         // Upserted by Chave, so a message received twice is stored once.
