@@ -74,6 +74,10 @@ namespace Dalnolia.Mobile.Configuracao
 
         protected override async Task ExecuteConfirmClickCommand()
         {
+            // An empty address can't reach a server, so confirming it does nothing.
+            if (string.IsNullOrWhiteSpace(IpPorta))
+                return;
+
             // Unsubscribing first keeps a later QR result from running confirmation a second time.
             MessagingCenter.Unsubscribe<ILerQrCodeComplete>(this, nameof(ILerQrCodeComplete));
 

@@ -181,6 +181,12 @@ namespace Dalnolia.Mobile.Configuracao
                             await _monitriipSharedService.LoadLinhasAsync(operacoesCnpj.ToArray());
                         }
 
+                        if (realm.All<Aplicacao>().Any(a => a.Identificador == "CHT"))
+                        {
+                            errorMessage = ConfiguracaoResource.ErrorDownloadAlertas;
+                            await _chatSharedService.LoadAlertasAsync();
+                        }
+
                         tran.Commit();
                     }
                 }

@@ -43,7 +43,7 @@ namespace Dalnolia.Mobile.Configuracao
             switch (_sessionService.SessionState)
             {
                 case SessionState.CnpjEmpresa:
-                    viewModel = typeof(CheckIpPortaViewModel);
+                    viewModel = typeof(CnpjEmpresaViewModel);
                     break;
                 case SessionState.ConfigInicial:
                     viewModel = typeof(ConfigInicialViewModel);
