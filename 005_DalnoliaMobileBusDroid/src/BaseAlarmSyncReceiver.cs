@@ -4,7 +4,7 @@ using Android.Content;
 using Android.Content.PM;
 using Android.Graphics;
 using Android.OS;
-using Android.Support.V4.App;
+using AndroidX.Core.App;
 using Android.Util;
 using Dalnolia.Mobile.Bus.Droid;
 using Dalnolia.Mobile.IoC;

@@ -3,7 +3,7 @@ using Android.App;
 using Android.Content;
 using Android.OS;
 using Android.Runtime;
-using Android.Support.V4.App;
+using AndroidX.Core.App;
 using Android.Util;
 using Dalnolia.Mobile.IoC;
 using Dalnolia.Mobile.OpAssist.Shared;

@@ -5,7 +5,7 @@ using Android;
 using Android.Content;
 using Android.Content.PM;
 using Android.OS;
-using Android.Support.V7.App;
+using AndroidX.AppCompat.App;
 using Android.Runtime;
 using Dalnolia.Mobile.Bus;
 using Dalnolia.Mobile.IoC;
@@ -14,12 +14,9 @@ using Xamarin.Forms;
 using ZXing.Net.Mobile.Android;
 using ZXing.Net.Mobile.Forms.Android;
 using Dalnolia.Mobile.Plugin.Droid;
-using Dalnolia.Mobile.Location;
-using Dalnolia.Mobile.LocalStorage;
 using Dalnolia.Mobile.OpAssist.Shared;
 using Dalnolia.Mobile.Services;
 using Android.Views;
-using Rg.Plugins.Popup.Services;
 using Xamarin.Forms.Platform.Android;
 using Android.App;
 
@@ -68,6 +65,13 @@ namespace Dalnolia.Mobile.Bus.Droid
         {
             base.OnStart();
             IoCContainer.Instance.Resolve<ILocationService>().RequestLocationChanged(this);
+        }
+
+        protected override void OnResume()
+        {
+            base.OnResume();
+            // The AVL unit attached as a USB accessory brings this activity up; its link opens here.
+            AvlUsbAccessory.Open(this);
         }
 
         public void InitializeLastChance()

@@ -1,7 +1,7 @@
 using System;
 using System.Reflection;
 using Android.Content;
-using Android.Support.Design.Widget;
+using Google.Android.Material.Tabs;
 using Android.Widget;
 using Dalnolia.Mobile.Chat;
 using Xamarin.Forms;
