@@ -1,6 +1,6 @@
 using Autofac.Core;
+using Dalnolia.Mobile.Apontamento;
 using Dalnolia.Mobile.Chat;
-using Dalnolia.Mobile.CommonGUI.Shared;
 using Dalnolia.Mobile.Configuracao;
 using Dalnolia.Mobile.IoC;
 using Dalnolia.Mobile.OpAssist.Shared;
@@ -76,6 +76,7 @@ namespace Dalnolia.Mobile.Bus
             DalnoliaTriip.Init();
             ModuloChat.Init();
             ResumoBus.Init();
+            ModuloApontamento.Init();
         }
 
         /// <summary>

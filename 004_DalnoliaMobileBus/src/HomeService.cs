@@ -63,6 +63,9 @@ namespace Dalnolia.Mobile.Bus
                     case "RSB":
                         wrapperCollection.Add(new MenuItemWrapper { Type = MenuItemType.TripResume });
                         break;
+                    case "APT":
+                        wrapperCollection.Add(new MenuItemWrapper { Type = MenuItemType.Apontamento });
+                        break;
                 }
             }
 
@@ -119,6 +122,8 @@ namespace Dalnolia.Mobile.Bus
                     viewModelType = typeof(Chat.MainViewModel); break;
                 case MenuItemType.TripResume:
                     viewModelType = typeof(Resumo.Bus.MainViewModel); break;
+                case MenuItemType.Apontamento:
+                    viewModelType = typeof(Apontamento.MainViewModel); break;
             }
 
             return viewModelType;
