@@ -480,11 +480,12 @@ namespace Dalnolia.Mobile.Apontamento
                 transaction.Commit();
             }
 
-            // A new run clears the finished flag and replaces any saved execution state with this
-            // start point.
+            // A new run clears the finished flag. A resumed run saves its execution state again; a
+            // fresh start has no element yet, and its first element saves it.
             _apontamentoStatusService.SetIsMacroFinalizada(false);
 
-            UpdateStatusMacroEmAndamento();
+            if (_elementoArvoreAtual != null)
+                UpdateStatusMacroEmAndamento();
         }
 
         public async Task<CampoParaApontarWrapper> GetElementoParaApontarAsync()

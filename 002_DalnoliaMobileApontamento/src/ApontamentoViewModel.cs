@@ -218,8 +218,8 @@ namespace Dalnolia.Mobile.Apontamento
             // The search box appears only when there are 4 or more valid values.
             ShowSearch = Item.ValoresValidosElemento?.Count > 3;
 
-            // The field is limited to the mask length. With no mask the limit is 0.
-            MaxLengthCampo = string.IsNullOrEmpty(Item?.ElementoArvore?.Mascara) ? 0 : Item.ElementoArvore.Mascara.Length;
+            // The field is limited to the mask length. With no mask the default limit applies.
+            MaxLengthCampo = string.IsNullOrEmpty(Item?.ElementoArvore?.Mascara) ? DEFAULT_MAX_LENGHT : Item.ElementoArvore.Mascara.Length;
 
             // Setting the filter rebuilds Items from the valid values of the newly loaded element.
             TextFilter = string.Empty;
