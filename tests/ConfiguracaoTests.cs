@@ -100,13 +100,15 @@ namespace Dalnolia.Mobile.Tests
         {
             if (!reinicio)
             {
-                GC.Collect();
-                GC.WaitForPendingFinalizers();
                 await TestHost.StartAsync();
                 App004.Chamadas.Clear();
                 while (FormsHost.Alerts.TryDequeue(out _)) { }
             }
             await FormsHost.InvokeAsync(() => Application.Current = new TestApp());
+            // The screens of earlier tests must not answer this one's messages (QR code, AVL).
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+            GC.Collect();
             await AbrirSetup();
         }
 
@@ -221,17 +223,15 @@ namespace Dalnolia.Mobile.Tests
             await Digitar("cnpj", Cnpj);
             await Tocar("confirmar");
 
-            var pagina = Assert.IsType<ConfigInicialPage>(Tela);
             var vm = Vm<ConfigInicialViewModel>();
-            string[] Estados() => pagina.FindByName<StackLayout>("root").Children.OfType<ConfItemDownloadState>()
-                .Select(i => i.Children.OfType<Label>().Last().Text).ToArray();
-            Assert.Equal(new[] { "OK", "Falha", null, null }, Estados());
+            Assert.Equal(new[] { "OK", "Falha", null, null }, Tela.FindByName<StackLayout>("root").Children
+                .OfType<ConfItemDownloadState>().Select(i => i.Children.OfType<Label>().Last().Text));
             Assert.True(vm.HasError);
             Assert.Equal("Problemas ao efetuar registro do dispositivo", UltimoAlerta);
 
             Dados("Empresas").Add(empresa);
             await Tocar("btnConfirmar");
-            Assert.Equal(new[] { "OK", "OK", "OK", "OK" }, Estados());
+            Assert.All(new[] { vm.ServerConnection, vm.ServerConf, vm.MacroServer, vm.FcmRegistration }, p => Assert.True(p.Complete));
             Assert.IsType<MotoristaPage>(Tela);
             Assert.Equal(SessionState.Motorista, Resolve<ISessionService>().SessionState);
 

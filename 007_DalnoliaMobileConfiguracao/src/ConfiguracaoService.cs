@@ -56,10 +56,10 @@ namespace Dalnolia.Mobile.Configuracao
             _opAssistTypeService = opAssistTypeService;
             _analyticsService = analyticsService;
 
-            // Device id and app type are written into the session here, before any call, because
-            // every request below sends the session's AppType.
+            // Device id and app type (StandAlone unless the AVL made it Full) are written into the
+            // session here, before any call, because every request below sends the session's AppType.
             _userSessionService.SetDeviceId(deviceIdService.HashId);
-            _userSessionService.SetAppType("StandAlone");
+            _userSessionService.SetAppType(_userSessionService.AppType ?? "StandAlone");
         }
 
         #endregion
