@@ -191,6 +191,22 @@ namespace Dalnolia.Mobile.Tests
         }
 
         [Fact]
+        public async Task EnderecoSemServidorVoltaAoEnderecoAposQuatroTentativas()
+        {
+            await Iniciar();
+            await Digitar("valor", "127.0.0.1:9");
+            await Tocar("confirmar");
+            await Digitar("cnpj", Cnpj);
+            await Tocar("confirmar");
+
+            Assert.IsType<CheckIpPortaPage>(Tela);
+            Assert.Equal("127.0.0.1:9", Vm<CheckIpPortaViewModel>().IpPorta);
+            await Digitar("valor", TestHost.ServerUrl);
+            await Tocar("confirmar");
+            Assert.IsType<MotoristaPage>(Tela);
+        }
+
+        [Fact]
         public async Task CnpjInvalidoOuSemRedeRecusadoEValidoGuardadoComODownloadEmSeguida()
         {
             await Iniciar();
