@@ -1,7 +1,6 @@
 using Realms;
 using Realms.Schema;
 using System;
-using Dalnolia.Mobile.LocalStorage.Shared;
 using Dalnolia.Mobile.Base;
 
 namespace Dalnolia.Mobile.Triip 

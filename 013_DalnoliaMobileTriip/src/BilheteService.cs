@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http;
 using System.Threading.Tasks;
-using Dalnolia.Mobile.LocalStorage;
 using Refit;
 using Realms;
 using Xamarin.Forms.Internals;
@@ -285,7 +284,7 @@ namespace Dalnolia.Mobile.Triip
         }
 
         //Embarca o bilhete com o barcode
-        public (string bilheteId, string numero, string error) EmbarcarPassagemBarcode(string barCode)
+        public (string idBilhete, string codigoBilhete, string mensagem) EmbarcarPassagemBarcode(string barCode)
         {
 
             try
@@ -407,7 +406,7 @@ namespace Dalnolia.Mobile.Triip
         }
 
         //Embarca o bilhete com as informações digitadas
-        public (string bilheteId, string error) EmbarcarPassagemBilhete(string numeroBilhete, string codigoServico)
+        public (string, string) EmbarcarPassagemBilhete(string numeroBilhete, string codigoServico)
         {
             try
             {

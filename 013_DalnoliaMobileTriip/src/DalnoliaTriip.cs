@@ -1,4 +1,3 @@
-using Dalnolia.Mobile.Connectivity.Model;
 using Dalnolia.Mobile.IoC;
 using Dalnolia.Mobile.OpAssist.Shared;
 using Dalnolia.Mobile.Services;

@@ -1,11 +1,6 @@
 using Xamarin.Forms;
-using Dalnolia.Mobile.Triip.Core.UI.Components;
-using Dalnolia.Mobile.Triip.Core.RealmModel;
 using Xamarin.Forms.Internals;
-using Dalnolia.Mobile.Triip.Features.Lote;
-using Dalnolia.Mobile.Triip.Core.Network;
 using Dalnolia.Mobile.OpAssist.Shared;
-using Dalnolia.Mobile.Triip.Core.Database;
 
 namespace Dalnolia.Mobile.Triip
 {

@@ -9,7 +9,7 @@ namespace Dalnolia.Mobile.Triip
         {
         }
 
-        public DestinoWrapper(Dalnolia.Mobile.Shared.SentidoLinha sentido)
+        public DestinoWrapper(SentidoLinha sentido)
         {
             // Stores the enum as an int, and its member name becomes the displayed text.
             SentidoLinha = (int)sentido;

@@ -1,11 +1,7 @@
 using Dalnolia.Mobile.Base;
-using Dalnolia.Mobile.LocalStorage.Shared;
 using Realms;
 using Realms.Schema;
-using Dalnolia.Mobile.Location;
-using Xamarin.Forms.Internals;
 using Dalnolia.Mobile.OpAssist.Shared;
-using Dalnolia.Mobile.Connectivity;
 using Dalnolia.Mobile.Shared;
 using Realms.Weaving;
 

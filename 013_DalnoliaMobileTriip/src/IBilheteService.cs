@@ -24,7 +24,7 @@ namespace Dalnolia.Mobile.Triip
 
         void DesembarcarPassageiro(params string[] id);
 
-        (string, string, string) EmbarcarPassagemBarcode(string barCode);
+        (string idBilhete, string codigoBilhete, string mensagem) EmbarcarPassagemBarcode(string barCode);
 
         (string, string) EmbarcarPassagemBilhete(string numeroBilhete, string codigoServico);
     }

@@ -136,6 +136,12 @@ namespace Dalnolia.Mobile.Triip
         TipoViagem,
         HorarioProgramado,
         HorarioExtra,
-        Resumo
+        Resumo,
+
+        // The menu's names for "the step is done": each is the state the session reaches after it.
+        SelecaoLinha = Destino,
+        SelecaoDestino = TipoViagem,
+        SelecaoTipoViagem = HorarioProgramado,
+        SelecaoHorario = Resumo
     }
 }

@@ -1,4 +1,3 @@
-using Dalnolia.Mobile.Api;
 using Dalnolia.Mobile.Base;
 using Dalnolia.Mobile.Extensions;
 using Dalnolia.Mobile.OpAssist.Shared;

@@ -1,5 +1,3 @@
-using Dalnolia.Mobile.Triip.LogAntt.AppService;
-using Dalnolia.Mobile.Triip.Model;
 using Realms;
 using System;
 

@@ -1,4 +1,3 @@
-using Dalnolia.Mobile.OpAssist.Shared.Helpers;
 using Realms;
 using System;
 

@@ -1,5 +1,3 @@
-using Dalnolia.Mobile.LocalStorage;
-using Dalnolia.Mobile.LocalStorage.Shared;
 using Dalnolia.Mobile.OpAssist.Shared;
 using Dalnolia.Mobile.Base;
 using Realms;

@@ -1,4 +1,3 @@
-using Dalnolia.Mobile.OpAssist.Shared.Resources;
 using Newtonsoft.Json;
 using Realms;
 using Refit;
@@ -33,10 +32,10 @@ namespace Dalnolia.Mobile.Triip
                 },
                             new RefitSettings
                             {
-                                JsonSerializerSettings = new JsonSerializerSettings
+                                ContentSerializer = new NewtonsoftJsonContentSerializer(new JsonSerializerSettings
                                 {
                                     ContractResolver = new Newtonsoft.Json.Serialization.CamelCasePropertyNamesContractResolver()
-                                }
+                                })
                             });
             }
 

@@ -1,6 +1,5 @@
 using System.ComponentModel;
 using Dalnolia.Mobile.Base;
-using Dalnolia.Mobile.Triip.Shared;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 namespace Dalnolia.Mobile.Triip

@@ -1,6 +1,5 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Resource = Dalnolia.Mobile.Shared.resources.Resource;
 
 namespace Dalnolia.Mobile.Triip
 {

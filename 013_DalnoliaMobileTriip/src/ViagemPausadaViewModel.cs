@@ -88,7 +88,7 @@ namespace Dalnolia.Mobile.Triip
 
         private async Task ExecuteGerenciarPassageirosClickCommand()
         {
-            var parameter = new IniciarViagemParameters(adicionarLinha: true);
+            var parameter = new IniciarViagemParameters(viagemIniciada: true);
             await _navigationService.NavigateToAsync<InicioViagemViewModel>(parameter);
         }
 

@@ -1,0 +1,31 @@
+using System.Linq;
+using Dalnolia.Mobile.IoC;
+using Dalnolia.Mobile.Services;
+using Xamarin.Forms;
+
+namespace Dalnolia.Mobile.Triip
+{
+    /// <summary>
+    /// Page of the trip set-up screens: with the menu icon, the toolbar opens the menu of the steps.
+    /// </summary>
+    public class BaseContentPage : ContentPage
+    {
+        public BaseContentPage(bool menu)
+        {
+            if (menu)
+                AddMenuIcon();
+        }
+
+        protected void AddMenuIcon()
+        {
+            if (ToolbarItems.Any())
+                return;
+
+            ToolbarItems.Add(new ToolbarItem
+            {
+                Text = Resource.MenuTitle,
+                Command = new Command(async () => await IoCContainer.Instance.Resolve<INavigationService>().NavigateToAsync<MenuViewModel>())
+            });
+        }
+    }
+}
