@@ -7,7 +7,7 @@ namespace Dalnolia.Mobile.Base
     public abstract class BaseListSearchViewModel<T> : BaseListViewModel<T>
     {
         private IEnumerable<T> _allItems = Enumerable.Empty<T>();
-        private string _textFilter;
+        private string _textFilter = string.Empty;
 
         protected BaseListSearchViewModel(string title) : base(title)
         {

@@ -1,0 +1,229 @@
+using Dalnolia.Mobile.IoC;
+using Dalnolia.Mobile.OpAssist.Shared;
+using Dalnolia.Mobile.Platform.Host;
+using Dalnolia.Mobile.Plugin;
+using Dalnolia.Mobile.Services;
+using Dalnolia.Mobile.Shared;
+using Dalnolia.Mobile.Triip;
+using System.Windows.Input;
+using Realms;
+using Xamarin.Forms;
+using Xunit;
+
+namespace Dalnolia.Mobile.Tests
+{
+    using FormsHost = Dalnolia.Mobile.Headless.FormsHost;
+
+    public class TriipTests
+    {
+        // Test doubles for 004's IConfiguracaoSharedService / IHomeSharedService (004 does not build yet):
+        // they record which screen was asked for; "add a line" opens the line list as 004 does.
+        public class ConfiguracaoSharedDouble : IConfiguracaoSharedService, IChangeMotorista, IChangeVeiculo
+        {
+            public List<string> Abertas { get; } = new();
+            public Task OpenChangeMotorista(string matricula = null) { Abertas.Add("motorista"); return Task.CompletedTask; }
+            public Task OpenChangeVeiculo() { Abertas.Add("veiculo"); return Task.CompletedTask; }
+            public Task OpenAdicionarLinha() => IoCContainer.Instance.Resolve<INavigationService>().NavigateAndClearBackStackAsync<LinhaViewModel>();
+            public Task OpenQrcodeReader() => Task.CompletedTask;
+            public bool PossuiChat() => false;
+            public bool PossuiNavegador() => false;
+            public void RegisterAVLUser(string matricula) { }
+            public bool VincularDeviceAvl(int operacaoId) => false;
+            public Task EfetuarVinculoDeviceAvl(int operacaoId) => Task.CompletedTask;
+            public Task MacroFinalizada() => Task.CompletedTask;
+        }
+
+        public class HomeSharedDouble : IHomeSharedService
+        {
+            public int HomeAberta { get; private set; }
+            public Task OpenHomeOpAssistAsync() { HomeAberta++; return Task.CompletedTask; }
+            public Task OpenChatAsync() => Task.CompletedTask;
+        }
+
+        // The App's part for this module: platform module, common styles, the session and the module's Init.
+        public class TriipApp : DalnoliaSetupApplication
+        {
+            public TriipApp() : base(TestHost.Platform) => Resources.MergedDictionaries.Add(new CommonStylePhone());
+
+            protected override void RegisterTypes()
+            {
+                IoCContainer.Instance.RegisterSingleton<IOpAssistUserSessionService, OpAssistUserSessionService>();
+                IoCContainer.Instance.RegisterSingleton<IConfiguracaoSharedService, ConfiguracaoSharedDouble>();
+                IoCContainer.Instance.RegisterSingleton<IHomeSharedService, HomeSharedDouble>();
+                DalnoliaTriip.Init();
+            }
+        }
+
+        private static readonly MotoristaWrapper Joao = new() { Codigo = "1", Matricula = "1234", Nome = "JOÃO DA SILVA", Cpf = "12345678909" };
+        private static readonly VeiculoWrapper Onibus1001 = new() { Codigo = "1", Identificador = "1001", Placa = "ABC1D23", SerialAvl = "0" };
+
+        private static T Resolve<T>() => IoCContainer.Instance.Resolve<T>();
+
+        /// <summary>A signed-in session (server, operation 1, driver, vehicle) and the App started on the Forms host.</summary>
+        private static async Task IniciarAsync(bool baixarLinhas = true)
+        {
+            await TestHost.StartAsync();
+            await FormsHost.InvokeAsync(() => Application.Current = new TriipApp());
+            var sessao = Resolve<IOpAssistUserSessionService>();
+            sessao.SetIpPorta(TestHost.ServerUrl);
+            sessao.SetOperacao("1", "11222333000181");
+            sessao.SetMotorista(Joao);
+            sessao.SetVeiculo(Onibus1001);
+            sessao.SetHoraInicioSessao();
+            if (baixarLinhas)
+                await Resolve<IDownloadMonitriipSharedService>().LoadLinhasAsync(new[] { new KeyValueParameter<int, string>(1, "11222333000181") });
+        }
+
+        private static async Task Ui(Func<Task> acao)
+        {
+            await FormsHost.InvokeAsync(acao);
+            await FormsHost.IdleAsync(15000);
+            Assert.Empty(FormsHost.Errors);
+        }
+
+        private static Task Abrir<TViewModel>() where TViewModel : Base.BaseViewModel =>
+            Ui(() => Resolve<INavigationService>().NavigateAndClearBackStackAsync<TViewModel>());
+
+        private static object Vm => FormsHost.CurrentPage.BindingContext;
+
+        private static IEnumerable<Element> Descendentes(Element e) =>
+            ((IElementController)e).LogicalChildren.Concat(e is ListView l ? new[] { l.HeaderElement, l.FooterElement } : new Element[0])
+                .Where(c => c != null).SelectMany(c => new[] { c }.Concat(Descendentes(c)));
+
+        /// <summary>Presses the button of the page on screen bound to the command, as the user does (a disabled one does nothing).</summary>
+        private static Task Tocar(ICommand comando) => Ui(() =>
+        {
+            var botao = Descendentes(FormsHost.CurrentPage).OfType<Button>().First(b => b.Command == comando);
+            ((IButtonController)botao).SendClicked();
+            return Task.CompletedTask;
+        });
+
+        /// <summary>Taps the rows matching in the page's list, then its confirm button.</summary>
+        private static Task Escolher<T>(Func<T, bool> quais, bool confirmar = true) => Ui(() =>
+        {
+            var lista = Descendentes(FormsHost.CurrentPage).OfType<ListViewConfirm>().First();
+            var listView = lista.FindByName<ListView>("listView");
+            var itens = listView.ItemsSource.Cast<object>().ToList();
+            foreach (var item in itens.OfType<T>().Where(quais).ToList())
+                listView.NotifyRowTapped(itens.IndexOf(item), null);
+            if (confirmar)
+                ((IButtonController)lista.FindByName<Button>("btnConfirm")).SendClicked();
+            return Task.CompletedTask;
+        });
+
+        private static Task Digitar(string nome, string texto) =>
+            Ui(() => { FormsHost.CurrentPage.FindByName<Entry>(nome).Text = texto; return Task.CompletedTask; });
+
+        private static List<T> Todos<T>() where T : RealmObject
+        {
+            using var realm = new HoraExtraService().GetRealmInstance();
+            return realm.All<T>().ToList();
+        }
+
+        [Fact]
+        public async Task DownloadStoresTheOperationsTimetableWithASignInToken()
+        {
+            await IniciarAsync(baixarLinhas: false);
+            var download = Resolve<IDownloadMonitriipSharedService>();
+
+            // Operation 99 has no lines on the server: only operation 1's are kept.
+            await download.LoadLinhasAsync(new[] { new KeyValueParameter<int, string>(1, "11222333000181"), new KeyValueParameter<int, string>(99, "11222333000181") });
+
+            var linhas = Todos<Linha>();
+            Assert.Equal(new[] { "101", "202", "303" }, linhas.Select(l => l.CodigoInterno).OrderBy(c => c));
+            Assert.All(linhas, l => Assert.Equal(("11222333000181", 1), (l.Cnpj, l.IdOperacao)));
+            var s101 = Todos<Servico>().Single(s => s.Codigo == "S101");
+            Assert.Equal(("123456", "Convencional"), (s101.Linha.CodigoAntt, s101.TiposServico.Single().Descricao));
+            var ida = s101.Programacoes.ToList().Single(p => p.Sentido == 1);
+            Assert.Equal(12, ida.Meses.Count);
+            Assert.Equal(7, ida.Saidas.Count());
+            Assert.Equal(new[] { "07:30", "18:00" }, ida.Saidas.ToList().First().Horarios);
+            Assert.NotNull(Resolve<ISessionService>().DataAtualizacaoLinha);
+
+            // The refresh asks again for the stored operations, with a token still valid (no new sign-in).
+            var tokens = TestHost.Server.PostedOf("token").Count;
+            await download.LoadAtualizacaoLinhasAsync();
+            Assert.Equal(3, Todos<Linha>().Count);
+            Assert.Equal(5, Todos<Programacao>().Count);
+            Assert.Equal(tokens, TestHost.Server.PostedOf("token").Count);
+        }
+
+        [Fact]
+        public async Task RegularTripFromLineChoiceToTheEndOfBothLines()
+        {
+            await IniciarAsync();
+            var home = (HomeSharedDouble)Resolve<IHomeSharedService>();
+            await Abrir<MainViewModelBus>();
+            Assert.IsType<LinhaPage>(FormsHost.CurrentPage);
+
+            // Two lines with no common time are refused; two that share times go on.
+            await Escolher<LinhaWrapper>(l => l.Identificador is "101" or "303");
+            Assert.Equal(Resource.LinhasSemDadosCompativeis, FormsHost.Alerts.Last().Message);
+            Assert.IsType<LinhaPage>(FormsHost.CurrentPage);
+            await Escolher<LinhaWrapper>(l => l.Identificador == "303", confirmar: false);
+            await Escolher<LinhaWrapper>(l => l.Identificador == "202");
+
+            Assert.IsType<DestinoPage>(FormsHost.CurrentPage);
+            Assert.Equal(new[] { "Cidade A", "Cidade B" }, ((DestinoViewModel)Vm).Items.Select(d => d.Descricao).OrderBy(d => d));
+            await Escolher<DestinoWrapper>(d => d.Descricao == "Cidade B");
+            await Escolher<TipoViagemWrapper>(t => t.TipoViagem == TipoViagem.Extra);
+
+            // The extra time: the line number must have two digits before confirm is enabled.
+            var extra = (HorarioExtraViewModel)Vm;
+            await Digitar("codigo", "1");
+            await Digitar("horario", "10:45");
+            await Tocar(extra.ConfirmClickCommand);
+            Assert.IsType<HorarioExtraPage>(FormsHost.CurrentPage);
+            await Digitar("codigo", "01");
+            await Tocar(extra.ConfirmClickCommand);
+
+            var resumo = (ResumoBusViewModel)Vm;
+            Assert.Equal(("10:45", "JOÃO DA SILVA"), (resumo.Item.HorarioViagem, resumo.Item.Motorista));
+            await Tocar(resumo.ConfirmClickCommand);
+            await Tocar(((InicioViagemViewModel)Vm).ComecarClickCommand);
+            Assert.Single(((EmViagemViewModel)Vm).Items);
+
+            await Tocar(((EmViagemViewModel)Vm).PausarClickCommand);
+            await Escolher<MotivoParadaWrapper>(m => m.Id == CodigoMotivoParada.SolicitacaoPassageiro);
+            var pausada = (ViagemPausadaViewModel)Vm;
+            Assert.Single(pausada.Item.Linhas);
+
+            // A second line joins the running trip: only one line may be picked now.
+            await Tocar(pausada.AdicionarLinhaClickCommand);
+            Assert.Equal(1, FormsHost.CurrentPage.FindByName<ListViewConfirm>("ListLinhas").MaxSelectCount);
+            await Escolher<LinhaWrapper>(l => l.Identificador == "101");
+            await Escolher<DestinoWrapper>(d => d.Descricao == "Cidade A");
+            await Escolher<TipoViagemWrapper>(t => t.TipoViagem == TipoViagem.Regular);
+            Assert.Equal(new[] { "09:00", "20:00" }, ((HorarioProgramadoViewModel)Vm).Items.Select(h => h.Horario));
+            await Escolher<HorarioProgramadoWrapper>(h => h.Horario == "20:00");
+            await Tocar(((ResumoBusViewModel)Vm).ConfirmClickCommand);
+            await Tocar(((InicioViagemViewModel)Vm).ComecarClickCommand);
+            Assert.Equal(2, ((EmViagemViewModel)Vm).Items.Count);
+
+            await Tocar(((EmViagemViewModel)Vm).PausarClickCommand);
+            await Escolher<MotivoParadaWrapper>(m => m.Id == CodigoMotivoParada.SolicitacaoMotorista);
+            pausada = (ViagemPausadaViewModel)Vm;
+            Assert.Equal(2, pausada.Item.Linhas.Count);
+
+            // Continue, then end one line and, at last, the trip.
+            await Tocar(pausada.ContinuarClickCommand);
+            Assert.IsType<EmViagemPage>(FormsHost.CurrentPage);
+            await Tocar(((EmViagemViewModel)Vm).PausarClickCommand);
+            await Escolher<MotivoParadaWrapper>(m => m.Id == CodigoMotivoParada.SolicitacaoMotorista);
+            pausada = (ViagemPausadaViewModel)Vm;
+            await Ui(async () => pausada.TerminarClickCommand.Execute(pausada.Item.Linhas[0]));
+            pausada = (ViagemPausadaViewModel)Vm;
+            Assert.Single(pausada.Item.Linhas);
+            Assert.Equal(0, home.HomeAberta);
+            await Ui(async () => pausada.TerminarClickCommand.Execute(pausada.Item.Linhas[0]));
+            Assert.Equal(1, home.HomeAberta);
+
+            var sessao = Resolve<ISessionService>();
+            Assert.Equal((SessionState.Linha, false), (sessao.SessionState, sessao.IsViagemEmAndamento));
+            var registros = Todos<LogInicioFimViagemRegular>().Select(l => (l.TipoRegistroViagem, l.CodigoTipoViagem)).ToList();
+            Assert.Equal(2, registros.Count(r => r == ((int)TipoRegistroViagem.Inicio, "01")));
+            Assert.Equal(2, registros.Count(r => r == ((int)TipoRegistroViagem.Fim, "01")));
+            Assert.Equal(2, registros.Count(r => r.Item2 == "00"));
+        }
+    }
+}
