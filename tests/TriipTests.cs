@@ -91,9 +91,9 @@ namespace Dalnolia.Mobile.Tests
                 .Where(c => c != null).SelectMany(c => new[] { c }.Concat(Descendentes(c)));
 
         /// <summary>Presses the button of the page on screen bound to the command, as the user does (a disabled one does nothing).</summary>
-        private static Task Tocar(ICommand comando) => Ui(() =>
+        private static Task Tocar(ICommand comando, object parametro = null) => Ui(() =>
         {
-            var botao = Descendentes(FormsHost.CurrentPage).OfType<Button>().First(b => b.Command == comando);
+            var botao = Descendentes(FormsHost.CurrentPage).OfType<Button>().First(b => b.Command == comando && (parametro == null || b.CommandParameter == parametro));
             ((IButtonController)botao).SendClicked();
             return Task.CompletedTask;
         });
@@ -224,6 +224,112 @@ namespace Dalnolia.Mobile.Tests
             Assert.Equal(2, registros.Count(r => r == ((int)TipoRegistroViagem.Inicio, "01")));
             Assert.Equal(2, registros.Count(r => r == ((int)TipoRegistroViagem.Fim, "01")));
             Assert.Equal(2, registros.Count(r => r.Item2 == "00"));
+        }
+        [Fact]
+        public async Task CharterTripFromAuthorizationCodeToTheEnd()
+        {
+            await IniciarAsync(baixarLinhas: false);
+            var home = (HomeSharedDouble)Resolve<IHomeSharedService>();
+            await Abrir<MainViewModelFretamento>();
+
+            // An empty authorization code is refused (confirm stays disabled).
+            var codigo = (CodigoAutorizacaoViewModel)Vm;
+            await Tocar(codigo.ConfirmClickCommand);
+            Assert.IsType<CodigoAutorizacaoPage>(FormsHost.CurrentPage);
+            await Digitar("codigo", "AUT-2024-001");
+            await Tocar(codigo.ConfirmClickCommand);
+
+            Assert.Equal(new[] { "Ida", "Volta" }, ((DestinoViewModel)Vm).Items.Select(d => d.Descricao));
+            await Escolher<DestinoWrapper>(d => d.Descricao == "Volta");
+            var resumo = (ResumoFretamentoViewModel)Vm;
+            Assert.Equal(("AUT-2024-001", "Volta", "JOÃO DA SILVA"), (resumo.Item.CodigoAutorizacao, resumo.Item.Tipo, resumo.Item.Motorista));
+            Assert.Single(FormsHost.CurrentPage.ToolbarItems);
+
+            await Tocar(resumo.ViagemClickCommand);
+            Assert.Equal("AUT-2024-001", ((EmViagemViewModel)Vm).Items.Single().Linha);
+            await Tocar(((EmViagemViewModel)Vm).PausarClickCommand);
+            await Escolher<MotivoParadaWrapper>(m => m.Id == CodigoMotivoParada.AcidenteVia);
+            resumo = (ResumoFretamentoViewModel)Vm;
+            Assert.Equal(TipoResumo.Continuar, resumo.TipoResumo);
+            Assert.Empty(FormsHost.CurrentPage.ToolbarItems);
+
+            await Tocar(resumo.ViagemClickCommand);
+            await Tocar(((EmViagemViewModel)Vm).PausarClickCommand);
+            await Tocar(((MotivoParadaViewModel)Vm).TerminarClickCommand);
+            Assert.Equal(1, home.HomeAberta);
+
+            var registros = Todos<LogInicioFimViagemFretamento>();
+            Assert.Equal(new[] { (int)TipoRegistroViagem.Inicio, (int)TipoRegistroViagem.Fim }, registros.OrderBy(r => r.DataHoraEvento).Select(r => r.TipoRegistroViagem));
+            Assert.All(registros, r => Assert.Equal(("AUT-2024-001", (int)SentidoLinha.Volta), (r.CodigoAutorizacao, r.SentidoLinha)));
+            Assert.Equal((int)CodigoMotivoParada.AcidenteVia, Todos<LogDetectorParada>().Single().CodigoMotivoParada);
+            Assert.False(Resolve<ISessionService>().IsViagemEmAndamento);
+        }
+
+        [Fact]
+        public async Task MenuListsTheStepsDoneAndOpensThePickedOne()
+        {
+            await IniciarAsync();
+            await Abrir<MainViewModelBus>();
+            await Escolher<LinhaWrapper>(l => l.Identificador == "101");
+            await Escolher<DestinoWrapper>(d => d.Descricao == "Cidade B");
+            Assert.IsType<TipoViagemPage>(FormsHost.CurrentPage);
+
+            await Ui(async () => FormsHost.CurrentPage.ToolbarItems.Single().Command.Execute(null));
+            var menu = (MenuViewModel)Vm;
+            Assert.Equal(("JOÃO DA SILVA", "1234"), (menu.Nome, menu.Matricula));
+            Assert.Equal(new[] { ("Linha", true), ("Destino", true), ("Tipo", true), ("Horário", false), ("Resumo", false) },
+                menu.Items.Select(i => (i.Text, i.IsEnabled)));
+
+            // A step not reached yet cannot be picked; a step done opens its screen.
+            await Tocar(menu.ItemClickCommand, menu.Items.Single(i => i.Text == "Resumo"));
+            Assert.IsType<MenuPage>(FormsHost.CurrentPage);
+            await Tocar(menu.ItemClickCommand, menu.Items.Single(i => i.Text == "Destino"));
+            Assert.IsType<DestinoPage>(FormsHost.CurrentPage);
+            Assert.Single(FormsHost.CurrentPage.Navigation.NavigationStack);
+        }
+
+        [Fact]
+        public async Task PausedTripChangesDriverAndVehicleAndOpensAddLine()
+        {
+            await IniciarAsync();
+            var sessao = Resolve<ISessionService>();
+            sessao.SetServicosCodigo(new[] { "S101" }, "123456");
+            sessao.SetSentidoLinhaBus(1);
+            sessao.SetProgramacoesEmEdicaoCodigo(new[] { "P101I" });
+            sessao.SetDataHoraViagem(DateTimeOffset.Now, "00");
+            await Resolve<ILogAnttService>().SaveLogInicioFimViagemRegularAsync(TipoRegistroViagem.Inicio, sessao.Veiculo,
+                new ViagemEmExecucao { Programacoes = sessao.ProgramacoesEmEdicaoCodigo, TipoViagem = "00", GuidViagem = sessao.GuidViagemEmEdicao });
+            sessao.IniciarViagem();
+            sessao.SetTipoResumo(TipoResumo.Continuar);
+
+            // The module reopens the paused trip where it was.
+            await Abrir<MainViewModelBus>();
+            var pausada = (ViagemPausadaViewModel)Vm;
+            var configuracao = (ConfiguracaoSharedDouble)Resolve<IConfiguracaoSharedService>();
+            var usuario = Resolve<IOpAssistUserSessionService>();
+
+            // The driver screen opens; picking the same driver again logs no change of shift.
+            await Tocar(pausada.TrocarMotoristaClickCommand);
+            usuario.SetMotorista(Joao);
+            await Ui(async () => MessagingCenter.Send<IChangeMotorista>(configuracao, "update_motorista_message"));
+            Assert.Empty(Todos<LogJornadaTrabalhoMotorista>());
+            await Tocar(pausada.TrocarMotoristaClickCommand);
+            usuario.SetMotorista(new MotoristaWrapper { Codigo = "2", Matricula = "5678", Nome = "MARIA SOUZA", Cpf = "98765432100" });
+            await Ui(async () => MessagingCenter.Send<IChangeMotorista>(configuracao, "update_motorista_message"));
+            Assert.Equal("MARIA SOUZA", pausada.Item.Motorista);
+            Assert.Equal(new[] { ("12345678909", 0), ("98765432100", 1) },
+                Todos<LogJornadaTrabalhoMotorista>().Select(j => (j.CPFMotorista, j.TipoRegistroEvento)).OrderBy(j => j.Item2));
+
+            // The vehicle screen opens; a new vehicle makes the trip continue as a transfer.
+            await Tocar(pausada.TrocarVeiculoClickCommand);
+            usuario.SetVeiculo(new VeiculoWrapper { Codigo = "2", Identificador = "1002", Placa = "XYZ9K87", SerialAvl = "AVL00001" });
+            await Ui(async () => MessagingCenter.Send<IChangeVeiculo>(configuracao, "update_veiculo_message"));
+            Assert.Equal(("1002 - XYZ9K87", true), (pausada.Item.Veiculo, sessao.ViagemTransbordo));
+            Assert.Equal(new[] { "motorista", "motorista", "veiculo" }, configuracao.Abertas);
+
+            await Tocar(pausada.AdicionarLinhaClickCommand);
+            Assert.IsType<LinhaPage>(FormsHost.CurrentPage);
+            Assert.Equal(1, FormsHost.CurrentPage.FindByName<ListViewConfirm>("ListLinhas").MaxSelectCount);
         }
     }
 }

@@ -12,8 +12,21 @@ namespace Dalnolia.Mobile.Triip
             InitializeComponent();
 
             this.ScrollOnFocus(scroll, codigo, confirmar);
+        }
+
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+
             codigo.TextChanged += OnTextChanged;
             ValidarConfirmarHabilitado();
+        }
+
+        protected override void OnDisappearing()
+        {
+            base.OnDisappearing();
+
+            codigo.TextChanged -= OnTextChanged;
         }
 
         private void OnTextChanged(object sender, TextChangedEventArgs e) => ValidarConfirmarHabilitado();
