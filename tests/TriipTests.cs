@@ -166,19 +166,12 @@ namespace Dalnolia.Mobile.Tests
             Assert.IsType<DestinoPage>(FormsHost.CurrentPage);
             Assert.Equal(new[] { "Cidade A", "Cidade B" }, ((DestinoViewModel)Vm).Items.Select(d => d.Descricao).OrderBy(d => d));
             await Escolher<DestinoWrapper>(d => d.Descricao == "Cidade B");
-            await Escolher<TipoViagemWrapper>(t => t.TipoViagem == TipoViagem.Extra);
-
-            // The extra time: the line number must have two digits before confirm is enabled.
-            var extra = (HorarioExtraViewModel)Vm;
-            await Digitar("codigo", "1");
-            await Digitar("horario", "10:45");
-            await Tocar(extra.ConfirmClickCommand);
-            Assert.IsType<HorarioExtraPage>(FormsHost.CurrentPage);
-            await Digitar("codigo", "01");
-            await Tocar(extra.ConfirmClickCommand);
+            await Escolher<TipoViagemWrapper>(t => t.TipoViagem == TipoViagem.Regular);
+            Assert.Equal(new[] { "07:30" }, ((HorarioProgramadoViewModel)Vm).Items.Select(h => h.Horario));
+            await Escolher<HorarioProgramadoWrapper>(h => h.Horario == "07:30");
 
             var resumo = (ResumoBusViewModel)Vm;
-            Assert.Equal(("10:45", "JOÃO DA SILVA"), (resumo.Item.HorarioViagem, resumo.Item.Motorista));
+            Assert.Equal(("07:30", "JOÃO DA SILVA"), (resumo.Item.HorarioViagem, resumo.Item.Motorista));
             await Tocar(resumo.ConfirmClickCommand);
             await Tocar(((InicioViagemViewModel)Vm).ComecarClickCommand);
             Assert.Single(((EmViagemViewModel)Vm).Items);
@@ -188,15 +181,24 @@ namespace Dalnolia.Mobile.Tests
             var pausada = (ViagemPausadaViewModel)Vm;
             Assert.Single(pausada.Item.Linhas);
 
-            // A second line joins the running trip: only one line may be picked now.
+            // A second line joins the running trip (only one may be picked now), at an extra time.
             await Tocar(pausada.AdicionarLinhaClickCommand);
             Assert.Equal(1, FormsHost.CurrentPage.FindByName<ListViewConfirm>("ListLinhas").MaxSelectCount);
-            await Escolher<LinhaWrapper>(l => l.Identificador == "101");
-            await Escolher<DestinoWrapper>(d => d.Descricao == "Cidade A");
-            await Escolher<TipoViagemWrapper>(t => t.TipoViagem == TipoViagem.Regular);
-            Assert.Equal(new[] { "09:00", "20:00" }, ((HorarioProgramadoViewModel)Vm).Items.Select(h => h.Horario));
-            await Escolher<HorarioProgramadoWrapper>(h => h.Horario == "20:00");
-            await Tocar(((ResumoBusViewModel)Vm).ConfirmClickCommand);
+            await Escolher<LinhaWrapper>(l => l.Identificador == "303");
+            await Escolher<DestinoWrapper>(d => d.Descricao == "Cidade D");
+            await Escolher<TipoViagemWrapper>(t => t.TipoViagem == TipoViagem.Extra);
+
+            // The extra line's number must have two digits before confirm is enabled.
+            var extra = (HorarioExtraViewModel)Vm;
+            await Digitar("codigo", "1");
+            await Digitar("horario", "10:45");
+            await Tocar(extra.ConfirmClickCommand);
+            Assert.IsType<HorarioExtraPage>(FormsHost.CurrentPage);
+            await Digitar("codigo", "01");
+            await Tocar(extra.ConfirmClickCommand);
+            resumo = (ResumoBusViewModel)Vm;
+            Assert.Equal(("10:45", "Cidade C - Cidade D", "Cidade D"), (resumo.Item.HorarioViagem, resumo.Item.Linha, resumo.Item.Destino));
+            await Tocar(resumo.ConfirmClickCommand);
             await Tocar(((InicioViagemViewModel)Vm).ComecarClickCommand);
             Assert.Equal(2, ((EmViagemViewModel)Vm).Items.Count);
 
@@ -220,10 +222,8 @@ namespace Dalnolia.Mobile.Tests
 
             var sessao = Resolve<ISessionService>();
             Assert.Equal((SessionState.Linha, false), (sessao.SessionState, sessao.IsViagemEmAndamento));
-            var registros = Todos<LogInicioFimViagemRegular>().Select(l => (l.TipoRegistroViagem, l.CodigoTipoViagem)).ToList();
-            Assert.Equal(2, registros.Count(r => r == ((int)TipoRegistroViagem.Inicio, "01")));
-            Assert.Equal(2, registros.Count(r => r == ((int)TipoRegistroViagem.Fim, "01")));
-            Assert.Equal(2, registros.Count(r => r.Item2 == "00"));
+            var registros = Todos<LogInicioFimViagemRegular>().Select(l => (l.IdentificacaoLinha, l.CodigoTipoViagem, l.TipoRegistroViagem)).OrderBy(r => r);
+            Assert.Equal(new[] { ("12345601", "00", 0), ("12345601", "00", 1), ("65432102", "00", 0), ("65432102", "00", 1), ("77788801", "01", 0), ("77788801", "01", 1) }, registros);
         }
         [Fact]
         public async Task CharterTripFromAuthorizationCodeToTheEnd()

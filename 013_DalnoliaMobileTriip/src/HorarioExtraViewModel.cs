@@ -39,9 +39,9 @@ namespace Dalnolia.Mobile.Triip
 
         protected async Task ExecuteConfirmClickCommand()
         {
-            // A missing list in the session is treated as empty, and the scheduled services are
-            // appended after the ones already being edited.
-            var programacoes = _sessionService.ProgramacoesEmEdicaoCodigo?.ToList() ?? new System.Collections.Generic.List<string>();
+            // The extra trip's schedules replace those an earlier trip or choice left in the
+            // session (a started trip keeps its own copy).
+            var programacoes = new System.Collections.Generic.List<string>();
             programacoes.AddRange(_programacoes);
             _sessionService.SetProgramacoesEmEdicaoCodigo(programacoes.ToArray());
 
