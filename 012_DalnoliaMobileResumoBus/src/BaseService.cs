@@ -1,7 +1,5 @@
-using Dalnolia.Mobile.Connectivity;
 using Dalnolia.Mobile.OpAssist.Shared;
 using Dalnolia.Mobile.Shared;
-using Dalnolia.Mobile.Shared.Helpers;
 using Realms;
 using System;
 using System.Net.Http;
@@ -33,7 +31,7 @@ namespace Dalnolia.Mobile.Resumo.Bus
             {
                 urlBase = "http://" + urlBase;
             }
-            Api = Refit.RestService.For<IApiRestfull>(urlBase);
+            Api = Refit.RestService.For<IApiRestfull>(urlBase, new Refit.RefitSettings(new Refit.NewtonsoftJsonContentSerializer()));
         }
 
         public Realm GetRealmInstance()

@@ -1,5 +1,4 @@
 using Realms;
-using Dalnolia.Mobile.Location;
 using System;
 
 namespace Dalnolia.Mobile.Resumo.Bus
