@@ -202,9 +202,9 @@ namespace Dalnolia.Mobile.Resumo.Bus
                 // compared in UTC against the planned arrival.
                 double chegadaProximoTerminal = (terminalDestino.HoraPrevistaChegada - previsaoChegadaProximoTerminal.ToUniversalTime()).TotalMinutes;
 
-                // Early by more than the early tolerance, or more minutes before schedule than the
-                // late tolerance allows, counts as an inconformity.
-                if ((chegadaProximoTerminal * -1) > terminalAtual.Enlace.ToleranciaChegadaAdiantada || chegadaProximoTerminal > terminalAtual.Enlace.ToleranciaChegadaAtrasada)
+                // Late by more than the late tolerance, or early by more than the early tolerance,
+                // counts as an inconformity.
+                if ((chegadaProximoTerminal * -1) > terminalAtual.Enlace.ToleranciaChegadaAtrasada || chegadaProximoTerminal > terminalAtual.Enlace.ToleranciaChegadaAdiantada)
                 {
                     dadosTempoReal.InconformidadePrevisaoChegada = true;
                     dadosTempoReal.DataHoraPrevisaoChegada = previsaoChegadaProximoTerminal;
@@ -336,7 +336,7 @@ namespace Dalnolia.Mobile.Resumo.Bus
 
             resumoWrapper.Origem = terminalAtual.DescricaoTerminal;
             resumoWrapper.Destino = terminalDestino.DescricaoTerminal;
-            resumoWrapper.HoraPlanejado = terminalAtual.HoraPrevistaChegada.ToLocalTime().ToString("HH:mm");
+            resumoWrapper.HoraPlanejado = terminalDestino.HoraPrevistaChegada.ToLocalTime().ToString("HH:mm");
             resumoWrapper.DistanciaPercentual = 100;
 
             return resumoWrapper;
