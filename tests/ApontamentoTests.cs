@@ -84,20 +84,26 @@ namespace Dalnolia.Mobile.Tests
             return (T)FormsHost.CurrentPage.BindingContext;
         }
 
-        private static async Task ExecutarAsync(ICommand comando, object parametro = null)
+        /// <summary>Does on the UI thread what the driver does on the page, and waits until the screen settles.</summary>
+        private static async Task NaTelaAsync(Action acao)
         {
-            await FormsHost.InvokeAsync(() => comando.Execute(parametro));
+            await FormsHost.InvokeAsync(acao);
             await FormsHost.IdleAsync();
         }
 
-        /// <summary>Picks the value from the list, or types it, and confirms, as the driver does on the page.</summary>
-        private static Task ApontarAsync(ApontamentoViewModel vm, string valor)
+        private static Task ExecutarAsync(ICommand comando) => NaTelaAsync(() => comando.Execute(null));
+
+        /// <summary>Picks the value from the list, or types it, and confirms.</summary>
+        private static Task ApontarAsync(ApontamentoViewModel vm, string valor) => NaTelaAsync(() =>
         {
             if (vm.IsValorValido)
-                return ExecutarAsync(vm.ItemClickCommand, vm.Items.Single(i => i.Descricao == valor));
+            {
+                vm.ItemClickCommand.Execute(vm.Items.Single(i => i.Descricao == valor));
+                return;
+            }
             vm.ValorCampo = valor;
-            return ExecutarAsync(vm.ItemClickCommand, vm.Item.ElementoArvore);
-        }
+            vm.ItemClickCommand.Execute(vm.Item.ElementoArvore);
+        });
 
         private static List<(string Funcao, string Campos)> Pacotes(Realm banco) => banco.All<Dalnolia.Mobile.Apontamento.Apontamento>().ToList()
             .Select(a => (a.IdFuncao, string.Join(" ", a.CamposApontamento.ToList().Select(c => $"{c.IdCampo}={c.ValorCampo}")))).ToList();
@@ -130,9 +136,9 @@ namespace Dalnolia.Mobile.Tests
             Assert.IsType<ApontamentoPage>(FormsHost.CurrentPage);
             Assert.Equal("Linha", vm.Title);
             Assert.True(vm.IsValorValido && vm.ShowSearch == true);
-            vm.TextFilter = "xyz";
+            await NaTelaAsync(() => vm.TextFilter = "xyz");
             Assert.Empty(vm.Items);
-            vm.TextFilter = "RODO";
+            await NaTelaAsync(() => vm.TextFilter = "RODO");
             await ApontarAsync(vm, "Linha 200 - Rodoviária");
 
             Assert.Equal("Catraca inicial", vm.Title);
@@ -140,7 +146,7 @@ namespace Dalnolia.Mobile.Tests
             Assert.False(vm.IsValorValido);
             Assert.Equal(6, vm.MaxLengthCampo);
             await ExecutarAsync(vm.LerQrCodeCommand);
-            MessagingCenter.Send<ILerQrCodeComplete>(new Leitor { Value = "004512" }, "ILerQrCodeComplete");
+            await NaTelaAsync(() => MessagingCenter.Send<ILerQrCodeComplete>(new Leitor { Value = "004512" }, "ILerQrCodeComplete"));
             Assert.Equal("004512", vm.ValorCampo);
             await ApontarAsync(vm, vm.ValorCampo);
 
