@@ -28,7 +28,7 @@ namespace Dalnolia.Mobile.Tests
         /// The Bus app's own services (004, not in the build yet) that 007 calls: recorded, or done as 004 does.
         /// </summary>
         public class App004 : IHomeSharedService, IConfiguracaoSharedService, IOpAssistTypeService, IAnalyticsService,
-            IDownloadApontamentoSharedService, IDownloadSetorSharedService, IDownloadMonitriipSharedService
+            IDownloadApontamentoSharedService, IDownloadSetorSharedService
         {
             public static List<string> Chamadas { get; } = new();
             private readonly INavigationService _nav;
@@ -40,14 +40,12 @@ namespace Dalnolia.Mobile.Tests
             public Task OpenHomeOpAssistAsync() => Registrar("Home");
             public Task LoadArvoreFromServerAsync() => Registrar("Arvore");
             public Task LoadSetorAsync() => Registrar("Setor");
-            public Task LoadLinhasAsync(KeyValueParameter<int, string>[] ops) => Registrar("Linhas " + string.Join(",", ops.Select(o => $"{o.Key}:{o.Value}")));
             public void RegisterError(Exception ex, IDictionary<string, string> parameters = null) => Registrar("Erro " + ex.Message);
             public void RegisterEvent(string eventName, IDictionary<string, string> parameters = null) => Registrar(eventName);
             public Task OpenChangeMotorista(string matricula = null) => _nav.OpenModalAsync<MotoristaViewModel>(new MotoristaParameter(true));
             public Task OpenChangeVeiculo() => _nav.OpenModalAsync<VeiculoViewModel>(new VeiculoParameter(true));
             public void RegisterAVLUser(string matricula) => _avl.RegisterUser(matricula);
             public Task OpenQrcodeReader() => _nav.OpenModalAsync<LerQrCodeViewModel>();
-            public Task LoadAtualizacaoLinhasAsync() => throw new NotSupportedException();
             public Task OpenChatAsync() => throw new NotSupportedException();
             public Task OpenAdicionarLinha() => throw new NotSupportedException();
             public Task MacroFinalizada() => throw new NotSupportedException();
@@ -83,8 +81,9 @@ namespace Dalnolia.Mobile.Tests
                 ModuloConfiguracao.Init();
                 SvgImageBootStrap.Init();
                 AvlPluginSetup.Init();
-                ioc.RegisterSingleton<IDownloadMonitriipSharedService, App004>(); // DalnoliaTriip.Init (013)
+                Triip.DalnoliaTriip.Init();
                 ModuloChat.Init();
+                Resumo.Bus.ResumoBus.Init();
             }
         }
 
@@ -256,7 +255,9 @@ namespace Dalnolia.Mobile.Tests
             Assert.Equal(new[] { "Linhas Regulares", "Fretamento" }, Resolve<IOperacaoService>().Get().Select(o => o.Descricao));
             Assert.Equal(2, Resolve<IVeiculoService>().Get(null, 2).Count());
             Assert.Equal("MARIA SOUZA", Resolve<IMotoristaService>().Get("5678").Nome);
-            Assert.Equal(new[] { "Arvore", $"Linhas 1:{Cnpj},2:{Cnpj}" }, App004.Chamadas.Where(c => !c.StartsWith("Erro")).OrderBy(c => c));
+            Assert.Equal(new[] { "Arvore" }, App004.Chamadas.Where(c => !c.StartsWith("Erro")));
+            Sessao.SetOperacao("1", Cnpj);
+            Assert.NotEmpty(Resolve<Triip.ILinhaService>().Get());
             Assert.Equal(4, Resolve<IAlertaService>().Get().Count());
             Assert.Equal($"http://{TestHost.ServerUrl}/antt/", Resolve<IConfiguracaoAntt>().UrlAntt);
             Assert.Equal(dispositivo, (string)Postado("tokenPush").Single()["Dispositivo"]);
