@@ -25,7 +25,8 @@ namespace Dalnolia.Mobile.Tests
         private const string Cnpj = "11222333000181";
 
         /// <summary>
-        /// The Bus app's own services (004, not in the build yet) that 007 calls: recorded, or done as 004 does.
+        /// The Bus app's own services (004, not in the build yet) that 007 calls: recorded (004's downloads of
+        /// trees and sectors do nothing), or done as 004 does.
         /// </summary>
         public class App004 : IHomeSharedService, IConfiguracaoSharedService, IOpAssistTypeService, IAnalyticsService,
             IDownloadApontamentoSharedService, IDownloadSetorSharedService
@@ -133,12 +134,12 @@ namespace Dalnolia.Mobile.Tests
         }
 
         /// <summary>Server address and CNPJ typed: after the initial download the driver screen is on.</summary>
-        private static async Task Configurar(string cnpj = "11.222.333/0001-81")
+        private static async Task Configurar()
         {
             await Iniciar();
             await Digitar("valor", TestHost.ServerUrl);
             await Tocar("confirmar");
-            await Digitar("cnpj", cnpj);
+            await Digitar("cnpj", "11.222.333/0001-81");
             await Tocar("confirmar");
         }
 
@@ -164,7 +165,7 @@ namespace Dalnolia.Mobile.Tests
             BitConverter.GetBytes((short)imagem.Width).CopyTo(cabecalho, 12);
             BitConverter.GetBytes((short)imagem.Height).CopyTo(cabecalho, 14);
             (cabecalho[16], cabecalho[17]) = (32, 0x28);
-            var arquivo = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".tga");
+            var arquivo = Path.Combine(Environment.GetEnvironmentVariable("DALNOLIA_DATA_DIR"), Guid.NewGuid() + ".tga");
             File.WriteAllBytes(arquivo, cabecalho.Concat(imagem.Pixels).ToArray());
             return arquivo;
         }
@@ -256,7 +257,7 @@ namespace Dalnolia.Mobile.Tests
             Assert.Equal(2, Resolve<IVeiculoService>().Get(null, 2).Count());
             Assert.Equal("MARIA SOUZA", Resolve<IMotoristaService>().Get("5678").Nome);
             Assert.Equal(new[] { "Arvore" }, App004.Chamadas.Where(c => !c.StartsWith("Erro")));
-            Sessao.SetOperacao("1", Cnpj);
+            Sessao.SetOperacao("1", Cnpj); // the lines listed are the current operation's
             Assert.NotEmpty(Resolve<Triip.ILinhaService>().Get());
             Assert.Equal(4, Resolve<IAlertaService>().Get().Count());
             Assert.Equal($"http://{TestHost.ServerUrl}/antt/", Resolve<IConfiguracaoAntt>().UrlAntt);
