@@ -2,9 +2,12 @@ using Dalnolia.Mobile.IoC;
 using Dalnolia.Mobile.OpAssist.Shared;
 using Dalnolia.Mobile.Platform.Host;
 using Dalnolia.Mobile.Plugin;
+using Dalnolia.Mobile.Plugin.Host;
 using Dalnolia.Mobile.Services;
 using Dalnolia.Mobile.Shared;
 using Dalnolia.Mobile.Triip;
+using System.Reflection;
+using System.Text.Json.Nodes;
 using System.Windows.Input;
 using Realms;
 using Xamarin.Forms;
@@ -40,6 +43,22 @@ namespace Dalnolia.Mobile.Tests
             public Task OpenChatAsync() => Task.CompletedTask;
         }
 
+        // Test doubles for 007's ConfiguracaoAntt (the ANTT address is the "EDS" flag: the server stand-in's /antt/;
+        // 007 is not in this branch) and 004's AnalyticsService (004 does not build yet): it keeps the errors.
+        public class ConfiguracaoAnttDouble : IConfiguracaoAntt
+        {
+            public bool CanExecuteSync => true;
+            public string UrlAntt => $"http://{TestHost.ServerUrl}/antt/";
+            public string TokenAntt { get; set; } = "<ANTT_TOKEN>";
+        }
+
+        public class AnalyticsDouble : IAnalyticsService
+        {
+            public List<Exception> Erros { get; } = new();
+            public void RegisterError(Exception ex, IDictionary<string, string> parameters = null) => Erros.Add(ex);
+            public void RegisterEvent(string eventName, IDictionary<string, string> parameters = null) { }
+        }
+
         // The App's part for this module: platform module, common styles, the session and the module's Init.
         public class TriipApp : DalnoliaSetupApplication
         {
@@ -50,6 +69,8 @@ namespace Dalnolia.Mobile.Tests
                 IoCContainer.Instance.RegisterSingleton<IOpAssistUserSessionService, OpAssistUserSessionService>();
                 IoCContainer.Instance.RegisterSingleton<IConfiguracaoSharedService, ConfiguracaoSharedDouble>();
                 IoCContainer.Instance.RegisterSingleton<IHomeSharedService, HomeSharedDouble>();
+                IoCContainer.Instance.RegisterSingleton<IConfiguracaoAntt, ConfiguracaoAnttDouble>();
+                IoCContainer.Instance.RegisterSingleton<IAnalyticsService, AnalyticsDouble>();
                 DalnoliaTriip.Init();
             }
         }
@@ -93,7 +114,7 @@ namespace Dalnolia.Mobile.Tests
         /// <summary>Presses the button of the page on screen bound to the command, as the user does (a disabled one does nothing).</summary>
         private static Task Tocar(ICommand comando, object parametro = null) => Ui(() =>
         {
-            var botao = Descendentes(FormsHost.CurrentPage).OfType<Button>().First(b => b.Command == comando && (parametro == null || b.CommandParameter == parametro));
+            var botao = Descendentes(FormsHost.CurrentPage).OfType<Button>().First(b => b.Command == comando && (parametro == null || Equals(b.CommandParameter, parametro)));
             ((IButtonController)botao).SendClicked();
             return Task.CompletedTask;
         });
@@ -331,5 +352,190 @@ namespace Dalnolia.Mobile.Tests
             Assert.IsType<LinhaPage>(FormsHost.CurrentPage);
             Assert.Equal(1, FormsHost.CurrentPage.FindByName<ListViewConfirm>("ListLinhas").MaxSelectCount);
         }
-    }
+    
+        /// <summary>A photo (BMP in the data folder) of the text as a QR code, for the scanner stand-in.</summary>
+        private static string FotoQrCode(string texto)
+        {
+            var foto = new ZXing.BarcodeWriterPixelData { Format = ZXing.BarcodeFormat.QR_CODE, Options = new ZXing.Common.EncodingOptions { Width = 300, Height = 300 } }.Write(texto);
+            var caminho = Path.Combine(Environment.GetEnvironmentVariable("DALNOLIA_DATA_DIR"), Guid.NewGuid() + ".bmp");
+            using var bmp = new BinaryWriter(File.Create(caminho));
+            bmp.Write("BM".ToCharArray());
+            foreach (var campo in new[] { 54 + foto.Pixels.Length, 0, 54, 40, foto.Width, -foto.Height, 1 | 32 << 16, 0, foto.Pixels.Length, 2835, 2835, 0, 0 })
+                bmp.Write(campo);
+            bmp.Write(foto.Pixels);
+            return caminho;
+        }
+
+        /// <summary>Today's 07:30 trip of line 101 (Cidade A to Cidade B) chosen on the screens, up to its start screen.</summary>
+        private static async Task<InicioViagemViewModel> EscolherViagem0730Async()
+        {
+            await Abrir<MainViewModelBus>();
+            await Escolher<LinhaWrapper>(l => l.Identificador == "101");
+            await Escolher<DestinoWrapper>(d => d.Descricao == "Cidade B");
+            await Escolher<TipoViagemWrapper>(t => t.TipoViagem == TipoViagem.Regular);
+            await Escolher<HorarioProgramadoWrapper>(h => h.Horario == "07:30");
+            await Tocar(((ResumoBusViewModel)Vm).ConfirmClickCommand);
+            return (InicioViagemViewModel)Vm;
+        }
+
+        [Fact]
+        public async Task TicketsBeforeDepartureAreListedBoardedAndCounted()
+        {
+            await IniciarAsync();
+            var inicio = await EscolherViagem0730Async();
+            Assert.Equal(("3 Passagens", "0 Passageiros"), (inicio.Item.Passagens, inicio.Item.Embarques));
+
+            // Two sold tickets picked from the list.
+            await Tocar(inicio.BilheteClickCommand, TipoBilhete.Embarque);
+            Assert.Equal(new[] { "ANA PEREIRA", "BRUNO LIMA", "CARLA DIAS" }, ((ListaBilhetesViewModel)Vm).Items.Select(b => b.Nome));
+            await Escolher<BilheteWrapper>(b => b.Nome != "CARLA DIAS");
+            Assert.Equal("2 Passageiros", inicio.Item.Embarques);
+
+            // A number not in the list is offered for manual insertion; inserting it twice is refused.
+            for (var vez = 0; vez < 2; vez++)
+            {
+                await Tocar(inicio.BilheteClickCommand, TipoBilhete.Embarque);
+                await Ui(async () => Descendentes(FormsHost.CurrentPage).OfType<Entry>().First().Text = "777-888");
+                Assert.True(((ListaBilhetesViewModel)Vm).InserirManualmente);
+                await Ui(async () => Descendentes(FormsHost.CurrentPage).OfType<HyperlinkLabel>().Last().GestureRecognizers.OfType<TapGestureRecognizer>().Single().Command.Execute(null));
+                await Tocar(((InserirBilheteViewModel)Vm).ConfirmClickCommand);
+            }
+            Assert.Equal(Resource.BilheteDuplicado, FormsHost.Alerts.Last().Message);
+            await Ui(() => Resolve<INavigationService>().NavigateBackAsync());
+            await Ui(() => Resolve<INavigationService>().NavigateBackAsync());
+            Assert.Equal(("4 Passagens", "3 Passageiros"), (inicio.Item.Passagens, inicio.Item.Embarques));
+
+            // The third sold ticket read from its QR code; read again, it is refused.
+            var codigo = "000120" + "000103" + "12345601" + DateTime.Today.AddHours(7.5).ToString("yyyyMMddHHmmss") + "00" + "0000012550" + "0000" + "011987650003" + "000010" + "000020";
+            var foto = FotoQrCode(codigo);
+            await Tocar(inicio.LerCodigoBarrasClickCommand);
+            var scanner = FormsHost.CurrentPage.FindByName<ZXing.Net.Mobile.Forms.ZXingScannerView>("zxing");
+            await Ui(async () => scanner.ScanFile(foto));
+            Assert.Equal(("A leitura foi realizada com sucesso!", "Nº Bilhete: 000103"), (FormsHost.Alerts.Last().Title, FormsHost.Alerts.Last().Message));
+            await Ui(async () => scanner.ScanFile(foto));
+            Assert.Equal(Resource.BilheteDuplicado, FormsHost.Alerts.Last().Message);
+            await Ui(() => Resolve<INavigationService>().NavigateBackAsync());
+            Assert.Equal(("4 Passagens", "4 Passageiros"), (inicio.Item.Passagens, inicio.Item.Embarques));
+
+            // The boarding log holds the four, linked to the trip, and is released for the sync at departure.
+            await Tocar(inicio.ComecarClickCommand);
+            var log = Todos<LogViagemEmbarque>().Single();
+            Assert.True(log.CanSync);
+            Assert.Equal(new[] { ("000101", 3), ("000102", 3), ("000103", 1), ("777888", 2) },
+                log.Bilhetes.Select(b => (b.NumBilheteEmbarque, b.CodigoAnttTipoEntrada)).OrderBy(b => b));
+            Assert.All(log.Bilhetes, b => Assert.Equal(Todos<LogInicioFimViagemRegular>().Single().GuidViagem, b.GuidViagem));
+        }
+
+        /// <summary>The running trip's per-minute speed sample, taken now (its timer shortened) with the bus at the given fix.</summary>
+        private static async Task AmostraDeVelocidadeAsync(double lat, double lon, int velocidade)
+        {
+            DeviceSettings.Current.Positions = new List<LocationResult> { new() { Lat = lat, Lon = lon, Speed = velocidade, LastKnownPDOP = 0.9 } };
+            var timer = (System.Timers.Timer)typeof(LogAnttService).GetField("_timer", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Resolve<ILogAnttService>());
+            timer.Interval = 20;
+            for (var espera = 0; espera < 100 && !Todos<LogVelocidadeTempoLocalizacao>().Any(); espera++)
+                await Task.Delay(20);
+            timer.Interval = TimeSpan.FromMinutes(1).TotalMilliseconds;
+            await FormsHost.IdleAsync();
+        }
+
+        [Fact]
+        public async Task AnttLogsAreWrittenAtTheShiftAndTripEvents()
+        {
+            await IniciarAsync();
+            var sessao = Resolve<ISessionService>();
+            var usuario = Resolve<IOpAssistUserSessionService>();
+
+            // A swap on the charter summary marks a trip in progress before its start: Home's log service still builds.
+            sessao.SetTipoResumo(TipoResumo.Continuar);
+            Resolve<ILogsANTTMonitriipSharedService>();
+            sessao.SetTipoResumo(TipoResumo.Comecar);
+
+            await Tocar((await EscolherViagem0730Async()).ComecarClickCommand);
+            await AmostraDeVelocidadeAsync(-23.5405, -46.6333, 62);
+            await Tocar(((EmViagemViewModel)Vm).PausarClickCommand);
+            await Escolher<MotivoParadaWrapper>(m => m.Id == CodigoMotivoParada.DefeitoVeiculo);
+            var pausada = (ViagemPausadaViewModel)Vm;
+            await Ui(async () => pausada.TerminarClickCommand.Execute(pausada.Item.Linhas[0]));
+
+            // The end of the session, as Home does it.
+            sessao.FinalizarViagem();
+            usuario.SetHoraFimSessao();
+            await Resolve<ILogsANTTMonitriipSharedService>().LogFimJornadaMotorista();
+
+            Assert.Equal(new[] { (1, usuario.HoraInicioSessao), (0, usuario.HoraFimSessao) },
+                Todos<LogJornadaTrabalhoMotorista>().OrderByDescending(j => j.TipoRegistroEvento).Select(j => (j.TipoRegistroEvento, j.DataHoraEvento)));
+            Assert.All(Todos<LogJornadaTrabalhoMotorista>(), j => Assert.Equal("12345678909", j.CPFMotorista));
+            var viagem = Todos<LogInicioFimViagemRegular>();
+            Assert.Equal(new[] { 0, 1 }, viagem.Select(v => v.TipoRegistroViagem).OrderBy(t => t));
+            Assert.Single(viagem.Select(v => (v.GuidViagem, v.IdentificacaoLinha, v.PlacaVeiculo)).Distinct());
+            var parada = Todos<LogDetectorParada>().Single();
+            Assert.Equal(((int)CodigoMotivoParada.DefeitoVeiculo, "ABC1D23", "1234"), (parada.CodigoMotivoParada, parada.PlacaVeiculo, parada.MatriculaMotorista));
+            // The sample: speed, metres from the trip's start point, ignition (the phone charging) and position.
+            Assert.All(Todos<LogVelocidadeTempoLocalizacao>(), v => Assert.Equal((62L, 1112L, 1, -23.5405), (v.VelocidadeAtual, v.DistanciaPercorrida, v.SituacaoIgnicaoMotor, v.Latitude)));
+        }
+
+        [Fact]
+        public async Task MonitriipSyncSendsEachLogToAnttThenToTheCompanyAndRemovesWhatBothTook()
+        {
+            await IniciarAsync();
+            var sessao = Resolve<ISessionService>();
+            var usuario = Resolve<IOpAssistUserSessionService>();
+            var logs = Resolve<ILogAnttService>();
+
+            // Logs of each kind: a regular trip with a boarding, a speed sample and a stop made with a
+            // vehicle that has no plate (a field the regulator requires), a driver change, and a charter trip.
+            sessao.SetServicosCodigo(new[] { "S101" }, "123456");
+            sessao.SetSentidoLinhaBus(1);
+            sessao.SetProgramacoesEmEdicaoCodigo(new[] { "P101I" });
+            sessao.SetDataHoraViagem(DateTimeOffset.Now, "00");
+            var viagem = new ViagemEmExecucao { Programacoes = sessao.ProgramacoesEmEdicaoCodigo, TipoViagem = "00", GuidViagem = sessao.GuidViagemEmEdicao };
+            await logs.SaveLogBilheteEmbarqueAsync(new[] { Resolve<IBilheteService>().EmbarcarPassagemBilhete("123456", "S101").Item1 }, TipoBilhete.Embarque, AnttTipoEntrada.InsercaoManual);
+            await logs.SaveLogInicioFimViagemRegularAsync(TipoRegistroViagem.Inicio, sessao.Veiculo, viagem);
+            await logs.SaveLogJornadaTrabalhoMotoristaAsync(TipoRegistroEvento.Inicio, sessao.Motorista);
+            sessao.IniciarViagem();
+            logs.AtivarLogBilhetes();
+            await AmostraDeVelocidadeAsync(-23.5405, -46.6333, 62);
+            usuario.SetVeiculo(new VeiculoWrapper { Codigo = "3", Identificador = "1003", Placa = "" });
+            await logs.SaveLogDetectorParada(CodigoMotivoParada.TrocaProgramadaVeículo);
+            usuario.SetVeiculo(Onibus1001);
+            await logs.SaveLogJornadaTrabalhoMotoristaAsync(TipoRegistroEvento.Fim, sessao.Motorista);
+            usuario.SetMotorista(new MotoristaWrapper { Codigo = "2", Matricula = "5678", Nome = "MARIA SOUZA", Cpf = "98765432100" });
+            await logs.SaveLogJornadaTrabalhoMotoristaAsync(TipoRegistroEvento.Inicio, sessao.Motorista);
+            await logs.SaveLogInicioFimViagemRegularAsync(TipoRegistroViagem.Fim, sessao.Veiculo, viagem);
+            sessao.SetCodigoAutorizacao("AUT-77");
+            sessao.SetSentidoLinhaFretamento(1);
+            await logs.SaveLogInicioFimViagemFretamentoAsync(TipoRegistroViagem.Inicio, sessao.Veiculo);
+            int NoAparelho() => Todos<LogInicioFimViagemRegular>().Count + Todos<LogInicioFimViagemFretamento>().Count + Todos<LogViagemEmbarque>().Count
+                + Todos<LogDetectorParada>().Count + Todos<LogJornadaTrabalhoMotorista>().Count + Todos<LogVelocidadeTempoLocalizacao>().Count;
+            var pendentes = NoAparelho();
+            var empresa = new[] { "inicioFimViagemRegular", "inicioFimViagemFretado", "bilheteEmbarque", "detectorParada", "jornadaTrabalhoMotorista", "velocidadeTempoLocalizacao" };
+            List<JsonNode> Copias() => empresa.SelectMany(t => TestHost.Server.PostedOf("log/" + t)).ToList();
+            List<JsonNode> Antt(string tipo) => TestHost.Server.PostedOf("antt/" + tipo);
+
+            // Without the regulator's token nothing is taken: every log stays, and its failed try is copied (POST) to the company.
+            var antt = (ConfiguracaoAnttDouble)Resolve<IConfiguracaoAntt>();
+            antt.TokenAntt = "";
+            await Resolve<IMonitriipSyncService>().ExecuteAsync();
+            Assert.Equal(pendentes, Copias().Count);
+            Assert.All(Copias(), c => Assert.Equal(("POST", "99"), ((string)c["Metodo"], (string)JsonNode.Parse((string)c["Log"]["RespostaAnttErros"])[0]["Codigo"])));
+            Assert.Equal(pendentes, NoAparelho());
+
+            // With it, the regulator takes every log but the stop without a plate, which it refuses with its errors; the
+            // company gets each answer (PUT) and the device keeps nothing.
+            antt.TokenAntt = "<ANTT_TOKEN>";
+            await Resolve<IMonitriipSyncService>().ExecuteAsync();
+            Assert.Equal(pendentes - 1, new[] { "InicioFimViagemRegular", "InicioFimViagemFretado", "BilheteEmbarque", "DetectorParada", "JornadaTrabalhoMotorista", "VelocidadeTempoLocalizacao" }.Sum(t => Antt(t).Count));
+            Assert.Equal(pendentes, Copias().GroupBy(c => (string)c["Log"]["IdLogDispositivo"]).Count(g => g.Select(c => (string)c["Metodo"]).SequenceEqual(new[] { "POST", "PUT" })));
+            var recusa = TestHost.Server.PostedOf("log/detectorParada").Last()["Log"];
+            Assert.Equal((400, "Log recusado"), ((int)recusa["RespostaAnttCodigo"], (string)recusa["RespostaAnttMensagem"]));
+            Assert.Contains("placaVeiculo", (string)recusa["RespostaAnttErros"]);
+            var jornadas = TestHost.Server.PostedOf("log/jornadaTrabalhoMotorista").Skip(3).Select(c => c["Log"]);
+            Assert.All(jornadas, j => Assert.Equal(("Log inserido com sucesso", (string)Antt("JornadaTrabalhoMotorista").Single(a => (string)a["idLogDispositivo"] == (string)j["IdLogDispositivo"])["idTransacao"]),
+                ((string)j["RespostaAnttMensagem"], (string)j["RespostaAnttId"])));
+            Assert.Equal(new[] { ("12345678909", 0), ("12345678909", 1), ("98765432100", 1) },
+                Antt("JornadaTrabalhoMotorista").Select(j => ((string)j["cpfMotorista"], (int)j["tipoRegistroEvento"])).OrderBy(j => j));
+            Assert.Equal("123456", (string)Antt("BilheteEmbarque").Single()["bilhetes"][0]["numeroBilheteEmbarque"]);
+            Assert.Equal(0, NoAparelho());
+        }
+}
 }

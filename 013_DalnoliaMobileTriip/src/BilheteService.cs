@@ -450,8 +450,8 @@ namespace Dalnolia.Mobile.Triip
             lock (__lockObj)
             using (var realm = GetRealmInstance())
             {
-                // Unlike the other methods, this one expects both session lists to be non-null.
-                var programacoes = _sessionService.ViagemEmExecucao.SelectMany(s=>s.Programacoes).ToList();
+                // Before departure no trip runs yet; the edited programações must be non-null.
+                var programacoes = (_sessionService.ViagemEmExecucao ?? new ViagemEmExecucao[0]).SelectMany(s=>s.Programacoes).ToList();
                 programacoes.AddRange(_sessionService.ProgramacoesEmEdicaoCodigo);
                 programacoes = programacoes.Distinct().ToList();
 

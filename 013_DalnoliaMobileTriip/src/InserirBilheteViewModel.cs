@@ -15,6 +15,7 @@ namespace Dalnolia.Mobile.Triip
         private readonly INavigationService _navigationService;
         private readonly IBilheteService _bilheteService;
         private readonly ISessionService _sessionService;
+        private readonly IDialogService _dialogService;
 
         #region BidingProperties
 
@@ -38,11 +39,12 @@ namespace Dalnolia.Mobile.Triip
 
         #region Constructor
 
-        public InserirBilheteViewModel(INavigationService navigationService, IBilheteService bilheteService, ISessionService sessionService) : base(Resource.InserirBilheteTitle)
+        public InserirBilheteViewModel(INavigationService navigationService, IBilheteService bilheteService, ISessionService sessionService, IDialogService dialogService) : base(Resource.InserirBilheteTitle)
         {
             _navigationService = navigationService;
             _bilheteService = bilheteService;
             _sessionService = sessionService;
+            _dialogService = dialogService;
 
             ConfirmClickCommand = new Command<InserirBilheteWrapper>(async (item) => await ExecuteConfirmClickCommand(item));
         }
@@ -54,6 +56,12 @@ namespace Dalnolia.Mobile.Triip
             // With no service chosen, the first session service is used; this is null when the
             // session has none.
             var bilhete = _bilheteService.EmbarcarPassagemBilhete(NumeroBilhete, item?.Servico ?? _sessionService.ServicosCodigo.FirstOrDefault());
+            // A refused ticket (already boarded, invalid data) is shown and the screen stays.
+            if (bilhete.Item1 == null)
+            {
+                await _dialogService.AlertAsync(Resource.DefaultAlertTitle, bilhete.Item2, Resource.DefaultGoBack);
+                return;
+            }
             // Exposes the boarded ticket for listeners reading IEmbarqueDesembarque; it must be
             // set before the message below is sent.
             Bilhetes = new[] { bilhete.Item1 };

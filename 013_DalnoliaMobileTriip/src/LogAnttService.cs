@@ -44,9 +44,9 @@ namespace Dalnolia.Mobile.Triip
             _localizacaoInicial = GetObject<LocalizacaoInicial>(LocalizacaoInicialKey);
             _logBilheteEmbarqueInicial = GetObject<LogBilheteEmbarqueInicial>(LogBilheteEmbarqueInicialKey);
 
-            // Assumes a start location was saved whenever a trip is in progress; if the stored key
-            // is empty, _localizacaoInicial is null here and the dereference throws.
-            if (_sessionService.IsViagemEmAndamento)
+            // The speed log resumes only for a trip in progress whose start location was saved (a
+            // trip marked in progress before its start record has none yet).
+            if (_sessionService.IsViagemEmAndamento && _localizacaoInicial != null)
             {
                 _locationService.SetStartPoint(_localizacaoInicial.Lat, _localizacaoInicial.Lon);
                 IniciarLogVelocidadeTempoLocalizacao();
@@ -126,14 +126,14 @@ namespace Dalnolia.Mobile.Triip
                                         // shorter than two characters throws.
                                         var codigoAntt = bilhete.Linha.Substring(0, bilhete.Linha.Length - 2);
                                         // Tickets for the session's own line use the session's
-                                        // services and GUID; other lines are looked up among trips
-                                        // in execution, and a missing one leaves viagem null.
+                                        // services and trip-in-edit GUID; other lines are looked up
+                                        // among trips in execution, and a missing one leaves viagem null.
                                         var viagem = _sessionService.CodigoAntt == codigoAntt ?
                                             new ViagemEmExecucao()
                                             {
                                                 Servicos = _sessionService.ServicosCodigo,
                                                 DataHoraViagem = _sessionService.DataHoraViagem,
-                                                GuidViagem = _sessionService.GuidSessao
+                                                GuidViagem = _sessionService.GuidViagemEmEdicao
                                             } : _sessionService.ViagemEmExecucao.FirstOrDefault(w => w.CodigoAntt == codigoAntt);
 
                                         // Only the first service code of the trip is recorded on

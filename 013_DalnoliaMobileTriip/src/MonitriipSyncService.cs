@@ -737,7 +737,7 @@ namespace Dalnolia.Mobile.Triip
                             logToSend.CnpjServico,
                             _sessionService.Veiculo.Placa,
                             logToSend.CodigoServico,
-                            _sessionService.Motorista.Cpf,
+                            logToSend.CPFMotorista,
                             logToSend.TipoRegistroEvento,
                             logToSend.Latitude.ToString(),
                             logToSend.Longitude.ToString(),
@@ -750,8 +750,8 @@ namespace Dalnolia.Mobile.Triip
                             logToSend.ExceptionType,
                             logToSend.ExceptionMessage,
                             logToSend.RespostaAnttCodigo,
-                            logToSend.RespostaAnttId,
                             logToSend.RespostaAnttMensagem,
+                            logToSend.RespostaAnttId,
                             logToSend.RespostaAnttErros,
                             logToSend.DataHoraEnvioAntt,
                             logToSend.StackTrace))
