@@ -366,11 +366,14 @@ namespace Dalnolia.Mobile.Tests
             return caminho;
         }
 
-        /// <summary>Today's 07:30 trip of line 101 (Cidade A to Cidade B) chosen on the screens, up to its start screen.</summary>
-        private static async Task<InicioViagemViewModel> EscolherViagem0730Async()
+        /// <summary>The code on CARLA DIAS's ticket (line 12345601, today 07:30): série, number, line, trip, fare, phone, stops.</summary>
+        private static string BilheteCarla => "000120" + "000103" + "12345601" + DateTime.Today.AddHours(7.5).ToString("yyyyMMddHHmmss") + "00" + "0000012550" + "0000" + "011987650003" + "000010" + "000020";
+
+        /// <summary>Today's 07:30 trip of the lines (Cidade A to Cidade B) chosen on the screens, up to its start screen.</summary>
+        private static async Task<InicioViagemViewModel> EscolherViagem0730Async(params string[] linhas)
         {
             await Abrir<MainViewModelBus>();
-            await Escolher<LinhaWrapper>(l => l.Identificador == "101");
+            await Escolher<LinhaWrapper>(l => linhas.Contains(l.Identificador));
             await Escolher<DestinoWrapper>(d => d.Descricao == "Cidade B");
             await Escolher<TipoViagemWrapper>(t => t.TipoViagem == TipoViagem.Regular);
             await Escolher<HorarioProgramadoWrapper>(h => h.Horario == "07:30");
@@ -382,13 +385,13 @@ namespace Dalnolia.Mobile.Tests
         public async Task TicketsBeforeDepartureAreListedBoardedAndCounted()
         {
             await IniciarAsync();
-            var inicio = await EscolherViagem0730Async();
-            Assert.Equal(("3 Passagens", "0 Passageiros"), (inicio.Item.Passagens, inicio.Item.Embarques));
+            var inicio = await EscolherViagem0730Async("101", "202");
+            Assert.Equal(("4 Passagens", "0 Passageiros"), (inicio.Item.Passagens, inicio.Item.Embarques));
 
-            // Two sold tickets picked from the list.
+            // Two sold tickets picked from the list, one of each line.
             await Tocar(inicio.BilheteClickCommand, TipoBilhete.Embarque);
-            Assert.Equal(new[] { "ANA PEREIRA", "BRUNO LIMA", "CARLA DIAS" }, ((ListaBilhetesViewModel)Vm).Items.Select(b => b.Nome));
-            await Escolher<BilheteWrapper>(b => b.Nome != "CARLA DIAS");
+            Assert.Equal(new[] { "ANA PEREIRA", "BRUNO LIMA", "CARLA DIAS", "EDUARDA NUNES" }, ((ListaBilhetesViewModel)Vm).Items.Select(b => b.Nome));
+            await Escolher<BilheteWrapper>(b => b.Nome is "ANA PEREIRA" or "EDUARDA NUNES");
             Assert.Equal("2 Passageiros", inicio.Item.Embarques);
 
             // A number not in the list is offered for manual insertion; inserting it twice is refused.
@@ -398,16 +401,18 @@ namespace Dalnolia.Mobile.Tests
                 await Ui(async () => Descendentes(FormsHost.CurrentPage).OfType<Entry>().First().Text = "777-888");
                 Assert.True(((ListaBilhetesViewModel)Vm).InserirManualmente);
                 await Ui(async () => Descendentes(FormsHost.CurrentPage).OfType<HyperlinkLabel>().Last().GestureRecognizers.OfType<TapGestureRecognizer>().Single().Command.Execute(null));
+                var servicos = FormsHost.CurrentPage.FindByName<ListView>("listView");
+                await Ui(async () => servicos.SelectedItem = ((InserirBilheteViewModel)Vm).Items.Single(i => i.Servico == "S101"));
+                await Digitar("valor", "777888");
                 await Tocar(((InserirBilheteViewModel)Vm).ConfirmClickCommand);
             }
             Assert.Equal(Resource.BilheteDuplicado, FormsHost.Alerts.Last().Message);
             await Ui(() => Resolve<INavigationService>().NavigateBackAsync());
             await Ui(() => Resolve<INavigationService>().NavigateBackAsync());
-            Assert.Equal(("4 Passagens", "3 Passageiros"), (inicio.Item.Passagens, inicio.Item.Embarques));
+            Assert.Equal(("5 Passagens", "3 Passageiros"), (inicio.Item.Passagens, inicio.Item.Embarques));
 
             // The third sold ticket read from its QR code; read again, it is refused.
-            var codigo = "000120" + "000103" + "12345601" + DateTime.Today.AddHours(7.5).ToString("yyyyMMddHHmmss") + "00" + "0000012550" + "0000" + "011987650003" + "000010" + "000020";
-            var foto = FotoQrCode(codigo);
+            var foto = FotoQrCode(BilheteCarla);
             await Tocar(inicio.LerCodigoBarrasClickCommand);
             var scanner = FormsHost.CurrentPage.FindByName<ZXing.Net.Mobile.Forms.ZXingScannerView>("zxing");
             await Ui(async () => scanner.ScanFile(foto));
@@ -415,15 +420,15 @@ namespace Dalnolia.Mobile.Tests
             await Ui(async () => scanner.ScanFile(foto));
             Assert.Equal(Resource.BilheteDuplicado, FormsHost.Alerts.Last().Message);
             await Ui(() => Resolve<INavigationService>().NavigateBackAsync());
-            Assert.Equal(("4 Passagens", "4 Passageiros"), (inicio.Item.Passagens, inicio.Item.Embarques));
+            Assert.Equal(("5 Passagens", "4 Passageiros"), (inicio.Item.Passagens, inicio.Item.Embarques));
 
             // The boarding log holds the four, linked to the trip, and is released for the sync at departure.
             await Tocar(inicio.ComecarClickCommand);
             var log = Todos<LogViagemEmbarque>().Single();
             Assert.True(log.CanSync);
-            Assert.Equal(new[] { ("000101", 3), ("000102", 3), ("000103", 1), ("777888", 2) },
+            Assert.Equal(new[] { ("000101", 3), ("000103", 1), ("000201", 3), ("777888", 2) },
                 log.Bilhetes.Select(b => (b.NumBilheteEmbarque, b.CodigoAnttTipoEntrada)).OrderBy(b => b));
-            Assert.All(log.Bilhetes, b => Assert.Equal(Todos<LogInicioFimViagemRegular>().Single().GuidViagem, b.GuidViagem));
+            Assert.All(log.Bilhetes, b => Assert.Equal(Todos<LogInicioFimViagemRegular>().First().GuidViagem, b.GuidViagem));
         }
 
         /// <summary>The running trip's per-minute speed sample, taken now (its timer shortened) with the bus at the given fix.</summary>
@@ -450,10 +455,18 @@ namespace Dalnolia.Mobile.Tests
             Resolve<ILogsANTTMonitriipSharedService>();
             sessao.SetTipoResumo(TipoResumo.Comecar);
 
-            await Tocar((await EscolherViagem0730Async()).ComecarClickCommand);
+            var inicio = await EscolherViagem0730Async("101");
+            await Tocar(inicio.ComecarClickCommand);
             await AmostraDeVelocidadeAsync(-23.5405, -46.6333, 62);
             await Tocar(((EmViagemViewModel)Vm).PausarClickCommand);
             await Escolher<MotivoParadaWrapper>(m => m.Id == CodigoMotivoParada.DefeitoVeiculo);
+
+            // A passenger boards while the trip is paused (the start screen left before stays deaf).
+            await Tocar(((ViagemPausadaViewModel)Vm).GerenciarPassageirosClickCommand);
+            await Tocar(((InicioViagemViewModel)Vm).LerCodigoBarrasClickCommand);
+            await Ui(async () => FormsHost.CurrentPage.FindByName<ZXing.Net.Mobile.Forms.ZXingScannerView>("zxing").ScanFile(FotoQrCode(BilheteCarla)));
+            await Ui(() => Resolve<INavigationService>().NavigateBackAsync());
+            await Tocar(((InicioViagemViewModel)Vm).ComecarClickCommand);
             var pausada = (ViagemPausadaViewModel)Vm;
             await Ui(async () => pausada.TerminarClickCommand.Execute(pausada.Item.Linhas[0]));
 
@@ -468,6 +481,9 @@ namespace Dalnolia.Mobile.Tests
             var viagem = Todos<LogInicioFimViagemRegular>();
             Assert.Equal(new[] { 0, 1 }, viagem.Select(v => v.TipoRegistroViagem).OrderBy(t => t));
             Assert.Single(viagem.Select(v => (v.GuidViagem, v.IdentificacaoLinha, v.PlacaVeiculo)).Distinct());
+            var embarque = Todos<LogViagemEmbarque>().Single();
+            Assert.Equal((true, "000103", viagem[0].GuidViagem), (embarque.CanSync, embarque.Bilhetes.Single().NumBilheteEmbarque, embarque.Bilhetes.Single().GuidViagem));
+            GC.KeepAlive(inicio);
             var parada = Todos<LogDetectorParada>().Single();
             Assert.Equal(((int)CodigoMotivoParada.DefeitoVeiculo, "ABC1D23", "1234"), (parada.CodigoMotivoParada, parada.PlacaVeiculo, parada.MatriculaMotorista));
             // The sample: speed, metres from the trip's start point, ignition (the phone charging) and position.

@@ -60,8 +60,8 @@ namespace Dalnolia.Mobile.Triip
         }
 
         /// <summary>
-        /// The subscription is removed in the finalizer, so it stays active until this view model
-        /// is garbage collected.
+        /// The subscription is removed when this screen is left with its main action, and at the
+        /// latest in the finalizer.
         /// </summary>
         ~InicioViagemViewModel()
         {
@@ -129,6 +129,7 @@ namespace Dalnolia.Mobile.Triip
 
         private async Task ExecuteComecarClickCommand()
         {
+            MessagingCenter.Unsubscribe<IUpdateEmbarques>(this, "update_embarques");
             // A trip that was already started returns to the previous screen instead of logging a
             // second start.
             if (ViagemIniciada)

@@ -125,16 +125,15 @@ namespace Dalnolia.Mobile.Triip
                                         // the ANTT code, e.g. "12345601" becomes "123456"; a line
                                         // shorter than two characters throws.
                                         var codigoAntt = bilhete.Linha.Substring(0, bilhete.Linha.Length - 2);
-                                        // Tickets for the session's own line use the session's
-                                        // services and trip-in-edit GUID; other lines are looked up
-                                        // among trips in execution, and a missing one leaves viagem null.
-                                        var viagem = _sessionService.CodigoAntt == codigoAntt ?
+                                        // Tickets of a line in execution belong to that trip; any other
+                                        // line's belong to the trip in edit (the session's services and GUID).
+                                        var viagem = _sessionService.ViagemEmExecucao?.FirstOrDefault(w => w.CodigoAntt == codigoAntt) ??
                                             new ViagemEmExecucao()
                                             {
                                                 Servicos = _sessionService.ServicosCodigo,
                                                 DataHoraViagem = _sessionService.DataHoraViagem,
                                                 GuidViagem = _sessionService.GuidViagemEmEdicao
-                                            } : _sessionService.ViagemEmExecucao.FirstOrDefault(w => w.CodigoAntt == codigoAntt);
+                                            };
 
                                         // Only the first service code of the trip is recorded on
                                         // each ticket; an empty list gives a null code.

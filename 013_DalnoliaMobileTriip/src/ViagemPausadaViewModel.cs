@@ -104,7 +104,8 @@ namespace Dalnolia.Mobile.Triip
             if (_sessionService?.ViagemEmExecucao?.Count() == 1)
             {
                 // The final log is written before the session is finalised, while the vehicle and
-                // trip data are still in the session.
+                // trip data are still in the session; boardings made while paused are released first.
+                _logAnttService.AtivarLogBilhetes();
                 await _logAnttService.SaveLogInicioFimViagemRegularAsync(TipoRegistroViagem.Fim, _sessionService.Veiculo,
                     viagemParaFinalizar);
                 _mapaViagemService.LimparBilhetesViagem();

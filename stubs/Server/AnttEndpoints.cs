@@ -35,12 +35,16 @@ public static class AnttEndpoints
 
             // A log already received (the same device id) gets its transaction again.
             var id = (string)log!["idLogDispositivo"]!;
-            var recebido = state.PostedOf("antt/" + tipo).FirstOrDefault(r => (string)r["idLogDispositivo"]! == id);
-            var transacao = (string?)recebido?["idTransacao"] ?? Guid.NewGuid().ToString("N");
-            if (recebido == null)
+            string transacao;
+            lock (regras)
             {
-                log["idTransacao"] = transacao;
-                state.Post("antt/" + tipo, log);
+                var recebido = state.PostedOf("antt/" + tipo).FirstOrDefault(r => (string)r["idLogDispositivo"]! == id);
+                transacao = (string?)recebido?["idTransacao"] ?? Guid.NewGuid().ToString("N");
+                if (recebido == null)
+                {
+                    log["idTransacao"] = transacao;
+                    state.Post("antt/" + tipo, log);
+                }
             }
             return Results.Json(new JsonObject { ["codigo"] = 0, ["mensagem"] = "Log inserido com sucesso", ["idTransacao"] = transacao, ["erros"] = new JsonArray() });
         });
