@@ -540,7 +540,9 @@ namespace Dalnolia.Mobile.Tests
             // company gets each answer (PUT) and the device keeps nothing.
             antt.TokenAntt = "<ANTT_TOKEN>";
             await Resolve<IMonitriipSyncService>().ExecuteAsync();
-            Assert.Equal(pendentes - 1, new[] { "InicioFimViagemRegular", "InicioFimViagemFretado", "BilheteEmbarque", "DetectorParada", "JornadaTrabalhoMotorista", "VelocidadeTempoLocalizacao" }.Sum(t => Antt(t).Count));
+            var recebidos = new[] { "InicioFimViagemRegular", "InicioFimViagemFretado", "BilheteEmbarque", "DetectorParada", "JornadaTrabalhoMotorista", "VelocidadeTempoLocalizacao" }.SelectMany(Antt).ToList();
+            Assert.Equal(pendentes - 1, recebidos.Count);
+            Assert.DoesNotContain(recebidos, r => string.IsNullOrEmpty((string)r["nomeMotorista"]));
             Assert.Equal(pendentes, Copias().GroupBy(c => (string)c["Log"]["IdLogDispositivo"]).Count(g => g.Select(c => (string)c["Metodo"]).SequenceEqual(new[] { "POST", "PUT" })));
             var recusa = TestHost.Server.PostedOf("log/detectorParada").Last()["Log"];
             Assert.Equal((400, "Log recusado"), ((int)recusa["RespostaAnttCodigo"], (string)recusa["RespostaAnttMensagem"]));

@@ -90,6 +90,7 @@ namespace Dalnolia.Mobile.Triip
                                 PlacaVeiculo = _sessionService.Veiculo.Placa,
                                 CpfMotorista = _sessionService.Motorista.Cpf,
                                 Matricula = _sessionService.Motorista.Matricula,
+                                NomeMotorista = _sessionService.Motorista.Nome,
                             };
 
                             // The first boarding's location and time are kept across restarts, so
@@ -530,6 +531,7 @@ namespace Dalnolia.Mobile.Triip
 
                         var logVelocidade = new LogVelocidadeTempoLocalizacao();
                         logVelocidade.CPFMotorista = _sessionService.Motorista.Cpf;
+                        logVelocidade.NomeMotorista = _sessionService.Motorista.Nome;
                         logVelocidade.Imei = _deviceIdService.DeviceId;
                         logVelocidade.DistanciaPercorrida = localizacao.DistanceFromStartPoint;
                         // Charging status stands in for the engine ignition state: 1 when the
