@@ -44,9 +44,9 @@ namespace Dalnolia.Mobile.Triip
             _localizacaoInicial = GetObject<LocalizacaoInicial>(LocalizacaoInicialKey);
             _logBilheteEmbarqueInicial = GetObject<LogBilheteEmbarqueInicial>(LogBilheteEmbarqueInicialKey);
 
-            // Assumes a start location was saved whenever a trip is in progress; if the stored key
-            // is empty, _localizacaoInicial is null here and the dereference throws.
-            if (_sessionService.IsViagemEmAndamento)
+            // The speed log resumes only for a trip in progress whose start location was saved (a
+            // trip marked in progress before its start record has none yet).
+            if (_sessionService.IsViagemEmAndamento && _localizacaoInicial != null)
             {
                 _locationService.SetStartPoint(_localizacaoInicial.Lat, _localizacaoInicial.Lon);
                 IniciarLogVelocidadeTempoLocalizacao();
@@ -90,6 +90,7 @@ namespace Dalnolia.Mobile.Triip
                                 PlacaVeiculo = _sessionService.Veiculo.Placa,
                                 CpfMotorista = _sessionService.Motorista.Cpf,
                                 Matricula = _sessionService.Motorista.Matricula,
+                                NomeMotorista = _sessionService.Motorista.Nome,
                             };
 
                             // The first boarding's location and time are kept across restarts, so
@@ -125,16 +126,15 @@ namespace Dalnolia.Mobile.Triip
                                         // the ANTT code, e.g. "12345601" becomes "123456"; a line
                                         // shorter than two characters throws.
                                         var codigoAntt = bilhete.Linha.Substring(0, bilhete.Linha.Length - 2);
-                                        // Tickets for the session's own line use the session's
-                                        // services and GUID; other lines are looked up among trips
-                                        // in execution, and a missing one leaves viagem null.
-                                        var viagem = _sessionService.CodigoAntt == codigoAntt ?
+                                        // Tickets of a line in execution belong to that trip; any other
+                                        // line's belong to the trip in edit (the session's services and GUID).
+                                        var viagem = _sessionService.ViagemEmExecucao?.FirstOrDefault(w => w.CodigoAntt == codigoAntt) ??
                                             new ViagemEmExecucao()
                                             {
                                                 Servicos = _sessionService.ServicosCodigo,
                                                 DataHoraViagem = _sessionService.DataHoraViagem,
-                                                GuidViagem = _sessionService.GuidSessao
-                                            } : _sessionService.ViagemEmExecucao.FirstOrDefault(w => w.CodigoAntt == codigoAntt);
+                                                GuidViagem = _sessionService.GuidViagemEmEdicao
+                                            };
 
                                         // Only the first service code of the trip is recorded on
                                         // each ticket; an empty list gives a null code.
@@ -531,6 +531,7 @@ namespace Dalnolia.Mobile.Triip
 
                         var logVelocidade = new LogVelocidadeTempoLocalizacao();
                         logVelocidade.CPFMotorista = _sessionService.Motorista.Cpf;
+                        logVelocidade.NomeMotorista = _sessionService.Motorista.Nome;
                         logVelocidade.Imei = _deviceIdService.DeviceId;
                         logVelocidade.DistanciaPercorrida = localizacao.DistanceFromStartPoint;
                         // Charging status stands in for the engine ignition state: 1 when the
