@@ -1,6 +1,5 @@
 using Dalnolia.Mobile.Plugin;
 using Dalnolia.Mobile.Configuracao;
-using Dalnolia.Mobile.LocalStorage;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Dalnolia.Mobile.OpAssist.Shared;

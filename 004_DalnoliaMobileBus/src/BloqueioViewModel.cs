@@ -1,7 +1,6 @@
 using Dalnolia.Mobile.Base;
 using Dalnolia.Mobile.Configuracao;
 using Dalnolia.Mobile.IoC;
-using Dalnolia.Mobile.LocalStorage;
 using Dalnolia.Mobile.Shared;
 
 namespace Dalnolia.Mobile.Bus

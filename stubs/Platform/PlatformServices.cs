@@ -3,8 +3,11 @@
 using System;
 using System.Collections.Concurrent;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
+using Dalnolia.Mobile.IoC;
 using Dalnolia.Mobile.OpAssist.Shared;
+using Dalnolia.Mobile.Plugin;
 using Xamarin.Forms;
 
 namespace Dalnolia.Mobile.Platform.Host
@@ -60,11 +63,16 @@ namespace Dalnolia.Mobile.Platform.Host
         }
     }
 
-    /// <summary>Runs at once the sync that matches a request, as the Android head starts its sync service.</summary>
+    /// <summary>
+    ///     Runs at once the sync that matches a request, as the Android head starts its sync service: when the
+    ///     device is connected, one run of a sync at a time, a failure written to the log.
+    /// </summary>
     public class RequestSyncService : IRequestSyncService
     {
         private static readonly ConcurrentDictionary<RequestSyncType, Func<ISyncService>> Syncs =
             new ConcurrentDictionary<RequestSyncType, Func<ISyncService>>();
+        private static readonly ConcurrentDictionary<Type, SemaphoreSlim> Running =
+            new ConcurrentDictionary<Type, SemaphoreSlim>();
 
         /// <summary>Which sync a request runs; the start program maps each module's own.</summary>
         public static void Map(RequestSyncType type, Func<ISyncService> sync) => Syncs[type] = sync;
@@ -72,7 +80,32 @@ namespace Dalnolia.Mobile.Platform.Host
         public void ExecuteNow(RequestSyncType type)
         {
             if (Syncs.TryGetValue(type, out var sync))
-                Task.Run(() => sync().ExecuteAsync());
+                Task.Run(() => RunAsync(sync));
+        }
+
+        private static async Task RunAsync(Func<ISyncService> sync)
+        {
+            try
+            {
+                if (!IoCContainer.Instance.Resolve<IConnectivityService>().IsConnected)
+                    return;
+
+                var service = sync();
+                var running = Running.GetOrAdd(service.GetType(), _ => new SemaphoreSlim(1));
+                await running.WaitAsync();
+                try
+                {
+                    await service.ExecuteAsync();
+                }
+                finally
+                {
+                    running.Release();
+                }
+            }
+            catch (Exception e)
+            {
+                Console.Error.WriteLine($"[sync] {e.Message}");
+            }
         }
     }
 
