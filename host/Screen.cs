@@ -38,9 +38,9 @@ namespace Dalnolia.Mobile.Host
                 return "(no page)";
 
             // As the Android page renderer does, the toolbar shows the view model's title.
-            text.AppendLine($"== {(page.BindingContext as BaseViewModel)?.Title ?? page.Title} ==");
+            text.AppendLine($"== {Title(page)} ==");
             if (page.Parent is TabbedPage tabs)
-                text.AppendLine("tabs: " + string.Join(" | ", tabs.Children.Select(t => Action(t, (t == page ? "*" : "") + t.Title))));
+                text.AppendLine("tabs: " + string.Join(" | ", tabs.Children.Select(t => Action(t, (t == page ? "*" : "") + Title(t)))));
             foreach (var item in page.ToolbarItems)
                 text.AppendLine(Action(item, item.Text ?? "menu"));
             // The Android page renderer shows a home icon on pages marked "ShowHomeIcon".
@@ -51,6 +51,8 @@ namespace Dalnolia.Mobile.Host
                 text.AppendLine($"<dialog> {alert.Title}: {alert.Message} [{string.Join(" / ", new[] { alert.Accept, alert.Cancel, alert.Destruction }.Concat(alert.Buttons ?? new string[0]).Where(b => b != null).Distinct())}]");
             return text.ToString();
         }
+
+        private static string Title(Page page) => (page.BindingContext as BaseViewModel)?.Title ?? page.Title;
 
         private string Action(object target, string label)
         {
