@@ -27,6 +27,7 @@ namespace Dalnolia.Mobile.Host
         private bool _bloqueioAberto;
         private DateTime? _lastUpdateLock, _lastUpdateUnlock;
         private Timer _chatAlarm, _monitriipAlarm;
+        private AvlUnit _avl;
 
         public static async Task Main()
         {
@@ -70,7 +71,10 @@ namespace Dalnolia.Mobile.Host
 
             var avl = AvlUnit.Settings.Load(dataDir);
             if (avl.Enabled || Environment.GetEnvironmentVariable("DALNOLIA_AVL") == "on")
-                new AvlUnit(IoCContainer.Instance.Resolve<ICommunicationService>(), avl).Start();
+            {
+                _avl = new AvlUnit(IoCContainer.Instance.Resolve<ICommunicationService>(), avl);
+                _avl.Start();
+            }
         }
 
         /// <summary>An alarm chain: the sync of the request type runs every interval, as the Android alarms start it.</summary>
