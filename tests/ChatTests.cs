@@ -1,12 +1,9 @@
 using System.Text.Json.Nodes;
 using Dalnolia.Mobile.Chat;
-using Dalnolia.Mobile.IoC;
 using Dalnolia.Mobile.OpAssist.Shared;
-using Dalnolia.Mobile.Platform.Host;
-using Dalnolia.Mobile.Services;
-using Dalnolia.Mobile.Shared;
 using Xamarin.Forms;
 using Xunit;
+using static Dalnolia.Mobile.Tests.TestHost;
 
 namespace Dalnolia.Mobile.Tests
 {
@@ -14,68 +11,18 @@ namespace Dalnolia.Mobile.Tests
 
     public class ChatTests
     {
-        /// <summary>Test double for 004's ConfiguracaoSharedService (not buildable yet): the device is already linked to the AVL.</summary>
-        public class ConfiguracaoDouble : IConfiguracaoSharedService
-        {
-            public bool VincularDeviceAvl(int operacaoId) => false;
-            public Task EfetuarVinculoDeviceAvl(int operacaoId) => throw new NotSupportedException();
-            public Task OpenChangeMotorista(string matricula = null) => throw new NotSupportedException();
-            public Task OpenChangeVeiculo() => throw new NotSupportedException();
-            public Task OpenAdicionarLinha() => throw new NotSupportedException();
-            public Task OpenQrcodeReader() => throw new NotSupportedException();
-            public bool PossuiChat() => true;
-            public bool PossuiNavegador() => false;
-            public void RegisterAVLUser(string matricula) => throw new NotSupportedException();
-            public Task MacroFinalizada() => throw new NotSupportedException();
-        }
-
-        /// <summary>What the App registers for the chat's dependencies, then the module.</summary>
-        public class ChatApp : DalnoliaSetupApplication
-        {
-            public ChatApp() : base(TestHost.Platform) => Resources.MergedDictionaries.Add(new CommonStylePhone());
-
-            protected override void RegisterTypes()
-            {
-                IoCContainer.Instance.RegisterSingleton<IOpAssistUserSessionService, OpAssistUserSessionService>();
-                IoCContainer.Instance.RegisterSingleton<IConfiguracaoSharedService, ConfiguracaoDouble>();
-                ModuloChat.Init();
-            }
-        }
-
-        private static IOpAssistUserSessionService Session => IoCContainer.Instance.Resolve<IOpAssistUserSessionService>();
-
         /// <summary>Session of driver 1234, the alerts and quick replies downloaded, and the chat screen opened from the home menu.</summary>
         private static async Task<TabbedPage> OpenChatAsync()
         {
-            await TestHost.StartAsync();
-            RequestSyncService.Map(RequestSyncType.Chat, () => IoCContainer.Instance.Resolve<IMensagemSyncService>());
-            RequestSyncService.Map(RequestSyncType.DispositivoComunicacoes, () => IoCContainer.Instance.Resolve<IMensagemSyncService>());
-            await FormsHost.InvokeAsync(() => Application.Current = new ChatApp());
-            Session.SetIpPorta(TestHost.ServerUrl);
-            Session.SetOperacao("1", "11222333000181");
-            Session.SetMotorista(new MotoristaWrapper { Matricula = "1234", Nome = "JOÃO DA SILVA" });
-            await IoCContainer.Instance.Resolve<IDownloadChatSharedService>().LoadAlertasAsync();
-
-            await FormsHost.InvokeAsync(() => IoCContainer.Instance.Resolve<INavigationService>().NavigateAndClearBackStackAsync(typeof(MainViewModel)));
-            await FormsHost.IdleAsync();
-            return (TabbedPage)((NavigationPage)Application.Current.MainPage).CurrentPage;
+            await SignInAsync();
+            await Resolve<IDownloadChatSharedService>().LoadAlertasAsync();
+            await Ui(() => Resolve<Bus.IHomeService>().NavigateToAsync(MenuItemType.Chat));
+            return (TabbedPage)Screen.Parent;
         }
 
         private static T Vm<T>(TabbedPage chat, int tab) => (T)chat.Children[tab].BindingContext;
 
-        private static Task Run(System.Windows.Input.ICommand command, object parameter = null) =>
-            FormsHost.InvokeAsync(() => command.Execute(parameter));
-
-        /// <summary>Waits for the work a sync request started on the pool and then on the UI thread.</summary>
-        private static async Task Until(Func<bool> condition)
-        {
-            for (var i = 0; i < 200 && !await FormsHost.InvokeAsync(() => Task.FromResult(condition())); i++)
-                await Task.Delay(25);
-            await FormsHost.IdleAsync();
-            Assert.True(await FormsHost.InvokeAsync(() => Task.FromResult(condition())));
-        }
-
-        private static List<JsonNode> Posted(string tipo) => TestHost.Server.PostedOf("chat")
+        private static List<JsonNode> Mensagens(string tipo) => Posted("chat")
             .SelectMany(p => p["Chats"].AsArray()).SelectMany(c => c["Mensagens"].AsArray()).Where(m => (string)m["Tipo"] == tipo).ToList();
 
         [Fact]
@@ -113,7 +60,7 @@ namespace Dalnolia.Mobile.Tests
             var mensagem = Vm<MensagemViewModel>(chat, 1).Items.Single(m => m.StatusMensagem == EstadoEnvio.Enviada);
             Assert.Equal(("Ônibus lotado", TipoMensagem.Alerta, alertas[1].UrlSvg, "JOÃO DA SILVA"),
                 (mensagem.Texto, mensagem.TipoMensagem, mensagem.Icone, mensagem.Responsavel));
-            var enviado = Assert.Single(Posted("alerta"));
+            var enviado = Assert.Single(Mensagens("alerta"));
             Assert.Equal(("Ônibus lotado", "icon-poltrona", "urgente", "1234"),
                 ((string)enviado["Conteudo"], (string)enviado["Icone"], (string)enviado["Prioridade"], (string)enviado["IdRemetente"]));
             Assert.Empty(FormsHost.Errors);
@@ -139,10 +86,10 @@ namespace Dalnolia.Mobile.Tests
 
             conversa.Mensagem = "Saindo da garagem";
             await Run(conversa.EnviarClickCommand);
-            await Until(() => Posted("saida").Count == 1);
+            await Until(() => Mensagens("saida").Count == 1);
             Assert.Equal("", conversa.Mensagem);
             Assert.Equal("Saindo da garagem", conversa.Items.Single(m => m.TipoMensagem == TipoMensagem.Saida).Texto);
-            Assert.Equal(("Saindo da garagem", "normal"), ((string)Posted("saida")[0]["Conteudo"], (string)Posted("saida")[0]["Prioridade"]));
+            Assert.Equal(("Saindo da garagem", "normal"), ((string)Mensagens("saida")[0]["Conteudo"], (string)Mensagens("saida")[0]["Prioridade"]));
         }
 
         [Fact]
@@ -157,12 +104,12 @@ namespace Dalnolia.Mobile.Tests
 
             // With the server out of reach the message stays waiting, and goes out with the next sync.
             Session.SetIpPorta("127.0.0.1:1");
-            IoCContainer.Instance.Resolve<IMensagemService>().SaveMensagem("Pneu furado na Av. Brasil", null);
-            await IoCContainer.Instance.Resolve<IMensagemSyncService>().ExecuteAsync();
+            Resolve<IMensagemService>().SaveMensagem("Pneu furado na Av. Brasil", null);
+            await Resolve<IMensagemSyncService>().ExecuteAsync();
             await FormsHost.IdleAsync();
-            Assert.Empty(TestHost.Server.PostedOf("chat"));
-            Session.SetIpPorta(TestHost.ServerUrl);
-            IoCContainer.Instance.Resolve<IRequestSyncService>().ExecuteNow(RequestSyncType.Chat);
+            Assert.Empty(Posted("chat"));
+            Session.SetIpPorta(ServerUrl);
+            Resolve<IRequestSyncService>().ExecuteNow(RequestSyncType.Chat);
 
             await Until(() => grupos.Items.Count == 1 && conversa.Items.Count == 2);
             Assert.Equal(EstadoEnvio.Enviada, conversa.Items.Single(m => m.TipoMensagem == TipoMensagem.Saida).StatusMensagem);
@@ -182,8 +129,8 @@ namespace Dalnolia.Mobile.Tests
             MessagingCenter.Subscribe<IBadgeGrupo>(this, nameof(IBadgeGrupo), _ => badges++);
             grupo.Mensagem = "Ciente do desvio";
             await Run(grupo.EnviarClickCommand);
-            await Until(() => Posted("saida").Count == 2);
-            await IoCContainer.Instance.Resolve<IMensagemSyncService>().ExecuteAsync();
+            await Until(() => Mensagens("saida").Count == 2);
+            await Resolve<IMensagemSyncService>().ExecuteAsync();
             await FormsHost.IdleAsync();
             MessagingCenter.Unsubscribe<IBadgeGrupo>(this, nameof(IBadgeGrupo));
             Assert.Equal(0, badges);

@@ -1,12 +1,10 @@
-using Dalnolia.Mobile.IoC;
 using Dalnolia.Mobile.OpAssist.Shared;
 using Dalnolia.Mobile.Plugin;
 using Dalnolia.Mobile.Plugin.Host;
 using Dalnolia.Mobile.Resumo.Bus;
-using Dalnolia.Mobile.Services;
-using Dalnolia.Mobile.Shared;
 using Xamarin.Forms;
 using Xunit;
+using static Dalnolia.Mobile.Tests.TestHost;
 
 namespace Dalnolia.Mobile.Tests
 {
@@ -14,32 +12,12 @@ namespace Dalnolia.Mobile.Tests
 
     public class ResumoTests
     {
-        /// <summary>What the App registers for the summary: the user session it reads, and the module.</summary>
-        private class ResumoApp : DalnoliaSetupApplication
-        {
-            public ResumoApp() : base(TestHost.Platform) { }
-
-            protected override void RegisterTypes()
-            {
-                IoCContainer.Instance.RegisterSingleton<IOpAssistUserSessionService, OpAssistUserSessionService>();
-                ResumoBus.Init();
-            }
-        }
-
-        /// <summary>Opens the summary from the menu, as HomeService does, for a session on the given vehicle.</summary>
+        /// <summary>Opens the summary from the menu, as Home does, for a session on the given vehicle.</summary>
         private static async Task<ContentPage> AbrirResumoAsync(string veiculo, string placa)
         {
-            await TestHost.StartAsync();
-            return await FormsHost.InvokeAsync(async () =>
-            {
-                Application.Current = new ResumoApp();
-                var sessao = IoCContainer.Instance.Resolve<IOpAssistUserSessionService>();
-                sessao.SetIpPorta(TestHost.ServerUrl);
-                sessao.SetVeiculo(new VeiculoWrapper { Identificador = veiculo, Placa = placa, SerialAvl = "0" });
-                sessao.SetMotorista(new MotoristaWrapper { Matricula = "1234", Nome = "JOÃO DA SILVA", Cpf = "12345678909" });
-                await IoCContainer.Instance.Resolve<INavigationService>().NavigateAndClearBackStackAsync(typeof(MainViewModel));
-                return (ContentPage)FormsHost.CurrentPage;
-            });
+            await SignInAsync(veiculo: veiculo, placa: placa);
+            await Ui(() => Resolve<Bus.IHomeService>().NavigateToAsync(MenuItemType.TripResume));
+            return (ContentPage)Screen;
         }
 
         private static List<string> Textos(Element elemento) => elemento switch
@@ -49,12 +27,6 @@ namespace Dalnolia.Mobile.Tests
             ContentPage pagina => Textos(pagina.Content),
             _ => new List<string>()
         };
-
-        private static async Task EsperarAsync(Func<bool> condicao)
-        {
-            for (var i = 0; i < 150 && !condicao(); i++)
-                await Task.Delay(100);
-        }
 
         [Fact]
         public async Task TheSummaryShowsTheCurrentTripAndKeepsItCurrentFromTheForecastAndThePosition()
@@ -73,8 +45,8 @@ namespace Dalnolia.Mobile.Tests
                 new[] { resumo.Item.Origem, resumo.Item.Destino, resumo.Item.HoraPlanejado });
 
             // The page's timer brings the current trip and its forecast: the bus runs 7 minutes late.
-            await EsperarAsync(() => resumo.Item.Previsao != null);
-            var sessao = IoCContainer.Instance.Resolve<Dalnolia.Mobile.Resumo.Bus.ISessionService>();
+            await Until(() => resumo.Item.Previsao != null);
+            var sessao = Resolve<Dalnolia.Mobile.Resumo.Bus.ISessionService>();
             Assert.Equal(-7, resumo.Item.Previsao);
             Assert.Equal(sessao.DadosTempoReal.DataHoraPrevisaoChegada.AddMinutes(-7).ToString("HH:mm"), resumo.Item.HoraPlanejado);
             Assert.NotEqual(resumo.Item.Origem, resumo.Item.Destino);
@@ -86,7 +58,7 @@ namespace Dalnolia.Mobile.Tests
             // Offline, the position on the current link's itinerary gives the progress, and the status comes
             // from the link's forecast table.
             List<Itinerario> pontos;
-            using (var realm = ((ResumoService)IoCContainer.Instance.Resolve<IResumoService>()).GetRealmInstance())
+            using (var realm = ((ResumoService)Resolve<IResumoService>()).GetRealmInstance())
                 pontos = realm.All<FCV>().First(f => f.Codigo == sessao.DadosTempoReal.CodigoFcv).Terminais.ToList()
                     .First(t => t.Codigo == sessao.DadosTempoReal.CodigoTerminal).Enlace.Itinerarios.ToList();
             DeviceSettings.Current.Positions = new List<LocationResult>
@@ -95,7 +67,7 @@ namespace Dalnolia.Mobile.Tests
             };
             DeviceSettings.Current.Connected = false;
             var percentual = (int)(100 - pontos[3].DistanciaPercentual);
-            await EsperarAsync(() => resumo.Percentual == percentual);
+            await Until(() => resumo.Percentual == percentual);
             Assert.Equal(percentual, resumo.Percentual);
             Assert.NotNull(resumo.Item.Previsao);
 

@@ -174,7 +174,7 @@ namespace Dalnolia.Mobile.Tests
         /// <summary>Waits for work started off the UI thread (a sync, a timer) until the condition holds, then checks it.</summary>
         public static async Task Until(Func<bool> condition)
         {
-            for (var i = 0; i < 300 && !await FormsHost.InvokeAsync(() => Task.FromResult(condition())); i++)
+            for (var i = 0; i < 600 && !await FormsHost.InvokeAsync(() => Task.FromResult(condition())); i++)
                 await Task.Delay(25);
             await FormsHost.IdleAsync(30000);
             Assert.True(await FormsHost.InvokeAsync(() => Task.FromResult(condition())));
