@@ -11,10 +11,14 @@ namespace Dalnolia.Mobile.Tests
 
     public class ChatTests
     {
-        /// <summary>Session of driver 1234, the alerts and quick replies downloaded, and the chat screen opened from the home menu.</summary>
+        /// <summary>
+        ///     Session of driver 1234, the alerts and quick replies downloaded, and the chat screen opened from the home menu.
+        ///     Without the configuration the sync asks no link of the device to the AVL, whose service keeps the first server
+        ///     address it saw (the sync test changes it).
+        /// </summary>
         private static async Task<TabbedPage> OpenChatAsync()
         {
-            await SignInAsync();
+            await SignInAsync(configuracao: false);
             await Resolve<IDownloadChatSharedService>().LoadAlertasAsync();
             await Ui(() => Resolve<Bus.IHomeService>().NavigateToAsync(MenuItemType.Chat));
             return (TabbedPage)Screen.Parent;

@@ -39,14 +39,39 @@ namespace Dalnolia.Mobile.Tests
         /// <summary>What the App posted to the server stand-in, of that kind.</summary>
         public static List<System.Text.Json.Nodes.JsonNode> Posted(string kind) => Server.PostedOf(kind);
 
+        /// <summary>
+        ///     The trip logs' services each App built (Home builds one of its own). One whose trip a test left running keeps its
+        ///     per-minute speed log going, which would write into the next test's data: the next test stops it first.
+        /// </summary>
+        private class LogServices : Autofac.Module
+        {
+            private static readonly List<Triip.LogAnttService> Built = new();
+
+            protected override void AttachToComponentRegistration(Autofac.Core.IComponentRegistry registry, Autofac.Core.IComponentRegistration registration) =>
+                registration.Activated += (_, e) => { if (e.Instance is Triip.LogAnttService s) lock (Built) Built.Add(s); };
+
+            public static void StopAll()
+            {
+                lock (Built)
+                    foreach (var s in Built)
+                        ((System.Timers.Timer)typeof(Triip.LogAnttService).GetField("_timer", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(s))?.Stop();
+                Built.Clear();
+            }
+        }
+
         public static async Task StartAsync()
         {
+            if (_server == null)
+                IoCContainer.Instance.RegisterModule(new LogServices());
+            LogServices.StopAll();
+            FormsHost.Init();
+            await FormsHost.IdleAsync(30000);
+
             var dataDir = Path.Combine(Path.GetTempPath(), "dalnolia-tests", Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dataDir);
             Environment.SetEnvironmentVariable("DALNOLIA_DATA_DIR", dataDir);
             DeviceSettings.Current = new DeviceSettings();
 
-            FormsHost.Init();
             FormsHost.AlertHandler = FormsHost.DefaultAnswer;
             while (FormsHost.Errors.TryDequeue(out _)) { }
             while (FormsHost.Alerts.TryDequeue(out _)) { }
@@ -86,12 +111,17 @@ namespace Dalnolia.Mobile.Tests
             GC.Collect();
         }
 
-        /// <summary>A signed-in session as setup leaves it, given by hand: server, operation, driver 1234 and a vehicle.</summary>
-        public static async Task SignInAsync(string operacao = "1", string veiculo = "1001", string placa = "ABC1D23")
+        /// <summary>
+        ///     A signed-in session as setup leaves it, given by hand: the server, the company's configuration downloaded
+        ///     (unless not), the operation, driver 1234 and a vehicle.
+        /// </summary>
+        public static async Task SignInAsync(string operacao = "1", string veiculo = "1001", string placa = "ABC1D23", bool configuracao = true)
         {
             await StartAppAsync();
             Session.SetIpPorta(ServerUrl);
             Session.SetCnpjEmpresa(Cnpj);
+            if (configuracao)
+                await Resolve<IConfiguracaoService>().LoadConfiguracoesFromServer();
             Session.SetOperacao(operacao, Cnpj);
             Session.SetMotorista(new MotoristaWrapper { Codigo = "1", Matricula = "1234", Nome = "JOÃO DA SILVA", Cpf = "12345678909" });
             Session.SetVeiculo(new VeiculoWrapper { Codigo = "1", Identificador = veiculo, Placa = placa, SerialAvl = "0" });

@@ -1,10 +1,8 @@
-using Dalnolia.Mobile.IoC;
 using Dalnolia.Mobile.OpAssist.Shared;
-using Dalnolia.Mobile.Platform.Host;
 using Dalnolia.Mobile.Plugin;
 using Dalnolia.Mobile.Plugin.Host;
+using Dalnolia.Mobile.Platform.Host;
 using Dalnolia.Mobile.Services;
-using Dalnolia.Mobile.Shared;
 using Dalnolia.Mobile.Triip;
 using System.Reflection;
 using System.Text.Json.Nodes;
@@ -12,6 +10,7 @@ using System.Windows.Input;
 using Realms;
 using Xamarin.Forms;
 using Xunit;
+using static Dalnolia.Mobile.Tests.TestHost;
 
 namespace Dalnolia.Mobile.Tests
 {
@@ -19,121 +18,30 @@ namespace Dalnolia.Mobile.Tests
 
     public class TriipTests
     {
-        // Test doubles for 004's IConfiguracaoSharedService / IHomeSharedService (004 does not build yet):
-        // they record which screen was asked for; "add a line" opens the line list as 004 does.
-        public class ConfiguracaoSharedDouble : IConfiguracaoSharedService, IChangeMotorista, IChangeVeiculo
+        /// <summary>
+        ///     Leaves out the platform's own log sync (RequestSyncType.Logs): these tests read the logs on the device, which it
+        ///     would send away at any moment; the sync is run by hand in its own test.
+        /// </summary>
+        private class SemSync : ISyncService
         {
-            public List<string> Abertas { get; } = new();
-            public Task OpenChangeMotorista(string matricula = null) { Abertas.Add("motorista"); return Task.CompletedTask; }
-            public Task OpenChangeVeiculo() { Abertas.Add("veiculo"); return Task.CompletedTask; }
-            public Task OpenAdicionarLinha() => IoCContainer.Instance.Resolve<INavigationService>().NavigateAndClearBackStackAsync<LinhaViewModel>();
-            public Task OpenQrcodeReader() => Task.CompletedTask;
-            public bool PossuiChat() => false;
-            public bool PossuiNavegador() => false;
-            public void RegisterAVLUser(string matricula) { }
-            public bool VincularDeviceAvl(int operacaoId) => false;
-            public Task EfetuarVinculoDeviceAvl(int operacaoId) => Task.CompletedTask;
-            public Task MacroFinalizada() => Task.CompletedTask;
+            public Task ExecuteAsync() => Task.CompletedTask;
         }
 
-        public class HomeSharedDouble : IHomeSharedService
+        /// <summary>A signed-in session (server, configuration and lines, operation 1, driver 1234, vehicle 1001) on the App.</summary>
+        private static async Task IniciarAsync(bool configuracao = true)
         {
-            public int HomeAberta { get; private set; }
-            public Task OpenHomeOpAssistAsync() { HomeAberta++; return Task.CompletedTask; }
-            public Task OpenChatAsync() => Task.CompletedTask;
+            await SignInAsync(configuracao: configuracao);
+            RequestSyncService.Map(RequestSyncType.Logs, () => new SemSync());
         }
 
-        // Test doubles for 007's ConfiguracaoAntt (the ANTT address is the "EDS" flag: the server stand-in's /antt/;
-        // 007 is not in this branch) and 004's AnalyticsService (004 does not build yet): it keeps the errors.
-        public class ConfiguracaoAnttDouble : IConfiguracaoAntt
-        {
-            public bool CanExecuteSync => true;
-            public string UrlAntt => $"http://{TestHost.ServerUrl}/antt/";
-            public string TokenAntt { get; set; } = "<ANTT_TOKEN>";
-        }
+        /// <summary>Opens the module from the menu, as Home does.</summary>
+        private static Task Abrir(MenuItemType modulo) => Ui(() => Resolve<Bus.IHomeService>().NavigateToAsync(modulo));
 
-        public class AnalyticsDouble : IAnalyticsService
-        {
-            public List<Exception> Erros { get; } = new();
-            public void RegisterError(Exception ex, IDictionary<string, string> parameters = null) => Erros.Add(ex);
-            public void RegisterEvent(string eventName, IDictionary<string, string> parameters = null) { }
-        }
-
-        // The App's part for this module: platform module, common styles, the session and the module's Init.
-        public class TriipApp : DalnoliaSetupApplication
-        {
-            public TriipApp() : base(TestHost.Platform) => Resources.MergedDictionaries.Add(new CommonStylePhone());
-
-            protected override void RegisterTypes()
-            {
-                IoCContainer.Instance.RegisterSingleton<IOpAssistUserSessionService, OpAssistUserSessionService>();
-                IoCContainer.Instance.RegisterSingleton<IConfiguracaoSharedService, ConfiguracaoSharedDouble>();
-                IoCContainer.Instance.RegisterSingleton<IHomeSharedService, HomeSharedDouble>();
-                IoCContainer.Instance.RegisterSingleton<IConfiguracaoAntt, ConfiguracaoAnttDouble>();
-                IoCContainer.Instance.RegisterSingleton<IAnalyticsService, AnalyticsDouble>();
-                DalnoliaTriip.Init();
-            }
-        }
-
-        private static readonly MotoristaWrapper Joao = new() { Codigo = "1", Matricula = "1234", Nome = "JOÃO DA SILVA", Cpf = "12345678909" };
-        private static readonly VeiculoWrapper Onibus1001 = new() { Codigo = "1", Identificador = "1001", Placa = "ABC1D23", SerialAvl = "0" };
-
-        private static T Resolve<T>() => IoCContainer.Instance.Resolve<T>();
-
-        /// <summary>A signed-in session (server, operation 1, driver, vehicle) and the App started on the Forms host.</summary>
-        private static async Task IniciarAsync(bool baixarLinhas = true)
-        {
-            await TestHost.StartAsync();
-            await FormsHost.InvokeAsync(() => Application.Current = new TriipApp());
-            var sessao = Resolve<IOpAssistUserSessionService>();
-            sessao.SetIpPorta(TestHost.ServerUrl);
-            sessao.SetOperacao("1", "11222333000181");
-            sessao.SetMotorista(Joao);
-            sessao.SetVeiculo(Onibus1001);
-            sessao.SetHoraInicioSessao();
-            if (baixarLinhas)
-                await Resolve<IDownloadMonitriipSharedService>().LoadLinhasAsync(new[] { new KeyValueParameter<int, string>(1, "11222333000181") });
-        }
-
-        private static async Task Ui(Func<Task> acao)
-        {
-            await FormsHost.InvokeAsync(acao);
-            await FormsHost.IdleAsync(15000);
-            Assert.Empty(FormsHost.Errors);
-        }
-
-        private static Task Abrir<TViewModel>() where TViewModel : Base.BaseViewModel =>
-            Ui(() => Resolve<INavigationService>().NavigateAndClearBackStackAsync<TViewModel>());
-
-        private static object Vm => FormsHost.CurrentPage.BindingContext;
-
-        private static IEnumerable<Element> Descendentes(Element e) =>
-            ((IElementController)e).LogicalChildren.Concat(e is ListView l ? new[] { l.HeaderElement, l.FooterElement } : new Element[0])
-                .Where(c => c != null).SelectMany(c => new[] { c }.Concat(Descendentes(c)));
+        private static object Vm => Screen.BindingContext;
 
         /// <summary>Presses the button of the page on screen bound to the command, as the user does (a disabled one does nothing).</summary>
         private static Task Tocar(ICommand comando, object parametro = null) => Ui(() =>
-        {
-            var botao = Descendentes(FormsHost.CurrentPage).OfType<Button>().First(b => b.Command == comando && (parametro == null || Equals(b.CommandParameter, parametro)));
-            ((IButtonController)botao).SendClicked();
-            return Task.CompletedTask;
-        });
-
-        /// <summary>Taps the rows matching in the page's list, then its confirm button.</summary>
-        private static Task Escolher<T>(Func<T, bool> quais, bool confirmar = true) => Ui(() =>
-        {
-            var lista = Descendentes(FormsHost.CurrentPage).OfType<ListViewConfirm>().First();
-            var listView = lista.FindByName<ListView>("listView");
-            var itens = listView.ItemsSource.Cast<object>().ToList();
-            foreach (var item in itens.OfType<T>().Where(quais).ToList())
-                listView.NotifyRowTapped(itens.IndexOf(item), null);
-            if (confirmar)
-                ((IButtonController)lista.FindByName<Button>("btnConfirm")).SendClicked();
-            return Task.CompletedTask;
-        });
-
-        private static Task Digitar(string nome, string texto) =>
-            Ui(() => { FormsHost.CurrentPage.FindByName<Entry>(nome).Text = texto; return Task.CompletedTask; });
+            ((IButtonController)Descendants(Screen).OfType<Button>().First(b => b.Command == comando && (parametro == null || Equals(b.CommandParameter, parametro)))).SendClicked());
 
         private static List<T> Todos<T>() where T : RealmObject
         {
@@ -144,7 +52,7 @@ namespace Dalnolia.Mobile.Tests
         [Fact]
         public async Task DownloadStoresTheOperationsTimetableWithASignInToken()
         {
-            await IniciarAsync(baixarLinhas: false);
+            await IniciarAsync(configuracao: false);
             var download = Resolve<IDownloadMonitriipSharedService>();
 
             // Operation 99 has no lines on the server: only operation 1's are kept.
@@ -162,34 +70,33 @@ namespace Dalnolia.Mobile.Tests
             Assert.NotNull(Resolve<ISessionService>().DataAtualizacaoLinha);
 
             // The refresh asks again for the stored operations, with a token still valid (no new sign-in).
-            var tokens = TestHost.Server.PostedOf("token").Count;
+            var tokens = Posted("token").Count;
             await download.LoadAtualizacaoLinhasAsync();
             Assert.Equal(3, Todos<Linha>().Count);
             Assert.Equal(5, Todos<Programacao>().Count);
-            Assert.Equal(tokens, TestHost.Server.PostedOf("token").Count);
+            Assert.Equal(tokens, Posted("token").Count);
         }
 
         [Fact]
         public async Task RegularTripFromLineChoiceToTheEndOfBothLines()
         {
             await IniciarAsync();
-            var home = (HomeSharedDouble)Resolve<IHomeSharedService>();
-            await Abrir<MainViewModelBus>();
-            Assert.IsType<LinhaPage>(FormsHost.CurrentPage);
+            await Abrir(MenuItemType.Taxi);
+            Assert.IsType<LinhaPage>(Screen);
 
             // Two lines with no common time are refused; two that share times go on.
-            await Escolher<LinhaWrapper>(l => l.Identificador is "101" or "303");
-            Assert.Equal(Resource.LinhasSemDadosCompativeis, FormsHost.Alerts.Last().Message);
-            Assert.IsType<LinhaPage>(FormsHost.CurrentPage);
-            await Escolher<LinhaWrapper>(l => l.Identificador == "303", confirmar: false);
-            await Escolher<LinhaWrapper>(l => l.Identificador == "202");
+            await Choose<LinhaWrapper>(l => l.Identificador is "101" or "303");
+            Assert.Equal(Resource.LinhasSemDadosCompativeis, LastAlert.Message);
+            Assert.IsType<LinhaPage>(Screen);
+            await Choose<LinhaWrapper>(l => l.Identificador == "303", confirm: false);
+            await Choose<LinhaWrapper>(l => l.Identificador == "202");
 
-            Assert.IsType<DestinoPage>(FormsHost.CurrentPage);
+            Assert.IsType<DestinoPage>(Screen);
             Assert.Equal(new[] { "Cidade A", "Cidade B" }, ((DestinoViewModel)Vm).Items.Select(d => d.Descricao).OrderBy(d => d));
-            await Escolher<DestinoWrapper>(d => d.Descricao == "Cidade B");
-            await Escolher<TipoViagemWrapper>(t => t.TipoViagem == TipoViagem.Regular);
+            await Choose<DestinoWrapper>(d => d.Descricao == "Cidade B");
+            await Choose<TipoViagemWrapper>(t => t.TipoViagem == TipoViagem.Regular);
             Assert.Equal(new[] { "07:30" }, ((HorarioProgramadoViewModel)Vm).Items.Select(h => h.Horario));
-            await Escolher<HorarioProgramadoWrapper>(h => h.Horario == "07:30");
+            await Choose<HorarioProgramadoWrapper>(h => h.Horario == "07:30");
 
             var resumo = (ResumoBusViewModel)Vm;
             Assert.Equal(("07:30", "JOÃO DA SILVA"), (resumo.Item.HorarioViagem, resumo.Item.Motorista));
@@ -198,24 +105,24 @@ namespace Dalnolia.Mobile.Tests
             Assert.Single(((EmViagemViewModel)Vm).Items);
 
             await Tocar(((EmViagemViewModel)Vm).PausarClickCommand);
-            await Escolher<MotivoParadaWrapper>(m => m.Id == CodigoMotivoParada.SolicitacaoPassageiro);
+            await Choose<MotivoParadaWrapper>(m => m.Id == CodigoMotivoParada.SolicitacaoPassageiro);
             var pausada = (ViagemPausadaViewModel)Vm;
             Assert.Single(pausada.Item.Linhas);
 
             // A second line joins the running trip (only one may be picked now), at an extra time.
             await Tocar(pausada.AdicionarLinhaClickCommand);
-            Assert.Equal(1, FormsHost.CurrentPage.FindByName<ListViewConfirm>("ListLinhas").MaxSelectCount);
-            await Escolher<LinhaWrapper>(l => l.Identificador == "303");
-            await Escolher<DestinoWrapper>(d => d.Descricao == "Cidade D");
-            await Escolher<TipoViagemWrapper>(t => t.TipoViagem == TipoViagem.Extra);
+            Assert.Equal(1, Screen.FindByName<ListViewConfirm>("ListLinhas").MaxSelectCount);
+            await Choose<LinhaWrapper>(l => l.Identificador == "303");
+            await Choose<DestinoWrapper>(d => d.Descricao == "Cidade D");
+            await Choose<TipoViagemWrapper>(t => t.TipoViagem == TipoViagem.Extra);
 
             // The extra line's number must have two digits before confirm is enabled.
             var extra = (HorarioExtraViewModel)Vm;
-            await Digitar("codigo", "1");
-            await Digitar("horario", "10:45");
+            await Enter("codigo", "1");
+            await Enter("horario", "10:45");
             await Tocar(extra.ConfirmClickCommand);
-            Assert.IsType<HorarioExtraPage>(FormsHost.CurrentPage);
-            await Digitar("codigo", "01");
+            Assert.IsType<HorarioExtraPage>(Screen);
+            await Enter("codigo", "01");
             await Tocar(extra.ConfirmClickCommand);
             resumo = (ResumoBusViewModel)Vm;
             Assert.Equal(("10:45", "Cidade C - Cidade D", "Cidade D"), (resumo.Item.HorarioViagem, resumo.Item.Linha, resumo.Item.Destino));
@@ -224,22 +131,21 @@ namespace Dalnolia.Mobile.Tests
             Assert.Equal(2, ((EmViagemViewModel)Vm).Items.Count);
 
             await Tocar(((EmViagemViewModel)Vm).PausarClickCommand);
-            await Escolher<MotivoParadaWrapper>(m => m.Id == CodigoMotivoParada.SolicitacaoMotorista);
+            await Choose<MotivoParadaWrapper>(m => m.Id == CodigoMotivoParada.SolicitacaoMotorista);
             pausada = (ViagemPausadaViewModel)Vm;
             Assert.Equal(2, pausada.Item.Linhas.Count);
 
             // Continue, then end one line and, at last, the trip.
             await Tocar(pausada.ContinuarClickCommand);
-            Assert.IsType<EmViagemPage>(FormsHost.CurrentPage);
+            Assert.IsType<EmViagemPage>(Screen);
             await Tocar(((EmViagemViewModel)Vm).PausarClickCommand);
-            await Escolher<MotivoParadaWrapper>(m => m.Id == CodigoMotivoParada.SolicitacaoMotorista);
+            await Choose<MotivoParadaWrapper>(m => m.Id == CodigoMotivoParada.SolicitacaoMotorista);
             pausada = (ViagemPausadaViewModel)Vm;
-            await Ui(async () => pausada.TerminarClickCommand.Execute(pausada.Item.Linhas[0]));
+            await Ui(() => pausada.TerminarClickCommand.Execute(pausada.Item.Linhas[0]));
             pausada = (ViagemPausadaViewModel)Vm;
             Assert.Single(pausada.Item.Linhas);
-            Assert.Equal(0, home.HomeAberta);
-            await Ui(async () => pausada.TerminarClickCommand.Execute(pausada.Item.Linhas[0]));
-            Assert.Equal(1, home.HomeAberta);
+            await Ui(() => pausada.TerminarClickCommand.Execute(pausada.Item.Linhas[0]));
+            Assert.IsType<Bus.HomePage>(Screen);
 
             var sessao = Resolve<ISessionService>();
             Assert.Equal((SessionState.Linha, false), (sessao.SessionState, sessao.IsViagemEmAndamento));
@@ -249,35 +155,34 @@ namespace Dalnolia.Mobile.Tests
         [Fact]
         public async Task CharterTripFromAuthorizationCodeToTheEnd()
         {
-            await IniciarAsync(baixarLinhas: false);
-            var home = (HomeSharedDouble)Resolve<IHomeSharedService>();
-            await Abrir<MainViewModelFretamento>();
+            await IniciarAsync();
+            await Abrir(MenuItemType.Bus);
 
             // An empty authorization code is refused (confirm stays disabled).
             var codigo = (CodigoAutorizacaoViewModel)Vm;
             await Tocar(codigo.ConfirmClickCommand);
-            Assert.IsType<CodigoAutorizacaoPage>(FormsHost.CurrentPage);
-            await Digitar("codigo", "AUT-2024-001");
+            Assert.IsType<CodigoAutorizacaoPage>(Screen);
+            await Enter("codigo", "AUT-2024-001");
             await Tocar(codigo.ConfirmClickCommand);
 
             Assert.Equal(new[] { "Ida", "Volta" }, ((DestinoViewModel)Vm).Items.Select(d => d.Descricao));
-            await Escolher<DestinoWrapper>(d => d.Descricao == "Volta");
+            await Choose<DestinoWrapper>(d => d.Descricao == "Volta");
             var resumo = (ResumoFretamentoViewModel)Vm;
             Assert.Equal(("AUT-2024-001", "Volta", "JOÃO DA SILVA"), (resumo.Item.CodigoAutorizacao, resumo.Item.Tipo, resumo.Item.Motorista));
-            Assert.Single(FormsHost.CurrentPage.ToolbarItems);
+            Assert.Single(Screen.ToolbarItems);
 
             await Tocar(resumo.ViagemClickCommand);
             Assert.Equal("AUT-2024-001", ((EmViagemViewModel)Vm).Items.Single().Linha);
             await Tocar(((EmViagemViewModel)Vm).PausarClickCommand);
-            await Escolher<MotivoParadaWrapper>(m => m.Id == CodigoMotivoParada.AcidenteVia);
+            await Choose<MotivoParadaWrapper>(m => m.Id == CodigoMotivoParada.AcidenteVia);
             resumo = (ResumoFretamentoViewModel)Vm;
             Assert.Equal(TipoResumo.Continuar, resumo.TipoResumo);
-            Assert.Empty(FormsHost.CurrentPage.ToolbarItems);
+            Assert.Empty(Screen.ToolbarItems);
 
             await Tocar(resumo.ViagemClickCommand);
             await Tocar(((EmViagemViewModel)Vm).PausarClickCommand);
             await Tocar(((MotivoParadaViewModel)Vm).TerminarClickCommand);
-            Assert.Equal(1, home.HomeAberta);
+            Assert.IsType<Bus.HomePage>(Screen);
 
             var registros = Todos<LogInicioFimViagemFretamento>();
             Assert.Equal(new[] { (int)TipoRegistroViagem.Inicio, (int)TipoRegistroViagem.Fim }, registros.OrderBy(r => r.DataHoraEvento).Select(r => r.TipoRegistroViagem));
@@ -290,12 +195,12 @@ namespace Dalnolia.Mobile.Tests
         public async Task MenuListsTheStepsDoneAndOpensThePickedOne()
         {
             await IniciarAsync();
-            await Abrir<MainViewModelBus>();
-            await Escolher<LinhaWrapper>(l => l.Identificador == "101");
-            await Escolher<DestinoWrapper>(d => d.Descricao == "Cidade B");
-            Assert.IsType<TipoViagemPage>(FormsHost.CurrentPage);
+            await Abrir(MenuItemType.Taxi);
+            await Choose<LinhaWrapper>(l => l.Identificador == "101");
+            await Choose<DestinoWrapper>(d => d.Descricao == "Cidade B");
+            Assert.IsType<TipoViagemPage>(Screen);
 
-            await Ui(async () => FormsHost.CurrentPage.ToolbarItems.Single().Command.Execute(null));
+            await Ui(() => Screen.ToolbarItems.Single().Command.Execute(null));
             var menu = (MenuViewModel)Vm;
             Assert.Equal(("JOÃO DA SILVA", "1234"), (menu.Nome, menu.Matricula));
             Assert.Equal(new[] { ("Linha", true), ("Destino", true), ("Tipo", true), ("Horário", false), ("Resumo", false) },
@@ -303,10 +208,10 @@ namespace Dalnolia.Mobile.Tests
 
             // A step not reached yet cannot be picked; a step done opens its screen.
             await Tocar(menu.ItemClickCommand, menu.Items.Single(i => i.Text == "Resumo"));
-            Assert.IsType<MenuPage>(FormsHost.CurrentPage);
+            Assert.IsType<MenuPage>(Screen);
             await Tocar(menu.ItemClickCommand, menu.Items.Single(i => i.Text == "Destino"));
-            Assert.IsType<DestinoPage>(FormsHost.CurrentPage);
-            Assert.Single(FormsHost.CurrentPage.Navigation.NavigationStack);
+            Assert.IsType<DestinoPage>(Screen);
+            Assert.Single(Screen.Navigation.NavigationStack);
         }
 
         [Fact]
@@ -324,59 +229,49 @@ namespace Dalnolia.Mobile.Tests
             sessao.SetTipoResumo(TipoResumo.Continuar);
 
             // The module reopens the paused trip where it was.
-            await Abrir<MainViewModelBus>();
+            await Abrir(MenuItemType.Taxi);
             var pausada = (ViagemPausadaViewModel)Vm;
-            var configuracao = (ConfiguracaoSharedDouble)Resolve<IConfiguracaoSharedService>();
-            var usuario = Resolve<IOpAssistUserSessionService>();
+            async Task TrocarMotorista(string matricula)
+            {
+                await Tocar(pausada.TrocarMotoristaClickCommand);
+                Assert.IsType<Configuracao.MotoristaPage>(Screen);
+                await Enter("matricula", matricula);
+                await Tap("validar");
+                await Tap("btnConfirm");
+                Assert.IsType<ViagemPausadaPage>(Screen);
+            }
 
             // The driver screen opens; picking the same driver again logs no change of shift.
-            await Tocar(pausada.TrocarMotoristaClickCommand);
-            usuario.SetMotorista(Joao);
-            await Ui(async () => MessagingCenter.Send<IChangeMotorista>(configuracao, "update_motorista_message"));
+            await TrocarMotorista("1234");
             Assert.Empty(Todos<LogJornadaTrabalhoMotorista>());
-            await Tocar(pausada.TrocarMotoristaClickCommand);
-            usuario.SetMotorista(new MotoristaWrapper { Codigo = "2", Matricula = "5678", Nome = "MARIA SOUZA", Cpf = "98765432100" });
-            await Ui(async () => MessagingCenter.Send<IChangeMotorista>(configuracao, "update_motorista_message"));
+            await TrocarMotorista("5678");
             Assert.Equal("MARIA SOUZA", pausada.Item.Motorista);
             Assert.Equal(new[] { ("12345678909", 0), ("98765432100", 1) },
                 Todos<LogJornadaTrabalhoMotorista>().Select(j => (j.CPFMotorista, j.TipoRegistroEvento)).OrderBy(j => j.Item2));
 
             // The vehicle screen opens; a new vehicle makes the trip continue as a transfer.
             await Tocar(pausada.TrocarVeiculoClickCommand);
-            usuario.SetVeiculo(new VeiculoWrapper { Codigo = "2", Identificador = "1002", Placa = "XYZ9K87", SerialAvl = "AVL00001" });
-            await Ui(async () => MessagingCenter.Send<IChangeVeiculo>(configuracao, "update_veiculo_message"));
+            Assert.IsType<Configuracao.VeiculoPage>(Screen);
+            await Choose<VeiculoWrapper>(v => v.Identificador == "1002");
+            Assert.IsType<ViagemPausadaPage>(Screen);
             Assert.Equal(("1002 - XYZ9K87", true), (pausada.Item.Veiculo, sessao.ViagemTransbordo));
-            Assert.Equal(new[] { "motorista", "motorista", "veiculo" }, configuracao.Abertas);
 
             await Tocar(pausada.AdicionarLinhaClickCommand);
-            Assert.IsType<LinhaPage>(FormsHost.CurrentPage);
-            Assert.Equal(1, FormsHost.CurrentPage.FindByName<ListViewConfirm>("ListLinhas").MaxSelectCount);
+            Assert.IsType<LinhaPage>(Screen);
+            Assert.Equal(1, Screen.FindByName<ListViewConfirm>("ListLinhas").MaxSelectCount);
         }
     
-        /// <summary>A photo (BMP in the data folder) of the text as a QR code, for the scanner stand-in.</summary>
-        private static string FotoQrCode(string texto)
-        {
-            var foto = new ZXing.BarcodeWriterPixelData { Format = ZXing.BarcodeFormat.QR_CODE, Options = new ZXing.Common.EncodingOptions { Width = 300, Height = 300 } }.Write(texto);
-            var caminho = Path.Combine(Environment.GetEnvironmentVariable("DALNOLIA_DATA_DIR"), Guid.NewGuid() + ".bmp");
-            using var bmp = new BinaryWriter(File.Create(caminho));
-            bmp.Write("BM".ToCharArray());
-            foreach (var campo in new[] { 54 + foto.Pixels.Length, 0, 54, 40, foto.Width, -foto.Height, 1 | 32 << 16, 0, foto.Pixels.Length, 2835, 2835, 0, 0 })
-                bmp.Write(campo);
-            bmp.Write(foto.Pixels);
-            return caminho;
-        }
-
         /// <summary>The code on CARLA DIAS's ticket (line 12345601, today 07:30): série, number, line, trip, fare, phone, stops.</summary>
         private static string BilheteCarla => "000120" + "000103" + "12345601" + DateTime.Today.AddHours(7.5).ToString("yyyyMMddHHmmss") + "00" + "0000012550" + "0000" + "011987650003" + "000010" + "000020";
 
         /// <summary>Today's 07:30 trip of the lines (Cidade A to Cidade B) chosen on the screens, up to its start screen.</summary>
         private static async Task<InicioViagemViewModel> EscolherViagem0730Async(params string[] linhas)
         {
-            await Abrir<MainViewModelBus>();
-            await Escolher<LinhaWrapper>(l => linhas.Contains(l.Identificador));
-            await Escolher<DestinoWrapper>(d => d.Descricao == "Cidade B");
-            await Escolher<TipoViagemWrapper>(t => t.TipoViagem == TipoViagem.Regular);
-            await Escolher<HorarioProgramadoWrapper>(h => h.Horario == "07:30");
+            await Abrir(MenuItemType.Taxi);
+            await Choose<LinhaWrapper>(l => linhas.Contains(l.Identificador));
+            await Choose<DestinoWrapper>(d => d.Descricao == "Cidade B");
+            await Choose<TipoViagemWrapper>(t => t.TipoViagem == TipoViagem.Regular);
+            await Choose<HorarioProgramadoWrapper>(h => h.Horario == "07:30");
             await Tocar(((ResumoBusViewModel)Vm).ConfirmClickCommand);
             return (InicioViagemViewModel)Vm;
         }
@@ -391,34 +286,32 @@ namespace Dalnolia.Mobile.Tests
             // Two sold tickets picked from the list, one of each line.
             await Tocar(inicio.BilheteClickCommand, TipoBilhete.Embarque);
             Assert.Equal(new[] { "ANA PEREIRA", "BRUNO LIMA", "CARLA DIAS", "EDUARDA NUNES" }, ((ListaBilhetesViewModel)Vm).Items.Select(b => b.Nome));
-            await Escolher<BilheteWrapper>(b => b.Nome is "ANA PEREIRA" or "EDUARDA NUNES");
+            await Choose<BilheteWrapper>(b => b.Nome is "ANA PEREIRA" or "EDUARDA NUNES");
             Assert.Equal("2 Passageiros", inicio.Item.Embarques);
 
             // A number not in the list is offered for manual insertion; inserting it twice is refused.
             for (var vez = 0; vez < 2; vez++)
             {
                 await Tocar(inicio.BilheteClickCommand, TipoBilhete.Embarque);
-                await Ui(async () => Descendentes(FormsHost.CurrentPage).OfType<Entry>().First().Text = "777-888");
+                await Ui(() => Descendants(Screen).OfType<Entry>().First().Text = "777-888");
                 Assert.True(((ListaBilhetesViewModel)Vm).InserirManualmente);
-                await Ui(async () => Descendentes(FormsHost.CurrentPage).OfType<HyperlinkLabel>().Last().GestureRecognizers.OfType<TapGestureRecognizer>().Single().Command.Execute(null));
-                var servicos = FormsHost.CurrentPage.FindByName<ListView>("listView");
-                await Ui(async () => servicos.SelectedItem = ((InserirBilheteViewModel)Vm).Items.Single(i => i.Servico == "S101"));
-                await Digitar("valor", "777888");
+                await Ui(() => Descendants(Screen).OfType<HyperlinkLabel>().Last().GestureRecognizers.OfType<TapGestureRecognizer>().Single().Command.Execute(null));
+                var servicos = Screen.FindByName<ListView>("listView");
+                await Ui(() => servicos.SelectedItem = ((InserirBilheteViewModel)Vm).Items.Single(i => i.Servico == "S101"));
+                await Enter("valor", "777888");
                 await Tocar(((InserirBilheteViewModel)Vm).ConfirmClickCommand);
             }
-            Assert.Equal(Resource.BilheteDuplicado, FormsHost.Alerts.Last().Message);
+            Assert.Equal(Resource.BilheteDuplicado, LastAlert.Message);
             await Ui(() => Resolve<INavigationService>().NavigateBackAsync());
             await Ui(() => Resolve<INavigationService>().NavigateBackAsync());
             Assert.Equal(("5 Passagens", "3 Passageiros"), (inicio.Item.Passagens, inicio.Item.Embarques));
 
             // The third sold ticket read from its QR code; read again, it is refused.
-            var foto = FotoQrCode(BilheteCarla);
             await Tocar(inicio.LerCodigoBarrasClickCommand);
-            var scanner = FormsHost.CurrentPage.FindByName<ZXing.Net.Mobile.Forms.ZXingScannerView>("zxing");
-            await Ui(async () => scanner.ScanFile(foto));
-            Assert.Equal(("A leitura foi realizada com sucesso!", "Nº Bilhete: 000103"), (FormsHost.Alerts.Last().Title, FormsHost.Alerts.Last().Message));
-            await Ui(async () => scanner.ScanFile(foto));
-            Assert.Equal(Resource.BilheteDuplicado, FormsHost.Alerts.Last().Message);
+            await Scan(BilheteCarla);
+            Assert.Equal(("A leitura foi realizada com sucesso!", "Nº Bilhete: 000103"), (LastAlert.Title, LastAlert.Message));
+            await Scan(BilheteCarla);
+            Assert.Equal(Resource.BilheteDuplicado, LastAlert.Message);
             await Ui(() => Resolve<INavigationService>().NavigateBackAsync());
             Assert.Equal(("5 Passagens", "4 Passageiros"), (inicio.Item.Passagens, inicio.Item.Embarques));
 
@@ -459,16 +352,16 @@ namespace Dalnolia.Mobile.Tests
             await Tocar(inicio.ComecarClickCommand);
             await AmostraDeVelocidadeAsync(-23.5405, -46.6333, 62);
             await Tocar(((EmViagemViewModel)Vm).PausarClickCommand);
-            await Escolher<MotivoParadaWrapper>(m => m.Id == CodigoMotivoParada.DefeitoVeiculo);
+            await Choose<MotivoParadaWrapper>(m => m.Id == CodigoMotivoParada.DefeitoVeiculo);
 
             // A passenger boards while the trip is paused (the start screen left before stays deaf).
             await Tocar(((ViagemPausadaViewModel)Vm).GerenciarPassageirosClickCommand);
             await Tocar(((InicioViagemViewModel)Vm).LerCodigoBarrasClickCommand);
-            await Ui(async () => FormsHost.CurrentPage.FindByName<ZXing.Net.Mobile.Forms.ZXingScannerView>("zxing").ScanFile(FotoQrCode(BilheteCarla)));
+            await Scan(BilheteCarla);
             await Ui(() => Resolve<INavigationService>().NavigateBackAsync());
             await Tocar(((InicioViagemViewModel)Vm).ComecarClickCommand);
             var pausada = (ViagemPausadaViewModel)Vm;
-            await Ui(async () => pausada.TerminarClickCommand.Execute(pausada.Item.Linhas[0]));
+            await Ui(() => pausada.TerminarClickCommand.Execute(pausada.Item.Linhas[0]));
 
             // The end of the session, as Home does it.
             sessao.FinalizarViagem();
@@ -496,6 +389,7 @@ namespace Dalnolia.Mobile.Tests
             await IniciarAsync();
             var sessao = Resolve<ISessionService>();
             var usuario = Resolve<IOpAssistUserSessionService>();
+            var veiculo = usuario.Veiculo;
             var logs = Resolve<ILogAnttService>();
 
             // Logs of each kind: a regular trip with a boarding, a speed sample and a stop made with a
@@ -513,7 +407,7 @@ namespace Dalnolia.Mobile.Tests
             await AmostraDeVelocidadeAsync(-23.5405, -46.6333, 62);
             usuario.SetVeiculo(new VeiculoWrapper { Codigo = "3", Identificador = "1003", Placa = "" });
             await logs.SaveLogDetectorParada(CodigoMotivoParada.TrocaProgramadaVeículo);
-            usuario.SetVeiculo(Onibus1001);
+            usuario.SetVeiculo(veiculo);
             await logs.SaveLogJornadaTrabalhoMotoristaAsync(TipoRegistroEvento.Fim, sessao.Motorista);
             usuario.SetMotorista(new MotoristaWrapper { Codigo = "2", Matricula = "5678", Nome = "MARIA SOUZA", Cpf = "98765432100" });
             await logs.SaveLogJornadaTrabalhoMotoristaAsync(TipoRegistroEvento.Inicio, sessao.Motorista);
@@ -525,12 +419,12 @@ namespace Dalnolia.Mobile.Tests
                 + Todos<LogDetectorParada>().Count + Todos<LogJornadaTrabalhoMotorista>().Count + Todos<LogVelocidadeTempoLocalizacao>().Count;
             var pendentes = NoAparelho();
             var empresa = new[] { "inicioFimViagemRegular", "inicioFimViagemFretado", "bilheteEmbarque", "detectorParada", "jornadaTrabalhoMotorista", "velocidadeTempoLocalizacao" };
-            List<JsonNode> Copias() => empresa.SelectMany(t => TestHost.Server.PostedOf("log/" + t)).ToList();
-            List<JsonNode> Antt(string tipo) => TestHost.Server.PostedOf("antt/" + tipo);
+            List<JsonNode> Copias() => empresa.SelectMany(t => Posted("log/" + t)).ToList();
+            List<JsonNode> Antt(string tipo) => Posted("antt/" + tipo);
 
-            // Without the regulator's token nothing is taken: every log stays, and its failed try is copied (POST) to the company.
-            var antt = (ConfiguracaoAnttDouble)Resolve<IConfiguracaoAntt>();
-            antt.TokenAntt = "";
+            // With a token the regulator does not take nothing is taken: every log stays, and its failed try is copied (POST) to the company.
+            var antt = TestHost.Server.Data("triip")["antt"];
+            antt["token"] = "outro";
             await Resolve<IMonitriipSyncService>().ExecuteAsync();
             Assert.Equal(pendentes, Copias().Count);
             Assert.All(Copias(), c => Assert.Equal(("POST", "99"), ((string)c["Metodo"], (string)JsonNode.Parse((string)c["Log"]["RespostaAnttErros"])[0]["Codigo"])));
@@ -538,16 +432,16 @@ namespace Dalnolia.Mobile.Tests
 
             // With it, the regulator takes every log but the stop without a plate, which it refuses with its errors; the
             // company gets each answer (PUT) and the device keeps nothing.
-            antt.TokenAntt = "<ANTT_TOKEN>";
+            antt["token"] = "<ANTT_TOKEN>";
             await Resolve<IMonitriipSyncService>().ExecuteAsync();
             var recebidos = new[] { "InicioFimViagemRegular", "InicioFimViagemFretado", "BilheteEmbarque", "DetectorParada", "JornadaTrabalhoMotorista", "VelocidadeTempoLocalizacao" }.SelectMany(Antt).ToList();
             Assert.Equal(pendentes - 1, recebidos.Count);
             Assert.DoesNotContain(recebidos, r => string.IsNullOrEmpty((string)r["nomeMotorista"]));
             Assert.Equal(pendentes, Copias().GroupBy(c => (string)c["Log"]["IdLogDispositivo"]).Count(g => g.Select(c => (string)c["Metodo"]).SequenceEqual(new[] { "POST", "PUT" })));
-            var recusa = TestHost.Server.PostedOf("log/detectorParada").Last()["Log"];
+            var recusa = Posted("log/detectorParada").Last()["Log"];
             Assert.Equal((400, "Log recusado"), ((int)recusa["RespostaAnttCodigo"], (string)recusa["RespostaAnttMensagem"]));
             Assert.Contains("placaVeiculo", (string)recusa["RespostaAnttErros"]);
-            var jornadas = TestHost.Server.PostedOf("log/jornadaTrabalhoMotorista").Skip(3).Select(c => c["Log"]);
+            var jornadas = Posted("log/jornadaTrabalhoMotorista").Skip(3).Select(c => c["Log"]);
             Assert.All(jornadas, j => Assert.Equal(("Log inserido com sucesso", (string)Antt("JornadaTrabalhoMotorista").Single(a => (string)a["idLogDispositivo"] == (string)j["IdLogDispositivo"])["idTransacao"]),
                 ((string)j["RespostaAnttMensagem"], (string)j["RespostaAnttId"])));
             Assert.Equal(new[] { ("12345678909", 0), ("12345678909", 1), ("98765432100", 1) },
