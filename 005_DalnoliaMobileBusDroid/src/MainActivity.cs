@@ -162,7 +162,9 @@ namespace Dalnolia.Mobile.Bus.Droid
             base.Load(builder);
             builder.RegisterType<PermissionsService>().As<IPermissionsService>();
             builder.RegisterType<VersionAppService>().As<IVersionAppService>();
-            // These two services are single instances; the other two get a new object per resolve.
+            builder.RegisterType<BroadcastSenderService>().As<IBroadcastSenderService>();
+            builder.RegisterType<ThirdPartyAppService>().As<IThirdPartyAppService>();
+            // These two services are single instances; the others get a new object per resolve.
             builder.RegisterType<UserInteractionService>().As<IUserInteractionService>().SingleInstance();
             builder.RegisterType<RequestSyncService>().As<IRequestSyncService>().SingleInstance();
         }

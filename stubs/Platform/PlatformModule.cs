@@ -1,5 +1,5 @@
 // Stand-in for 005's PlatformSpecificModules: registers this machine's platform services, as MainActivity does
-// on Android, plus the two services that the Android head would provide through intents.
+// on Android.
 using Autofac;
 using Dalnolia.Mobile.OpAssist.Shared;
 
