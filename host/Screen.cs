@@ -91,7 +91,8 @@ namespace Dalnolia.Mobile.Host
                 case ListView list:
                     if (list.Header is Element header)
                         Walk(header, text, indent);
-                    foreach (var item in (list.ItemsSource as IEnumerable)?.Cast<object>() ?? Enumerable.Empty<object>())
+                    // A snapshot: each row shown counts as appearing, as on a phone, and may load more rows.
+                    foreach (var item in (list.ItemsSource as IEnumerable)?.Cast<object>().ToList() ?? new List<object>())
                     {
                         _rows.Add((list, item));
                         var template = list.ItemTemplate is DataTemplateSelector selector ? selector.SelectTemplate(item, list) : list.ItemTemplate;
@@ -104,6 +105,7 @@ namespace Dalnolia.Mobile.Host
                         }
                         else
                             row.Append(item);
+                        list.SendCellAppearing(new TextCell { BindingContext = item });
                         text.AppendLine($"{indent}row {_rows.Count}: " + string.Join(" · ", row.ToString().Split(Environment.NewLine, StringSplitOptions.RemoveEmptyEntries)));
                     }
                     if (list.Footer is Element footer)

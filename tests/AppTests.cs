@@ -95,7 +95,7 @@ namespace Dalnolia.Mobile.Tests
         {
             await StartAppAsync();
             await SetupAsync("Fretamento");
-            Assert.Equal(new[] { MenuItemType.Bus, MenuItemType.Chat }, Vm<HomeViewModel>().Items.Select(i => i.Type));
+            Assert.Equal(new[] { MenuItemType.Bus, MenuItemType.Chat, MenuItemType.Apontamento }, Vm<HomeViewModel>().Items.Select(i => i.Type));
             await Menu(0);
             await Enter("codigo", "AUT-2024-001");
             await Tap("confirmar");

@@ -135,8 +135,10 @@ namespace Dalnolia.Mobile.Tests
             pausada = (ViagemPausadaViewModel)Vm;
             Assert.Equal(2, pausada.Item.Linhas.Count);
 
-            // Continue, then end one line and, at last, the trip.
+            // Continue (a restart reopens the running trip), then end one line and, at last, the trip.
             await Tocar(pausada.ContinuarClickCommand);
+            await StartAppAsync(restart: true);
+            RequestSyncService.Map(RequestSyncType.Logs, () => new SemSync());
             Assert.IsType<EmViagemPage>(Screen);
             await Tocar(((EmViagemViewModel)Vm).PausarClickCommand);
             await Choose<MotivoParadaWrapper>(m => m.Id == CodigoMotivoParada.SolicitacaoMotorista);
@@ -294,8 +296,10 @@ namespace Dalnolia.Mobile.Tests
             {
                 await Tocar(inicio.BilheteClickCommand, TipoBilhete.Embarque);
                 await Ui(() => Descendants(Screen).OfType<Entry>().First().Text = "777-888");
-                Assert.True(((ListaBilhetesViewModel)Vm).InserirManualmente);
-                await Ui(() => Descendants(Screen).OfType<HyperlinkLabel>().Last().GestureRecognizers.OfType<TapGestureRecognizer>().Single().Command.Execute(null));
+                // The first search shows the link at once.
+                var link = Descendants(Screen).OfType<HyperlinkLabel>().Last();
+                Assert.True(((VisualElement)link.Parent).IsVisible && link.IsVisible);
+                await Ui(() => link.GestureRecognizers.OfType<TapGestureRecognizer>().Single().Command.Execute(null));
                 var servicos = Screen.FindByName<ListView>("listView");
                 await Ui(() => servicos.SelectedItem = ((InserirBilheteViewModel)Vm).Items.Single(i => i.Servico == "S101"));
                 await Enter("valor", "777888");

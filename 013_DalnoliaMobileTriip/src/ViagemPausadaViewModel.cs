@@ -145,6 +145,7 @@ namespace Dalnolia.Mobile.Triip
 
             // Ticket logging is switched on just before returning to the running-trip screen.
             _logAnttService.AtivarLogBilhetes();
+            _sessionService.SetTipoResumo(TipoResumo.Finalizar);
             await _navigationService.NavigateAndClearBackStackAsync<EmViagemViewModel>();
             await _userInteractionService.CloseLoadingAsync();
         }

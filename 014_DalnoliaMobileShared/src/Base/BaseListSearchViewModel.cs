@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Linq;
 using System.Threading.Tasks;
 
@@ -21,7 +22,7 @@ namespace Dalnolia.Mobile.Base
             set
             {
                 if (SetProperty(ref _textFilter, value))
-                    FillItems(OnFilterItems(_allItems));
+                    FilterItems();
             }
         }
 
@@ -33,8 +34,30 @@ namespace Dalnolia.Mobile.Base
         protected override Task SetDataLoadedAsync(IEnumerable<T> data)
         {
             _allItems = data?.ToList() ?? new List<T>();
-            FillItems(OnFilterItems(_allItems));
+            FilterItems();
             return Task.CompletedTask;
+        }
+
+        /// <summary>
+        /// Fills Items with the rows OnFilterItems keeps; what the view model raises from OnFilterItems is raised again
+        /// once Items hold those rows, so that properties read from Items are current.
+        /// </summary>
+        private void FilterItems()
+        {
+            var raised = new List<string>();
+            PropertyChangedEventHandler record = (sender, e) => raised.Add(e.PropertyName);
+            PropertyChanged += record;
+            try
+            {
+                FillItems(OnFilterItems(_allItems));
+            }
+            finally
+            {
+                PropertyChanged -= record;
+            }
+
+            foreach (var name in raised.Distinct())
+                RaisePropertyChanged(name);
         }
     }
 }
