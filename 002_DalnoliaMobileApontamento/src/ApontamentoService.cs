@@ -248,7 +248,7 @@ namespace Dalnolia.Mobile.Apontamento
             var valor = string.Empty;
             if (IsApontamentoValorValido())
             {
-                valor = _campoParaApontar.ValoresValidosElemento.FirstOrDefault(v => v.Posicao == posicaoElemento && v.Valor == valorConsulta).Posicao;
+                valor = _campoParaApontar.ValoresValidosElemento.FirstOrDefault(v => v.Posicao == posicaoElemento && v.Valor == valorConsulta)?.Posicao;
             }
 
             // The query goes out together with the fields already entered in the pending packet.
@@ -409,7 +409,7 @@ namespace Dalnolia.Mobile.Apontamento
                 var pilhaVisibilidadesWrapper = JsonConvert.DeserializeObject<IEnumerable<VisibilidadeWrapper>>(status.PilhaVisibilidades);
                 if (pilhaVisibilidadesWrapper != null)
                 {
-                    var pilhaVisibilidades = new Stack<VisibilidadeWrapper>(pilhaVisibilidadesWrapper);
+                    var pilhaVisibilidades = new Stack<VisibilidadeWrapper>(pilhaVisibilidadesWrapper.Reverse());
 
                     _visibilidades = pilhaVisibilidades;
                 }
@@ -420,7 +420,7 @@ namespace Dalnolia.Mobile.Apontamento
                 var regrasVisibilidadeWrapper = JsonConvert.DeserializeObject<IEnumerable<IList<RegraVisibilidadeWrapper>>>(status.PilhaRegrasVisibilidades);
                 if (regrasVisibilidadeWrapper != null)
                 {
-                    var pilhaRegrasVisibilidade = new Stack<IList<RegraVisibilidadeWrapper>>(regrasVisibilidadeWrapper);
+                    var pilhaRegrasVisibilidade = new Stack<IList<RegraVisibilidadeWrapper>>(regrasVisibilidadeWrapper.Reverse());
 
                     _regrasVisibilidade = pilhaRegrasVisibilidade;
                 }
@@ -932,7 +932,7 @@ namespace Dalnolia.Mobile.Apontamento
 
         private ElementoArvoreWrapper BuscarElementoPorVisibilidade()
         {
-            var regraVisibilidadeAtual = _visibilidadeAtual.RegrasVisibilidade.ElementAt(_indiceRegraVisibilidadeAtual);
+            var regraVisibilidadeAtual = _visibilidadeAtual.RegrasVisibilidade.ElementAtOrDefault(_indiceRegraVisibilidadeAtual);
             var posicaoProximoElemento = regraVisibilidadeAtual?.PosicaoVisivel;
 
             if (!string.IsNullOrEmpty(posicaoProximoElemento))
@@ -1316,9 +1316,10 @@ namespace Dalnolia.Mobile.Apontamento
                 var visibilidade = RestaurarVisibilidadeAnterior();
                 if (visibilidade != null)
                 {
+                    var regrasAnteriores = RestaurarRegrasVisibilidadeAnterior();
                     if (visibilidade.RegrasVisibilidade == null || visibilidade.RegrasVisibilidade.Count == 0)
                     {
-                        visibilidade.RegrasVisibilidade = RestaurarRegrasVisibilidadeAnterior();
+                        visibilidade.RegrasVisibilidade = regrasAnteriores;
                         visibilidadeElemento.RegrasVisibilidade = visibilidade.RegrasVisibilidade;
                         _visibilidadeAtual = visibilidadeElemento;
                     }
