@@ -20,9 +20,9 @@ namespace Dalnolia.Mobile.Apontamento
 
         public async Task ExecuteAsync()
         {
-            // The posts are queued to the UI thread, so the returned task finishes before they run
-            // and their exceptions do not reach the caller.
-            Device.BeginInvokeOnMainThread(async () =>
+            // The posts run on the UI thread; the returned task finishes after they complete
+            // and their exceptions reach the caller.
+            await Device.InvokeOnMainThreadAsync(async () =>
             {
                 await _apontamentoService.PostPedidoBaixaApontamentosAsync(_apontamentoStatusService.BaixaApontamento);
                 await _apontamentoService.PostApontamentoAsync();
