@@ -112,12 +112,11 @@ namespace Dalnolia.Mobile.Plugin
         }
 
         /// <summary>
-        /// Uses reference identity while Equals compares bytes, so equal addresses can hash
-        /// differently in dictionaries and sets.
+        /// Combines the four bytes, matching Equals, so equal addresses hash the same.
         /// </summary>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return (IP[0] << 24) | (IP[1] << 16) | (IP[2] << 8) | IP[3];
         }
 
         public override string ToString()
