@@ -19,18 +19,18 @@ namespace Dalnolia.Mobile.Plugin
         {
             var uintMultipleSerializer = _factory.CreateSerializer<uint>();
             // Example: longitude -46.5 becomes 27900000.
-            uintMultipleSerializer.Serialize(stream, (uint)(valor.Longitude * -600000f));
-            uintMultipleSerializer.Serialize(stream, (uint)(valor.Latitude * -600000f));
+            uintMultipleSerializer.Serialize(stream, unchecked((uint)(int)(valor.Longitude * -600000f)));
+            uintMultipleSerializer.Serialize(stream, unchecked((uint)(int)(valor.Latitude * -600000f)));
         }
 
         public override Coordenada Deserialize(Stream stream)
         {
             var uintMultipleSerializer = _factory.CreateDeserializer<uint>();
 
-            // Reads the integer back as unsigned; the multiply by ulong.MaxValue and cast to long
-            // negates it, so 27900000 becomes -46.5.
-            float longitude = (long)(ulong.MaxValue * uintMultipleSerializer.Deserialize(stream)) / 600000f;
-            float latitude = (long)(ulong.MaxValue * uintMultipleSerializer.Deserialize(stream)) / 600000f;
+            // Reads the integer back as unsigned and reinterprets it as signed; dividing by -600000
+            // restores the sign, so 27900000 becomes -46.5.
+            float longitude = unchecked((int)uintMultipleSerializer.Deserialize(stream)) / -600000f;
+            float latitude = unchecked((int)uintMultipleSerializer.Deserialize(stream)) / -600000f;
             return new Coordenada(latitude, longitude);
         }
     }
