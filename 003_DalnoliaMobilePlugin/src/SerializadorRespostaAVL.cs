@@ -25,12 +25,12 @@ namespace Dalnolia.Mobile.Plugin
             // Rejects packets not addressed to the server, since the decoder rewinds and this
             // serializer reads the routing bytes again.
             if (entidadeDestino != EntidadeDestino.Servidor)
-                throw new DeserializeException(string.Format("Destino inválido. Esperava {0:X2} recebeu {1:X2}", EntidadeDestino.Servidor, entidadeDestino));
+                throw new DeserializeException(string.Format("Destino inválido. Esperava {0:X2} recebeu {1:X2}", (int)EntidadeDestino.Servidor, (int)entidadeDestino));
 
             var id = byteSerializer.Deserialize(stream);
 
             if (id != (byte)IdMensagem.Resposta)
-                throw new DeserializeException(string.Format("Id inválido. Esperava {0:X2} recebeu {1:X2}", IdMensagem.Resposta, id));
+                throw new DeserializeException(string.Format("Id inválido. Esperava {0:X2} recebeu {1:X2}", (byte)IdMensagem.Resposta, id));
 
             // The reply type is taken as read; values outside the enum are kept as-is.
             return new RespostaAVL
