@@ -22,7 +22,7 @@ namespace Dalnolia.Mobile.Plugin
             var entidadeDestino = destinoEntidade.Deserialize(stream);
 
             if (entidadeDestino != EntidadeDestino.Servidor)
-                throw new DeserializeException(string.Format("Destino inválido. Esperava {0:X2} recebeu {1:X2}", EntidadeDestino.Servidor, entidadeDestino));
+                throw new DeserializeException(string.Format("Destino inválido. Esperava {0:X2} recebeu {1:X2}", (int)EntidadeDestino.Servidor, (int)entidadeDestino));
 
             var id = byteSerializer.Deserialize(stream);
 
