@@ -73,10 +73,8 @@ namespace Dalnolia.Mobile.Plugin
             serializadorUint.Serialize(stream, valor.NumeroPulsosReduzido);
             serializadorReduzida.Serialize(stream, valor.Reduzida);
 
-            if (valor.Sensores != 0x00 || !String.IsNullOrEmpty(valor.Motorista))
-            {
-                serializadorSensores.Serialize(stream, valor.Sensores);
-            }
+            // The sensor byte keeps its slot so the fields after it stay at fixed offsets.
+            serializadorSensores.Serialize(stream, valor.Sensores);
             if (!String.IsNullOrEmpty(valor.Motorista))
             {
                 SerializarString(stream, valor.Motorista, MotoristaLength);
