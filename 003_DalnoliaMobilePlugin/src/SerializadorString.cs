@@ -4,8 +4,8 @@ using System.Text;
 namespace Dalnolia.Mobile.Plugin
 {
 	/// <summary>
-	/// Length-prefixed UTF-8 string. The prefix is one byte, so text longer than 255 bytes has a
-	/// wrapped length that no longer matches the bytes written.
+	/// Length-prefixed UTF-8 string. The prefix is one byte, so text longer than 255 bytes is
+	/// cut at a character boundary to fit, keeping the prefix equal to the bytes written.
 	/// </summary>
 	public class SerializadorString : SerializadorBase<string>
 	{	
@@ -14,8 +14,11 @@ namespace Dalnolia.Mobile.Plugin
 			using (var writer = new BinaryWriter(stream, System.Text.Encoding.UTF8, true))
 			{
 				var b = Encoding.UTF8.GetBytes(valor);
-				writer.Write((byte)b.Length);
-				writer.Write(b);
+				var length = b.Length > 255 ? 255 : b.Length;
+				while (length > 0 && length < b.Length && (b[length] & 0xC0) == 0x80)
+					length--;
+				writer.Write((byte)length);
+				writer.Write(b, 0, length);
 			}
 		}
 
