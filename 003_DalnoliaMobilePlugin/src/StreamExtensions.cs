@@ -14,12 +14,21 @@ namespace Dalnolia.Mobile.Plugin
 		const String RegexASCII = "[^\\u0000-\\u007F]+";
 
 		/// <summary>
-		/// The result of Read is ignored, so a short read leaves zeros that ToAVLString trims away.
+		/// Reads until length bytes arrive or the stream ends; missing bytes stay zeros that ToAVLString trims away.
 		/// </summary>
 		public static String ReadString(this Stream stream, Int32 length)
 		{
 			var bytes = new Byte[length];
-			stream.Read(bytes, 0, length);
+			var offset = 0;
+			while (offset < length)
+			{
+				var read = stream.Read(bytes, offset, length - offset);
+				if (read <= 0)
+				{
+					break;
+				}
+				offset += read;
+			}
 			return ToAVLString(bytes);
 		}
 
