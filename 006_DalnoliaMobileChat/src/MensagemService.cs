@@ -44,7 +44,7 @@ namespace Dalnolia.Mobile.Chat
                             Texto = s.Conteudo,
                             Hora = s.DataHora.ToLocalTime().ToString("HH:mm"),
                             Icone = s.Icone,
-                            Responsavel = s.Remetente.Nome,
+                            Responsavel = s.Remetente?.Nome,
                             TipoMensagem = (TipoMensagem)s.TipoMensagem,
                             StatusMensagem = (EstadoEnvio)s.EstadoEnvio
                         }).ToList();
