@@ -101,9 +101,9 @@ namespace Dalnolia.Mobile.Configuracao
             tentativasValidacao = tentativasValidacao + 1;
             
 
-            // TimeSpan.Hours is only the hour component, so 1 day and 0 hours gives 0; the value
-            // must exceed 1, so 2 full hours are needed.
-            if ((DateTimeOffset.Now - CalibracaoAvlBase.DataRegistro).Hours > VALIDADE_CALIBRACAO_BASE)
+            // TimeSpan.TotalHours counts the whole elapsed time, days included; the value
+            // must exceed 1.
+            if ((DateTimeOffset.Now - CalibracaoAvlBase.DataRegistro).TotalHours > VALIDADE_CALIBRACAO_BASE)
             {
                 // ToList creates a new list, so this Add never reaches HorimetrosLidos itself.
                 CalibracaoAvlInput.HorimetrosLidos.ToList().Add(new HorimetroWrapper()
