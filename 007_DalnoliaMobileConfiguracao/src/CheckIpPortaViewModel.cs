@@ -54,10 +54,10 @@ namespace Dalnolia.Mobile.Configuracao
         
         public override async Task InitializeAsync()
         {
-            // Calls itself again for as long as permissions are missing, awaiting each check.
-            if (!await _permissionsService.AllPermissionsGranted())
+            // Checks again, after a pause, for as long as permissions are missing, awaiting each check.
+            while (!await _permissionsService.AllPermissionsGranted())
             {
-                await InitializeAsync();
+                await Task.Delay(1000);
             }
         }
 
