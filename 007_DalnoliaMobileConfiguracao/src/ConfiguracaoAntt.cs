@@ -22,9 +22,9 @@ namespace Dalnolia.Mobile.Configuracao
                 var flagAplicacao = realm.All<Aplicacao>().FirstOrDefault(w => w.Identificador == "MTR" || w.Identificador == "MTF");
                 if (flagAplicacao != null)
                 {
-                    // Throws a NullReferenceException if that application has no "EDS" setting.
-                    this.UrlAntt = flagAplicacao.Configuracoes.FirstOrDefault(w => w.Key == "EDS").Value;
-                    this.CanExecuteSync = true;
+                    // UrlAntt stays null, and sync off, if that application has no "EDS" setting.
+                    this.UrlAntt = flagAplicacao.Configuracoes.FirstOrDefault(w => w.Key == "EDS")?.Value;
+                    this.CanExecuteSync = this.UrlAntt != null;
                 }
             }
         }
