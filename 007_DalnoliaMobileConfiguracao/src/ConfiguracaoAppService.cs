@@ -52,8 +52,8 @@ namespace Dalnolia.Mobile.Configuracao
                     .Aplicacoes
                     .FirstOrDefault(w => w.Identificador == identificador);
 
-                // Throws a NullReferenceException when no application matches the identifier.
-                return flagAplicacao.Configuracoes.FirstOrDefault()?.Value;
+                // Returns null when no application matches the identifier.
+                return flagAplicacao?.Configuracoes.FirstOrDefault()?.Value;
             }
         }
     }
