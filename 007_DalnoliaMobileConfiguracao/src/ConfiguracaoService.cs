@@ -442,7 +442,7 @@ namespace Dalnolia.Mobile.Configuracao
 
         /// <summary>
         /// Gives one pair per "MTR" or "MTF" application: the operation id and that application's
-        /// "CNE" flag value. If an application has no "CNE" flag, reading Value throws.
+        /// "CNE" flag value. Applications without a "CNE" flag are skipped.
         /// </summary>
         private async Task<IEnumerable<KeyValueParameter<int, string>>> GetOperacaoCnpj(Realm realm)
         {
@@ -452,7 +452,8 @@ namespace Dalnolia.Mobile.Configuracao
 
             if (apps.Any())
             {
-                return apps.Select(s => new KeyValueParameter<int, string>(s.ConfiguracaoApp.IdOperacao,
+                return apps.Where(s => s.Configuracoes.Any(w => w.Key == "CNE"))
+                           .Select(s => new KeyValueParameter<int, string>(s.ConfiguracaoApp.IdOperacao,
                                                                            s.Configuracoes.FirstOrDefault(w => w.Key == "CNE").Value))
                            .ToArray();
             }
