@@ -265,6 +265,7 @@ namespace Dalnolia.Mobile.Configuracao
 
             if (motorista == null)
             {
+                this.Motorista = null;
                 await ShowAlert(ConfiguracaoResource.MatriculaNotFound);
             }
             else
@@ -318,6 +319,11 @@ namespace Dalnolia.Mobile.Configuracao
                 {
                     await _configuracaoService.LoadVinculacoesFromServer();
                 }
+            }
+            catch (Exception ex)
+            {
+                await ShowAlert(ex.Message);
+                return;
             }
             finally
             {
