@@ -103,10 +103,16 @@ namespace Dalnolia.Mobile.Configuracao
 
             // The session only starts once linking has succeeded or was not needed; each failure
             // path returns before this point.
-            _userSessionService.SetKeySessao(Guid.NewGuid().ToString());
-            await _userServerSessionService.CreateUserSession();
-            await _homeService.OpenHomeOpAssistAsync();
-            await _userInteractionService.CloseLoadingAsync();
+            try
+            {
+                _userSessionService.SetKeySessao(Guid.NewGuid().ToString());
+                await _userServerSessionService.CreateUserSession();
+                await _homeService.OpenHomeOpAssistAsync();
+            }
+            finally
+            {
+                await _userInteractionService.CloseLoadingAsync();
+            }
         }
 
         /// <summary>
