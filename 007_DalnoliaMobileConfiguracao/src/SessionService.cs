@@ -118,6 +118,7 @@ namespace Dalnolia.Mobile.Configuracao
 
         private void SetSessionState(SessionState state)
         {
+            _sessionState = state;
             _localStorageService[SessionStateKey] = ((int)state).ToString();
         }
     }
