@@ -154,12 +154,14 @@ namespace Dalnolia.Mobile.Configuracao
                 TimeSpan margin = new TimeSpan(0, 15, 0);
 
                 // Shifting now back 15 minutes widens the end bound: at 12:10 with end 12:00, now
-                // becomes 11:55 and still matches.
+                // becomes 11:55 and still matches. At 00:05 it wraps back to 23:50.
                 TimeSpan now = ((DateTimeOffset)DateTime.Now).TimeOfDay - margin;
+                if (now < TimeSpan.Zero)
+                    now += TimeSpan.FromDays(1);
 
-                // With "or", a binding is kept when either bound alone is met, so a window that
-                // runs past midnight, such as 22:00 to 02:00, is also accepted.
-                if (now <= endTime || now >= startTime)
+                // A same-day window needs both bounds met; a window that runs past midnight,
+                // such as 22:00 to 02:00, is kept when either bound alone is met.
+                if (startTime <= endTime ? (now >= startTime && now <= endTime) : (now <= endTime || now >= startTime))
                 {
                     listVinculacaoFiltrada.Add(vinc);
                 }
