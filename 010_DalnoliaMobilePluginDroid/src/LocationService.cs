@@ -38,7 +38,11 @@ namespace Dalnolia.Mobile.Plugin.Droid
                 PowerRequirement = Power.High
             };
             // Zero minimum time and distance ask for every update the provider produces.
-            _locationManager.RequestLocationUpdates(_locationManager.GetBestProvider(criteria, true), 0, 0, this);
+            var provider = _locationManager.GetBestProvider(criteria, true) ?? _locationManager.GetBestProvider(criteria, false);
+            if (provider != null)
+            {
+                _locationManager.RequestLocationUpdates(provider, 0, 0, this);
+            }
             _locationManager.AddNmeaListener(this);
 
             // Returning true keeps the timer repeating, so a single update is requested every
