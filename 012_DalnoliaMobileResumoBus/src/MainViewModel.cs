@@ -16,6 +16,7 @@ namespace Dalnolia.Mobile.Resumo.Bus
         private readonly IConnectivityService _connectivityService;
         private readonly IResumoService _resumoService;
         private System.Timers.Timer _timer;
+        private bool _atualizacaoCancelada;
 
         public MainViewModel(
              IResumoService resumoService,
@@ -66,7 +67,7 @@ namespace Dalnolia.Mobile.Resumo.Bus
                         }
 
                         /* Sincroniza a troca de enlace da FCV com o backend. */
-                        if (ultimaAtualizacaoTrocaFcvEnlace == null || ultimaAtualizacaoTrocaFcvEnlace.Value.AddSeconds(trocaFCVEnlaceMinutos) <= DateTime.Now)
+                        if (ultimaAtualizacaoTrocaFcvEnlace == null || ultimaAtualizacaoTrocaFcvEnlace.Value.AddMinutes(trocaFCVEnlaceMinutos) <= DateTime.Now)
                         {
                             // The timestamp is set before the await, so a failed load still waits
                             // a full interval before it is retried.
@@ -77,15 +78,18 @@ namespace Dalnolia.Mobile.Resumo.Bus
                         await RefreshDataAsync();
                         // Restarts only after the redraw finishes. An exception above would skip
                         // this and leave polling stopped.
-                        _timer.Start();
+                        if (!_atualizacaoCancelada)
+                            _timer.Start();
                     });
                 };
             }
+            _atualizacaoCancelada = false;
             _timer.Start();
         }
 
         public void CancelUpdate()
         {
+            _atualizacaoCancelada = true;
             if (_timer != null)
                 _timer.Stop();
         }
