@@ -57,6 +57,7 @@ namespace Dalnolia.Mobile.Resumo.Bus
             {
                 if (string.IsNullOrEmpty(_sessionService.IpPorta))
                 {
+                    _timer.Start();
                     return;
                 }
 
@@ -241,8 +242,8 @@ namespace Dalnolia.Mobile.Resumo.Bus
             {
             }
 
-            // The timer restarts after failures too, except when IpPorta is empty, because that
-            // return skips this line.
+            // The timer restarts after failures too; when IpPorta is empty it is restarted before
+            // the early return.
             _timer.Start();
         }
 
