@@ -48,12 +48,16 @@ namespace Dalnolia.Mobile.Triip
                         new KeyValuePair<string, string>("client_secret","YOUR_CLIENT_SECRET")
                     });
 
-                // The status code is not checked; an error body deserializes with a null
-                // AccessToken and is cached, and with ExpiresIn 0 it counts as expired on the next
-                // call.
+                // A non-success status or a response without an access token throws
+                // HttpRequestException, and nothing is cached.
                 var response = await client.SendAsync(request);
+                response.EnsureSuccessStatusCode();
                 var responseStr = await response.Content.ReadAsStringAsync();
                 tokenResponse = JsonConvert.DeserializeObject<TokenResponse>(responseStr);
+                if (string.IsNullOrEmpty(tokenResponse?.AccessToken))
+                {
+                    throw new HttpRequestException("The token response did not contain an access token.");
+                }
                 _localStorageService[TokenResponseKey] = JsonConvert.SerializeObject(tokenResponse);
                 return tokenResponse.AccessToken;
             }
