@@ -22,9 +22,16 @@ namespace Dalnolia.Mobile.Triip
             {
                 var items = listView.ItemsSource as IList<InserirBilheteWrapper>;
 
-                // Only typing re-runs this check, so picking a line after the six digits does not
-                // enable confirm. A null Text or non-IList source keeps it disabled.
+                // Typing or picking a line re-runs this check. A null Text or non-IList source keeps it disabled.
                 confirmar.IsEnabled = valor.Text.Length >= 6 &&
+                                      ((items != null && !items.Any()) || listView.SelectedItem != null);
+            };
+
+            listView.ItemSelected += (sender, e) =>
+            {
+                var items = listView.ItemsSource as IList<InserirBilheteWrapper>;
+
+                confirmar.IsEnabled = (valor.Text?.Length ?? 0) >= 6 &&
                                       ((items != null && !items.Any()) || listView.SelectedItem != null);
             };
         }
