@@ -58,8 +58,11 @@ namespace Dalnolia.Mobile.Triip
 
             Device.StartTimer(System.TimeSpan.FromSeconds(2), () =>
             {
-                this.zxing.IsTorchOn = true;
-                this.zxing.IsAnalyzing = true;
+                if (this.zxing.IsScanning)
+                {
+                    this.zxing.IsTorchOn = true;
+                    this.zxing.IsAnalyzing = true;
+                }
                 // Returning false makes the timer fire only once.
                 return false;
             });
@@ -79,6 +82,7 @@ namespace Dalnolia.Mobile.Triip
             MessagingCenter.Unsubscribe<IUpdateEmbarques>(this, "habilitar_leitura");
             this.zxing.IsAnalyzing = false;
             this.zxing.IsTorchOn = false;
+            this.zxing.IsScanning = false;
 
             base.OnDisappearing();
         }
