@@ -68,14 +68,19 @@ namespace Dalnolia.Mobile.Triip
             var items = Items.Where(w => w.Selecionado);
             var codigos = items.Select(s => s.ServicoCodigo).ToArray();
 
+            if (codigos.Length == 0)
+            {
+                return;
+            }
+
             if(items.Count() > 1 && !_linhaService.HasDadosCompativeis(codigos))
             {
                 await _dialogService.AlertAsync(Resource.DefaultAlertTitle, Resource.LinhasSemDadosCompativeis, Shared.SharedResource.DefaultBack);
                 return;
             }
 
-            // The ANTT code is taken from the first selected item only; with nothing selected
-            // FirstOrDefault returns null and this line throws.
+            // The ANTT code is taken from the first selected item only; an empty selection has
+            // already returned above.
             _sessionService.SetServicosCodigo(codigos, items.FirstOrDefault().AnttCodigo);
 
             await _navigationService.NavigateAndClearBackStackAsync<DestinoViewModel>();
@@ -122,15 +127,26 @@ namespace Dalnolia.Mobile.Triip
                 return;
             }
 
+            Exception erro = null;
             try
             {
                 await _userInteractionService.OpenLoadingAsync(Resource.AtualizandoDados);
                 await _downloadMonitriipSharedService.LoadAtualizacaoLinhasAsync();
             }
+            catch (Exception ex)
+            {
+                erro = ex;
+            }
             finally
             {
                 await _userInteractionService.CloseLoadingAsync();
                 await base.RefreshDataAsync();
+            }
+
+            if (erro != null)
+            {
+                await _dialogService.AlertAsync(SharedResource.DefaultAttention, erro.Message, Shared.SharedResource.DefaultBack);
+                return;
             }
 
 
