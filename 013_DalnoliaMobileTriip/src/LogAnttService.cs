@@ -167,9 +167,9 @@ namespace Dalnolia.Mobile.Triip
                                 break;
                             case TipoBilhete.Desembarque:
                                 {
-                                    // Removing ticket logs from the list while enumerating its
-                                    // filtered view.
-                                    foreach (var log in logViagem.Bilhetes.Where(w => bilhetesId.Contains(w.Id)))
+                                    // Removing ticket logs from the list while enumerating a
+                                    // copy of its filtered view.
+                                    foreach (var log in logViagem.Bilhetes.Where(w => bilhetesId.Contains(w.Id)).ToList())
                                     {
                                         logViagem.Bilhetes.Remove(log);
                                         realm.Remove(log);
@@ -516,6 +516,8 @@ namespace Dalnolia.Mobile.Triip
             _timer?.Stop();
             _localStorageService[LocalizacaoInicialKey] = null;
             _localStorageService[LogBilheteEmbarqueInicialKey] = null;
+            _localizacaoInicial = null;
+            _logBilheteEmbarqueInicial = null;
         }
 
         private async Task SaveLogVelocidadeTempoLocalizacao()
