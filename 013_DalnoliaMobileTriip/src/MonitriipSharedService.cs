@@ -32,14 +32,18 @@ namespace Dalnolia.Mobile.Triip
                 {
                     using (var transaction = realm.BeginWrite())
                     {
-                        // Every table is cleared before the new data goes in, so an operation
-                        // whose download failed loses its stored routes too. An empty download
-                        // leaves all five tables empty.
-                        realm.RemoveAll<Linha>();
-                        realm.RemoveAll<Servico>();
-                        realm.RemoveAll<TipoServico>();
-                        realm.RemoveAll<Programacao>();
-                        realm.RemoveAll<Saida>();
+                        // Only the stored data of operations that returned routes is cleared before
+                        // the new data goes in; other operations keep theirs. Service types are
+                        // merged by primary key through update: true.
+                        var operacoes = new HashSet<int>(linhas.Select(l => l.IdOperacao));
+                        foreach (var item in realm.All<Saida>().AsEnumerable().Where(s => s.Programacao?.Servico?.Linha != null && operacoes.Contains(s.Programacao.Servico.Linha.IdOperacao)).ToList())
+                            realm.Remove(item);
+                        foreach (var item in realm.All<Programacao>().AsEnumerable().Where(p => p.Servico?.Linha != null && operacoes.Contains(p.Servico.Linha.IdOperacao)).ToList())
+                            realm.Remove(item);
+                        foreach (var item in realm.All<Servico>().AsEnumerable().Where(s => s.Linha != null && operacoes.Contains(s.Linha.IdOperacao)).ToList())
+                            realm.Remove(item);
+                        foreach (var item in realm.All<Linha>().AsEnumerable().Where(l => operacoes.Contains(l.IdOperacao)).ToList())
+                            realm.Remove(item);
 
                         foreach (var response in linhas)
                         {
@@ -132,7 +136,7 @@ namespace Dalnolia.Mobile.Triip
                 }
             }
 
-            // With no stored routes this gets an empty array, so it clears the tables and still
+            // With no stored routes this gets an empty array, so nothing is removed and it still
             // notifies the session.
             await LoadLinhasAsync(operacoesCnpj);
         }
