@@ -51,8 +51,9 @@ namespace Dalnolia.Mobile.Triip
         /// </summary>
         public void SetHorarios(IEnumerable<string> horarios)
         {
+            var novos = horarios.ToList();
             this.Horarios.Clear();
-            horarios.ToList().ForEach(h => Horarios.Add(h));
+            novos.ForEach(h => Horarios.Add(h));
         }
 
         [Preserve]
