@@ -606,6 +606,11 @@ namespace Dalnolia.Mobile.Triip
             _sessionState = SessionState.Linha;
             _tipoResumo = TipoResumo.Comecar;
             _viagemEmExecucao = null;
+            _viagemTransbordo = false;
+            _dataHoraViagem = default(DateTimeOffset);
+            _tipoAplicacao = default(TipoAplicacao);
+            _bilheteAtualizado = null;
+            _dataAtualizacaoLinha = null;
             LoadData();
         }
     }
