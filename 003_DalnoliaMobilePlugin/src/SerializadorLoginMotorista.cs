@@ -33,11 +33,11 @@ namespace Dalnolia.Mobile.Plugin
             var destino = _factory.CreateDeserializer<EntidadeDestino>().Deserialize(stream);
 
             if (destino != EntidadeDestino.AVL)
-                throw new DeserializeException(string.Format("Destino inválido. Esperava {0:X2} recebeu {1:X2}", EntidadeDestino.AVL, destino));
+                throw new DeserializeException(string.Format("Destino inválido. Esperava {0:X2} recebeu {1:X2}", (int)EntidadeDestino.AVL, (int)destino));
 
             var id = byteSerializer.Deserialize(stream);
             if (id != (byte)IdMensagem.LoginRFID)
-                throw new DeserializeException(string.Format("Id inválido. Esperava {0:X2} recebeu {1:X2}", IdMensagem.LoginRFID, id));
+                throw new DeserializeException(string.Format("Id inválido. Esperava {0:X2} recebeu {1:X2}", (byte)IdMensagem.LoginRFID, id));
 
             // Measured before the type byte, so it counts the type, the count and the driver
             // slots.
@@ -47,7 +47,7 @@ namespace Dalnolia.Mobile.Plugin
             var mensagem = new LoginMotorista();
 
             if (tipo != mensagem.TipoTelemetria)
-                throw new DeserializeException(string.Format("Tipo de telemetria inválido. Esperava {0:X2} recebeu {1:X2}", mensagem.TipoTelemetria, tipo));
+                throw new DeserializeException(string.Format("Tipo de telemetria inválido. Esperava {0:X2} recebeu {1:X2}", (int)mensagem.TipoTelemetria, (int)tipo));
 
             var motoristas = byteSerializer.Deserialize(stream);
 

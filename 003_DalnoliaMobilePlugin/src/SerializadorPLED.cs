@@ -29,12 +29,12 @@ namespace Dalnolia.Mobile.Plugin
             var destino = _factory.CreateDeserializer<EntidadeDestino>().Deserialize(stream);
 
             if (destino != EntidadeDestino.AVL)
-                throw new DeserializeException(string.Format("Destino inválido. Esperava {0:X2} recebeu {1:X2}", EntidadeDestino.AVL, destino));
+                throw new DeserializeException(string.Format("Destino inválido. Esperava {0:X2} recebeu {1:X2}", (int)EntidadeDestino.AVL, (int)destino));
 
             var id = byteSerializer.Deserialize(stream);
 
             if (id != (byte)IdMensagem.PLEDS)
-                throw new DeserializeException(string.Format("Id inválido. Esperava {0:X2} recebeu {1:X2}", IdMensagem.PLEDS, id));
+                throw new DeserializeException(string.Format("Id inválido. Esperava {0:X2} recebeu {1:X2}", (byte)IdMensagem.PLEDS, id));
 
             // Uses the rest of the stream to tell the short from the long form.
             var tamanho = stream.Length - stream.Position;

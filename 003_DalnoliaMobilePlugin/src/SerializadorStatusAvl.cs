@@ -126,7 +126,7 @@ namespace Dalnolia.Mobile.Plugin
             if (entidade != EntidadeDestino.Servidor)
             {
                 throw new DeserializeException(
-                    $"Id inválido. Esperava {EntidadeDestino.Servidor:X2} recebeu {entidade:X2}");
+                    $"Id inválido. Esperava {(int)EntidadeDestino.Servidor:X2} recebeu {(int)entidade:X2}");
             }
 
             var id = deserializadorByte.Deserialize(stream);
@@ -134,7 +134,7 @@ namespace Dalnolia.Mobile.Plugin
             // whatever IdMensagem.Status holds.
             if (id != PlacaVeiculoLength)
             {
-                throw new DeserializeException($"Id inválido. Esperava {IdMensagem.Status:X2} recebeu {id:X2}");
+                throw new DeserializeException($"Id inválido. Esperava {(byte)IdMensagem.Status:X2} recebeu {id:X2}");
             }
 
             var result = new StatusAvl();

@@ -35,12 +35,12 @@ namespace Dalnolia.Mobile.Plugin
             if (entidade != EntidadeDestino.Servidor)
             {
                 throw new DeserializeException(
-                    $"Destino inválido. Esperava {EntidadeDestino.Servidor:X2} recebeu {entidade:X2}");
+                    $"Destino inválido. Esperava {(int)EntidadeDestino.Servidor:X2} recebeu {(int)entidade:X2}");
             }
             var id = deserializadorByte.Deserialize(stream);
             if (id != 0x64) // Id de telemetria
             {
-                throw new DeserializeException($"Id inválido. Esperava {IdMensagem.Telemetria:X2} recebeu {id:X2}");
+                throw new DeserializeException($"Id inválido. Esperava {(byte)IdMensagem.Telemetria:X2} recebeu {id:X2}");
             }
 
             // Offsets used by the helpers count from here, the version byte, not from the message
