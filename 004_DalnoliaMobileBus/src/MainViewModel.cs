@@ -64,8 +64,8 @@ namespace Dalnolia.Mobile.Bus
 
         public override async Task InitializeAsync()
         {
-            if (!await _permissionsService.AllPermissionsGranted())
-                await InitializeAsync();
+            while (!await _permissionsService.AllPermissionsGranted())
+                await Task.Delay(1000);
         }
 
         /// <summary>
