@@ -181,6 +181,11 @@ namespace Dalnolia.Mobile.Configuracao
                 await _userInteractionService.OpenLoadingAsync("Atualizando...");
                 await _configuracaoService.LoadVeiculosFromServer();
             }
+            catch (Exception ex)
+            {
+                await _dialogService.AlertAsync(SharedResource.DefaultAttention, ex.Message, SharedResource.DefaultBack);
+                return;
+            }
             finally
             {
                 // Closes the loading indicator even when the server load throws. If it throws, the
