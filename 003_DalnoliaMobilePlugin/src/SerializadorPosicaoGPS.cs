@@ -20,8 +20,8 @@ namespace Dalnolia.Mobile.Plugin
             var uintMultipleSerializer = _factory.CreateSerializer<uint>();
             var byteMultipleSerializer = _factory.CreateSerializer<byte>();
 
-            uintMultipleSerializer.Serialize(stream, (uint)(valor.Longitude * -600000f));
-            uintMultipleSerializer.Serialize(stream, (uint)(valor.Latitude * -600000f));
+            uintMultipleSerializer.Serialize(stream, unchecked((uint)(int)(valor.Longitude * -600000f)));
+            uintMultipleSerializer.Serialize(stream, unchecked((uint)(int)(valor.Latitude * -600000f)));
             // Speed and accuracy are truncated to a byte, so values above 255 wrap.
             byteMultipleSerializer.Serialize(stream, (byte)valor.Velocidade);
             // Direction is stored halved so 0 to 359 degrees fits a byte; odd degrees lose one,
@@ -37,8 +37,8 @@ namespace Dalnolia.Mobile.Plugin
 
             return new PosicaoGPS()
             {
-                Longitude = (long)(ulong.MaxValue * uintMultipleSerializer.Deserialize(stream)) / 600000f,
-                Latitude = (long)(ulong.MaxValue * uintMultipleSerializer.Deserialize(stream)) / 600000f,
+                Longitude = unchecked((int)uintMultipleSerializer.Deserialize(stream)) / -600000f,
+                Latitude = unchecked((int)uintMultipleSerializer.Deserialize(stream)) / -600000f,
                 Velocidade = byteMultipleSerializer.Deserialize(stream),
                 Direcao = byteMultipleSerializer.Deserialize(stream) * 2,
                 Precisao = byteMultipleSerializer.Deserialize(stream)
