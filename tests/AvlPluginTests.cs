@@ -9,25 +9,28 @@ namespace Dalnolia.Mobile.Tests
     {
         private static readonly InterpretationService Interpretation = new InterpretationService(new Decoder(new SerializersFactory()));
 
-        public static byte[] Status() => Interpretation.Serialize(new StatusAvlV2
+        public static byte[] Status(Sensores sensores = Sensores.Sensor1, float latitude = -23.55f) => Interpretation.Serialize(new StatusAvlV2
         {
             DataHora = DateTime.Now,
-            Posicao = new PosicaoGPS { Latitude = -23.55f, Longitude = -46.63f, Velocidade = 42, Direcao = 90, Precisao = 1 },
+            Posicao = new PosicaoGPS { Latitude = latitude, Longitude = -46.63f, Velocidade = 42, Direcao = 90, Precisao = 1 },
             Horimetro = (Horimetro)3600,
             Peso = (PesoVeiculo)0,
             Reduzida = Reduzida.NaoTrataReduzida,
             SerialAVL = "AVL00001",
             PlacaVeiculo = "ABC1D23",
             VelocidadeGPS = 42,
-            Sensores = Sensores.Sensor1,
+            Sensores = sensores,
             Motorista = "",
             IPTablet = new EnderecoIP("127.0.0.1"),
             PortaTablet = 8092,
             IdentificadorFrota = "FROTA01"
         }, IdModulo.AVL, IdModulo.Aplicativo);
 
-        [Fact]
-        public void AStatusPacketFillsTheAvlInfoAndIsAnnounced()
+        /// <summary>Also with no sensor (its byte still keeps the later fields in place) and north of the equator.</summary>
+        [Theory]
+        [InlineData(Sensores.Sensor1, -23.55f)]
+        [InlineData(Sensores.Nenhum, 2.5f)]
+        public void AStatusPacketFillsTheAvlInfoAndIsAnnounced(Sensores sensores, float latitude)
         {
             AvlPluginSetup.Init();
             var communication = IoCContainer.Instance.Resolve<ICommunicationService>();
@@ -35,12 +38,13 @@ namespace Dalnolia.Mobile.Tests
             string announced = null;
             MessagingCenter.Subscribe<IUsbReceiver, string>(this, "usb_receiver", (sender, text) => announced = text);
 
-            communication.Receive(new BinaryDinamicData(Status()));
+            communication.Receive(new BinaryDinamicData(Status(sensores, latitude)));
 
             MessagingCenter.Unsubscribe<IUsbReceiver, string>(this, "usb_receiver");
             Assert.StartsWith("[StatusAvlV2", announced);
             Assert.Equal(("AVL00001", "ABC1D23", "FROTA01", "127.0.0.1:8092", 42, true),
                 (info.SerialAVL, info.Placa, info.IdentificadorFrota, info.IpPorta, info.VelocidadeGPS, info.IsConnected));
+            Assert.Equal(latitude, info.Latitude, 4);
         }
 
         [Fact]
