@@ -126,6 +126,8 @@ namespace Dalnolia.Mobile.Tests
             await SetupAsync(until: typeof(MotoristaPage));
             var vm = Vm<MotoristaViewModel>();
             var baixados = vm.DataAtualizacao;
+            await Enter("matricula", "1234");
+            await Tap("validar");
             await Enter("matricula", "9012");
             await Tap("validar");
             Assert.Equal(ConfiguracaoResource.MatriculaNotFound, UltimoAlerta);
