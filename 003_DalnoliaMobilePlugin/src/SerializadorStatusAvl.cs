@@ -130,9 +130,7 @@ namespace Dalnolia.Mobile.Plugin
             }
 
             var id = deserializadorByte.Deserialize(stream);
-            // The id byte is compared with PlacaVeiculoLength (10), so the accepted id is 10,
-            // whatever IdMensagem.Status holds.
-            if (id != PlacaVeiculoLength)
+            if (id != (byte)IdMensagem.Status)
             {
                 throw new DeserializeException($"Id inválido. Esperava {(byte)IdMensagem.Status:X2} recebeu {id:X2}");
             }

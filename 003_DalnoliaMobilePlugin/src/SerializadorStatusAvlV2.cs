@@ -133,8 +133,7 @@ namespace Dalnolia.Mobile.Plugin
             }
 
             var id = deserializadorByte.Deserialize(stream);
-            // As in the first layout, the accepted id is 10, the value of PlacaVeiculoLength.
-            if (id != PlacaVeiculoLength)
+            if (id != (byte)IdMensagem.Status)
             {
                 throw new DeserializeException($"Id inválido. Esperava {(byte)IdMensagem.Status:X2} recebeu {id:X2}");
             }
