@@ -81,13 +81,13 @@ namespace Dalnolia.Mobile.Bus
         {
             // Holds the stored menu type number; empty means no module was opened since the last
             // session ended.
-            var canClosePreviousSession = _localStorageService[LastViewModelType];
+            var lastMenuItemType = _localStorageService[LastViewModelType];
             // Value "1" here marks the trip-monitoring module, so the global flag is restored
             // before reopening it.
-            if (canClosePreviousSession == "1")//Monitriip
+            if (lastMenuItemType == "1")//Monitriip
                 App.isMonitrip = true;
 
-            if (string.IsNullOrEmpty(canClosePreviousSession))
+            if (string.IsNullOrEmpty(lastMenuItemType))
             {
                 // No remembered module, so fall back to the main screen.
                 await NavigateToAsync(typeof(MainViewModel));
@@ -100,7 +100,7 @@ namespace Dalnolia.Mobile.Bus
                     _locationService.InitLocationManager(TimeSpan.FromSeconds(5));
 
                 // Stored text must parse as a short; a non-numeric value throws here.
-                await NavigateToAsync((MenuItemType)Convert.ToInt16(canClosePreviousSession));
+                await NavigateToAsync((MenuItemType)Convert.ToInt16(lastMenuItemType));
             }
         }
 
