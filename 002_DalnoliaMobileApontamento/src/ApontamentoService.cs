@@ -300,7 +300,7 @@ namespace Dalnolia.Mobile.Apontamento
 
             var consultaResult = await Api.PostConsultaApontamentoAsync(_userSessionService.AccessToken, apontamentoRequest);
 
-            return ToConsultaMacroWrapper(consultaResult) ?? null;
+            return ToConsultaMacroWrapper(consultaResult);
         }
 
         public async Task PostPedidoBaixaApontamentosAsync(ParametroBaixaApontamento parametrosBaixa)

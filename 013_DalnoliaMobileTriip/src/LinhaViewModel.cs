@@ -159,7 +159,7 @@ namespace Dalnolia.Mobile.Triip
         /// </summary>
         private void AtualizarData()
         {
-            DataAtualizacao = _sessionService.DataAtualizacaoLinha != null ? (DateTimeOffset?)_sessionService.DataAtualizacaoLinha : (DateTimeOffset?)null;
+            DataAtualizacao = _sessionService.DataAtualizacaoLinha;
             RaisePropertyChanged(nameof(DataAtualizacao));
         }
     }

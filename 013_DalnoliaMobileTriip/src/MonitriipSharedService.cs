@@ -100,10 +100,8 @@ namespace Dalnolia.Mobile.Triip
                 }
 
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-
-                var message = ex.Message;
             }
 
             return null;
