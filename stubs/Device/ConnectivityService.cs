@@ -1,4 +1,4 @@
-// Stand-in for the phone's connectivity (001 ConnectivityService): connected as the device settings say.
+// Stand-in for the phone's connectivity (ConnectivityService in Dalnolia.Mobile.Plugin.Connectivity.Droid): connected as the device settings say.
 using Dalnolia.Mobile.IoC;
 
 namespace Dalnolia.Mobile.Plugin.Host

@@ -1,5 +1,5 @@
-// Stand-in for the phone's identifiers (008 DeviceIdService): the ids come from the device settings, and the
-// hash is computed as 008 computes it (the first 8 bytes of the id's SHA-1, in lowercase hex).
+// Stand-in for the phone's identifiers (DeviceIdService in Dalnolia.Mobile.Plugin.DeviceId.Droid): the ids come from the device settings, and the
+// hash is computed as that service computes it (the first 8 bytes of the id's SHA-1, in lowercase hex).
 using System.Security.Cryptography;
 using System.Text;
 using Dalnolia.Mobile.IoC;

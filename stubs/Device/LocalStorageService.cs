@@ -1,4 +1,4 @@
-// Stand-in for the phone's local storage (009 LocalStorageService over Android SharedPreferences): the values
+// Stand-in for the phone's local storage (LocalStorageService in Dalnolia.Mobile.Plugin.LocalStorage.Droid, over Android SharedPreferences): the values
 // are kept in localstorage.json in the data folder, so they survive a restart.
 using System.Collections.Generic;
 using System.IO;

@@ -1,4 +1,4 @@
-// Stand-in for the phone's GPS (010 LocationService): plays the positions of the device settings, one per
+// Stand-in for the phone's GPS (LocationService in Dalnolia.Mobile.Plugin.Droid): plays the positions of the device settings, one per
 // interval after InitLocationManager, to the one listener, with the distance from the start point.
 using System;
 using Dalnolia.Mobile.IoC;

@@ -1,4 +1,4 @@
-// Stand-in for 005's PlatformSpecificModules: registers this machine's platform services, as MainActivity does
+// Stand-in for Dalnolia.Mobile.Bus.Droid's PlatformSpecificModules: registers this machine's platform services, as MainActivity does
 // on Android.
 using Autofac;
 using Dalnolia.Mobile.OpAssist.Shared;
