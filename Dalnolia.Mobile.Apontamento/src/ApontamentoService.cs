@@ -1091,7 +1091,7 @@ namespace Dalnolia.Mobile.Apontamento
 
             // The location time is in milliseconds and is stored in whole seconds. For example,
             // 1700000000123 ms becomes 1700000000.
-            var lastKnowDateTimeSeconds = (long)(lastKnownLocation.DateTimeLocation / 1000);
+            var lastKnowDateTimeSeconds = lastKnownLocation.DateTimeLocation / 1000;
 
             apontamentoAtual.IdPacote = idPacoteApontamento;
             apontamentoAtual.DataHora = DateTime.Now.ToLocalTime();

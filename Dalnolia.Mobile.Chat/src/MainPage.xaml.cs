@@ -32,7 +32,7 @@ namespace Dalnolia.Mobile.Chat
             {
                 // Index 1 is MensagemPage because of the child order in MainPage.xaml, so
                 // reordering the tabs changes where a sent alert lands.
-                CurrentPage = (Page)this.Children[1];
+                CurrentPage = this.Children[1];
             });
         }
         protected override void OnAppearing()

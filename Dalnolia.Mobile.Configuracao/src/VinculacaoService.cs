@@ -155,7 +155,7 @@ namespace Dalnolia.Mobile.Configuracao
 
                 // Shifting now back 15 minutes widens the end bound: at 12:10 with end 12:00, now
                 // becomes 11:55 and still matches. At 00:05 it wraps back to 23:50.
-                TimeSpan now = ((DateTimeOffset)DateTime.Now).TimeOfDay - margin;
+                TimeSpan now = DateTime.Now.TimeOfDay - margin;
                 if (now < TimeSpan.Zero)
                     now += TimeSpan.FromDays(1);
 

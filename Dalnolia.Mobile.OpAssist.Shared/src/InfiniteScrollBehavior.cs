@@ -26,7 +26,7 @@ namespace Dalnolia.Mobile.OpAssist.Shared
 
         private void OnItemAppearing(object sender, ItemVisibilityEventArgs e)
         {
-            var items = (sender as ListView)?.ItemsSource as IEnumerable;
+            var items = (sender as ListView)?.ItemsSource;
             if (items == null || e.Item != items.Cast<object>().LastOrDefault())
                 return;
 

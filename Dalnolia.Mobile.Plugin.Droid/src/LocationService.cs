@@ -102,7 +102,7 @@ namespace Dalnolia.Mobile.Plugin.Droid
             if (_startPointLocation != null)
             {
                 // DistanceTo gives metres as a float; for example 1234.6 m becomes 1235.
-                distanceFromStartPoint = (int)Math.Round((double)_startPointLocation.DistanceTo(bestLocation));
+                distanceFromStartPoint = (int)Math.Round(_startPointLocation.DistanceTo(bestLocation));
             }
             return new LocationResult
             {

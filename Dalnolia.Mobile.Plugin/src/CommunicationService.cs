@@ -128,7 +128,7 @@ namespace Dalnolia.Mobile.Plugin
 
                 if (fileType != null)
                 {
-                    _avlComunication.OnDataReceived((Mensagem)packet.Mensagem, fileType.Value);
+                    _avlComunication.OnDataReceived(packet.Mensagem, fileType.Value);
                 }
 
                 // Any packet that decodes counts as connected, even a type that is not broadcast.

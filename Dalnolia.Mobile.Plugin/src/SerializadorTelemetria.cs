@@ -278,7 +278,7 @@ namespace Dalnolia.Mobile.Plugin
                 stream.Seek(inicio + 88, SeekOrigin.Begin);
                 var id = deserializador.Deserialize(stream);
                 stream.Seek(initPos, SeekOrigin.Begin);
-                return (ushort)id;
+                return id;
             }
             else
             {

@@ -206,7 +206,7 @@ namespace Dalnolia.Mobile.Triip
         {
             try
             {
-                var any = await action;
+                await action;
 
                 lock (__lockObj)
                 {

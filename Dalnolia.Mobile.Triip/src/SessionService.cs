@@ -459,7 +459,7 @@ namespace Dalnolia.Mobile.Triip
         /// </summary>
         public void ValidarViagemTransbordo()
         {
-            var viagemTransbordo = (object)this.VeiculoAnterior != null && (object)this.VeiculoAnterior != (object)this.Veiculo;
+            var viagemTransbordo = this.VeiculoAnterior != null && this.VeiculoAnterior != this.Veiculo;
 
             SetViagemTransbordo(viagemTransbordo);
         }
