@@ -20,9 +20,6 @@ namespace Dalnolia.Mobile.Plugin
             var byteSerializer = _factory.CreateSerializer<byte>();
             var idModuleSerializer = _factory.CreateSerializer<IdModulo>();
             var ushortSerializer = _factory.CreateSerializer<ushort>();
-            // These entity serializers are created but never used; the header carries modules, not
-            // entities.
-            var destinoEntidade = _factory.CreateSerializer<EntidadeDestino>();
 
             // The marker comes from the header value, while decoding insists on 116, so a header
             // with another Inicio cannot be read back.
@@ -37,7 +34,6 @@ namespace Dalnolia.Mobile.Plugin
             var byteSerializer = _factory.CreateDeserializer<byte>();
             var idModuleSerializer = _factory.CreateDeserializer<IdModulo>();
             var ushortSerializer = _factory.CreateDeserializer<ushort>();
-            var destinoEntidade = _factory.CreateDeserializer<EntidadeDestino>();
 
             var inicio = byteSerializer.Deserialize(stream);
 

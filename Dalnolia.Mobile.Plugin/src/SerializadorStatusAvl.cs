@@ -32,7 +32,6 @@ namespace Dalnolia.Mobile.Plugin
         {
             var serializadorByte = _factory.CreateSerializer<byte>();
             var serializadorUshort = _factory.CreateSerializer<ushort>();
-            var serializadorInt = _factory.CreateSerializer<int>();
             var serializadorUint = _factory.CreateSerializer<uint>();
             var serializadorEntidadeDestino = _factory.CreateSerializer<EntidadeDestino>();
             var serializadorPosicaoGPS = _factory.CreateSerializer<PosicaoGPS>();
@@ -105,7 +104,6 @@ namespace Dalnolia.Mobile.Plugin
         {
             var deserializadorByte = _factory.CreateDeserializer<byte>();
             var deserializadorUshort = _factory.CreateDeserializer<ushort>();
-            var deserializadorInt = _factory.CreateDeserializer<int>();
             var deserializadorUint = _factory.CreateDeserializer<uint>();
             var deserializadorEntidadeDestino = _factory.CreateDeserializer<EntidadeDestino>();
             var deserializadorPosicaoGPS = _factory.CreateDeserializer<PosicaoGPS>();

@@ -35,7 +35,6 @@ namespace Dalnolia.Mobile.Plugin
         {
             var serializadorByte = _factory.CreateSerializer<byte>();
             var serializadorUshort = _factory.CreateSerializer<ushort>();
-            var serializadorInt = _factory.CreateSerializer<int>();
             var serializadorUint = _factory.CreateSerializer<uint>();
             var serializadorEntidadeDestino = _factory.CreateSerializer<EntidadeDestino>();
             var serializadorPosicaoGPS = _factory.CreateSerializer<PosicaoGPS>();
@@ -43,12 +42,9 @@ namespace Dalnolia.Mobile.Plugin
             var serializadorHorimetro = _factory.CreateSerializer<Horimetro>();
             var serializadorPesoVeiculo = _factory.CreateSerializer<PesoVeiculo>();
             var serializadorEnderecoIP = _factory.CreateSerializer<EnderecoIP>();
-            var serializadorEstadoFalha1 = _factory.CreateSerializer<EstadoFalha1>();
-            var serializadorEstadoFalha2 = _factory.CreateSerializer<EstadoFalha2>();
             var serializadorReduzida = _factory.CreateSerializer<Reduzida>();
             var serializadorSensores = _factory.CreateSerializer<Sensores>();
 
-            var initPos = stream.Position;
             serializadorEntidadeDestino.Serialize(stream, valor.Entidade);
             serializadorByte.Serialize(stream, (byte)valor.Id);
             SerializarDataEFlagsHodometro(stream, valor);
@@ -109,7 +105,6 @@ namespace Dalnolia.Mobile.Plugin
         {
             var deserializadorByte = _factory.CreateDeserializer<byte>();
             var deserializadorUshort = _factory.CreateDeserializer<ushort>();
-            var deserializadorInt = _factory.CreateDeserializer<int>();
             var deserializadorUint = _factory.CreateDeserializer<uint>();
             var deserializadorEntidadeDestino = _factory.CreateDeserializer<EntidadeDestino>();
             var deserializadorPosicaoGPS = _factory.CreateDeserializer<PosicaoGPS>();
@@ -117,8 +112,6 @@ namespace Dalnolia.Mobile.Plugin
             var deserializadorHorimetro = _factory.CreateDeserializer<Horimetro>();
             var deserializadorPesoVeiculo = _factory.CreateDeserializer<PesoVeiculo>();
             var deserializadorEnderecoIP = _factory.CreateDeserializer<EnderecoIP>();
-            var deserializadorEstadoFalha1 = _factory.CreateDeserializer<EstadoFalha1>();
-            var deserializadorEstadoFalha2 = _factory.CreateDeserializer<EstadoFalha2>();
             var deserializadorReduzida = _factory.CreateDeserializer<Reduzida>();
             var deserializadorSensores = _factory.CreateDeserializer<Sensores>();
 
