@@ -444,7 +444,7 @@ namespace Dalnolia.Mobile.Apontamento
             else
             {
                 // Remove macros anteriormente executadas para limpar a base local e fazer com que não sejam enviadas num novo apontamento de baixa do dia.
-                var arvoresMacroRemover = realm.All<ArvoreMacro>().Where(a => a.StatusArvoreMacro == 1).AsEnumerable();
+                var arvoresMacroRemover = realm.All<ArvoreMacro>().Where(a => a.StatusArvoreMacro == Constants.MACRO_ATUAL).AsEnumerable();
                 using (var transaction = realm.BeginWrite())
                 {
                     foreach (var arv in arvoresMacroRemover)
@@ -668,14 +668,14 @@ namespace Dalnolia.Mobile.Apontamento
 
         public async Task<bool> IsMacroFinalizada()
         {
-            return _arvoreMacroAtual.StatusExecucaoArvoreMacro == 1;
+            return _arvoreMacroAtual.StatusExecucaoArvoreMacro == (int)StatusExecucaoArvoreMacro.Finalizada;
         }
 
         public bool IsApontamentoDescarga()
         {
             // True only when the current element carries flag 27; a null element or null flags
             // give false.
-            return _elementoArvoreAtual?.Flags?.Any(f => f == 27) == true;
+            return _elementoArvoreAtual?.Flags?.Any(f => f == Constants.MACRO_DESCARGA) == true;
         }
 
         public async Task<ElementoArvoreWrapper> RealizarApontamentoEvento(string evento)
@@ -1257,8 +1257,7 @@ namespace Dalnolia.Mobile.Apontamento
 
         private void FinalizarMacro()
         {
-            // A value of 1 is what IsMacroFinalizada checks for.
-            _arvoreMacroAtual.StatusExecucaoArvoreMacro = 1;
+            _arvoreMacroAtual.StatusExecucaoArvoreMacro = (int)StatusExecucaoArvoreMacro.Finalizada;
             _elementoArvoreAtual = null;
             _visibilidadeAtual = null;
             _apontamentoStatusService.SetIsMacroFinalizada(true);

@@ -15,7 +15,7 @@ namespace Dalnolia.Mobile.Chat
         using (var realm = GetRealmInstance())
         {
           // Only chats of this type are listed as groups.
-          int tipoGrupo = 2;
+          int tipoGrupo = (int)TipoChat.Grupo;
           // The list is materialized before the Realm instance is disposed, so wrappers stay
           // usable after the using block ends.
           return realm.All<Chat>().Where(w => w.TipoChat == tipoGrupo)

@@ -35,7 +35,7 @@ namespace Dalnolia.Mobile.Configuracao
         /// Next page to request, starting at 1. A value of -1 means an empty page came back, and
         /// infinite scrolling stops until the filter changes.
         /// </summary>
-        private int _page = 1;
+        private int _page = DefaultPage;
 
         public string SearchPlaceholder => ConfiguracaoResource.VeiculoSearchPlaceholder;
         public ICommand InfiniteScrollCommand { get; }
@@ -52,7 +52,7 @@ namespace Dalnolia.Mobile.Configuracao
             set
             {
                 _textFilter = value;
-                _page = 1;
+                _page = DefaultPage;
                 Items.Clear();
                 RefreshDataAsync();
             }

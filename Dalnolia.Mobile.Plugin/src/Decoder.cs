@@ -53,11 +53,11 @@ namespace Dalnolia.Mobile.Plugin
             var bodySerializer = _factory.CreateSerializer(mensagem.GetType());
             var initPosition = stream.Position;
             // Five bytes: start marker, origin, destination and a two-byte length.
-            stream.Position += 5; //Pula os bytes reservados para o cabecalho
+            stream.Position += CabecalhoPacote.Tamanho; //Pula os bytes reservados para o cabecalho
             bodySerializer.SerializeObject(stream, mensagem);
             // Uses stream length, so the stream must hold nothing beyond this packet; a body over
             // 65535 bytes is truncated by the ushort cast.
-            var lenTotalMessage = (ushort)(stream.Length - (initPosition + 5));
+            var lenTotalMessage = (ushort)(stream.Length - (initPosition + CabecalhoPacote.Tamanho));
             stream.Position = initPosition;
             var headerPkt = new CabecalhoPacote
             {

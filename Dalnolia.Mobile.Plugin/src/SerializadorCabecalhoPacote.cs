@@ -21,7 +21,7 @@ namespace Dalnolia.Mobile.Plugin
             var idModuleSerializer = _factory.CreateSerializer<IdModulo>();
             var ushortSerializer = _factory.CreateSerializer<ushort>();
 
-            // The marker comes from the header value, while decoding insists on 116, so a header
+            // The marker comes from the header value, while decoding insists on InicioDefault, so a header
             // with another Inicio cannot be read back.
             byteSerializer.Serialize(stream, valor.Inicio);
             idModuleSerializer.Serialize(stream, valor.Origem);
@@ -39,9 +39,9 @@ namespace Dalnolia.Mobile.Plugin
 
             // Rejects anything not starting with the fixed marker before reading the rest, so
             // misaligned data fails fast.
-            if (inicio != 116)
+            if (inicio != CabecalhoPacote.InicioDefault)
             {
-                throw new DeserializeException(string.Format("Inicio do pacote incorreto. Espera {0}, valor atual {1}", (byte)116, inicio));
+                throw new DeserializeException(string.Format("Inicio do pacote incorreto. Espera {0}, valor atual {1}", CabecalhoPacote.InicioDefault, inicio));
             }
 
             return new CabecalhoPacote

@@ -83,7 +83,7 @@ namespace Dalnolia.Mobile.Plugin
         private ushort DeserializarTempo(byte[] body)
         {
             if (body == null || body.Length == 0 || body.Length > TamanhoMaximo)
-                throw new DeserializeException(string.Format("O corpo da mensagem de PLED deve ter até {0} bytes", 3));
+                throw new DeserializeException(string.Format("O corpo da mensagem de PLED deve ter até {0} bytes", TamanhoMaximo));
 
             if (body.Length < TamanhoMaximo) // Padrão
             {

@@ -38,7 +38,7 @@ namespace Dalnolia.Mobile.Plugin
                     $"Destino inválido. Esperava {(int)EntidadeDestino.Servidor:X2} recebeu {(int)entidade:X2}");
             }
             var id = deserializadorByte.Deserialize(stream);
-            if (id != 0x64) // Id de telemetria
+            if (id != (byte)IdMensagem.Telemetria)
             {
                 throw new DeserializeException($"Id inválido. Esperava {(byte)IdMensagem.Telemetria:X2} recebeu {id:X2}");
             }

@@ -38,7 +38,7 @@ namespace Dalnolia.Mobile.Triip
                                 .Where(w => w.Saidas.AsEnumerable().Any(s => s.Dia == diaSemana) && w.Meses.AsEnumerable().Contains(mes))
                                 .Select(s => new DestinoWrapper
                                 {
-                                    Descricao = s.Sentido == 1 ? s.Servico.Linha.Destino : s.Servico.Linha.Origem,
+                                    Descricao = s.Sentido == (int)SentidoLinha.Ida ? s.Servico.Linha.Destino : s.Servico.Linha.Origem,
                                     SentidoLinha = s.Sentido
                                 })
                                 .GroupBy(p => p.Descricao)

@@ -47,7 +47,7 @@ namespace Dalnolia.Mobile.Triip
             request.IdLogDispositivo = id;
             request.Atualizacao = atualizacao;
             // IdLog is fixed at 6 for every stop event built here.
-            request.IdLog = 6;
+            request.IdLog = (int)IdLogAntt.DetectorParada;
             request.Matricula = matricula;
             // Punctuation is stripped so only the digits are sent, e.g. 12.345.678/0001-90 becomes
             // 12345678000190.

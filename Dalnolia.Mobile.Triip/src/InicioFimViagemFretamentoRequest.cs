@@ -72,7 +72,7 @@ namespace Dalnolia.Mobile.Triip
             model.IdLogDispositivo = id;
             model.Atualizacao = atualizacao;
             // Fixed log type identifier for charter trip start and end records.
-            model.IdLog = 8;
+            model.IdLog = (int)IdLogAntt.InicioFimViagemFretamento;
             // Removes dots, slashes and hyphens from the CNPJ, e.g. "12.345.678/0001-90" becomes
             // "12345678000190".
             model.CnpjEmpresaTransporte = Regex.Replace(cnpj, @"[\.\/\-]", string.Empty);

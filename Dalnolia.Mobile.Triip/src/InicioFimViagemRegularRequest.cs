@@ -81,7 +81,7 @@ namespace Dalnolia.Mobile.Triip
             model.IdLogDispositivo = id;
             model.Atualizacao = atualizacao;
             // Fixed log type identifier for scheduled trip start and end records.
-            model.IdLog = 7;
+            model.IdLog = (int)IdLogAntt.InicioFimViagemRegular;
             // Removes dots, slashes and hyphens from the CNPJ; the result keeps only the digits
             // for typical formatting.
             model.CnpjEmpresaTransporte = Regex.Replace(cnpj, @"[\.\/\-]", string.Empty);

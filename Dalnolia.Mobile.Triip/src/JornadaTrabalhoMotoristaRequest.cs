@@ -74,7 +74,7 @@ namespace Dalnolia.Mobile.Triip
 
             request.IdLogDispositivo = id;
             request.Atualizacao = atualizacao;
-            request.IdLog = 5;
+            request.IdLog = (int)IdLogAntt.JornadaTrabalhoMotorista;
             // Strips dots, slashes and hyphens from the CNPJ, so "12.345.678/0001-90" is sent as
             // "12345678000190"; a null cnpj throws.
             request.CnpjEmpresaTransporte = Regex.Replace(cnpj, @"[\.\/\-]", string.Empty);

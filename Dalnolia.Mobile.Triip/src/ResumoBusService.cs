@@ -40,7 +40,7 @@ namespace Dalnolia.Mobile.Triip
                     var resumoBusWrapper = new ResumoBusWrapper
                     {
                         DataViagem = strDtViagemFmt,
-                        Destino = programacao.Sentido == 1 ? programacao.Servico.Linha.Destino : programacao.Servico.Linha.Origem,
+                        Destino = programacao.Sentido == (int)SentidoLinha.Ida ? programacao.Servico.Linha.Destino : programacao.Servico.Linha.Origem,
                         HorarioViagem = strHrViagemFmt,
                         Linha = programacao.Servico.Linha.Descricao,
                         Motorista = _sessionService.Motorista.Nome,

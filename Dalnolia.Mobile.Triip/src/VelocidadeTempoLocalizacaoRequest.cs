@@ -103,7 +103,7 @@ namespace Dalnolia.Mobile.Triip
             {
                 IdLogDispositivo = id,
                 Atualizacao = atualizacao,
-                IdLog = 4,
+                IdLog = (int)IdLogAntt.VelocidadeTempoLocalizacao,
                 CnpjEmpresaTransporte = Regex.Replace(cnpj, @"[\.\/\-]", string.Empty),
                 PlacaVeiculo = placa.Replace("-", string.Empty),
                 CPFMotorista = Regex.Replace(cpfMotorista, @"[\.\-]", string.Empty),

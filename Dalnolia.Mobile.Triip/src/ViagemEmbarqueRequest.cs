@@ -96,7 +96,7 @@ namespace Dalnolia.Mobile.Triip
             return new ViagemEmbarqueRequest()
             {
                 IdLogDispositivo = id,
-                IdLog = 9,
+                IdLog = (int)IdLogAntt.BilheteEmbarque,
                 Atualizacao = atualizacao,
                 Bilhetes = bilhete,
                 NomeMotorista = nomeMotorista,
