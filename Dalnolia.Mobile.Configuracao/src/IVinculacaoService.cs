@@ -14,6 +14,6 @@ namespace Dalnolia.Mobile.Configuracao
     {
         Task<IEnumerable<OperacaoWrapper>> GetOperacoesVinculacao();
 
-        void SetCurrentVinculacao(long codigoOperacao);
+        void SetCurrentVinculacao(long codigoVinculacao);
     }       
 }

@@ -125,11 +125,11 @@ namespace Dalnolia.Mobile.Configuracao
         /// <summary>
         /// Does nothing when no binding has the given code, leaving the current binding unchanged.
         /// </summary>
-        public void SetCurrentVinculacao(long codigoOperacao)
+        public void SetCurrentVinculacao(long codigoVinculacao)
         {
             using (var realm = base.GetRealmInstance())
             {
-                var vinculacao = realm.All<Vinculacao>().FirstOrDefault(v => v.Codigo == codigoOperacao);
+                var vinculacao = realm.All<Vinculacao>().FirstOrDefault(v => v.Codigo == codigoVinculacao);
                 if (vinculacao != null)
                 {
                     _userSessionService.SetVinculacaoAtual(ToVinculacaoWrapper(vinculacao));

@@ -115,8 +115,8 @@ namespace Dalnolia.Mobile.Resumo.Bus
                     Itinerario lastPoint = pontosItinerario.Last();
                     // DistanciaPontosGPS returns metres, so this threshold is 30 metres from the
                     // final route point.
-                    double distanciaFimEnlaceKm = DistanciaPontosGPS(lastKnowLocation.Lon, lastKnowLocation.Lat, lastPoint.Longitude, lastPoint.Latitude);
-                    if (distanciaFimEnlaceKm <= 30)
+                    double distanciaFimEnlaceMetros = DistanciaPontosGPS(lastKnowLocation.Lon, lastKnowLocation.Lat, lastPoint.Longitude, lastPoint.Latitude);
+                    if (distanciaFimEnlaceMetros <= 30)
                     {
                         dadosTempoReal.PontosProximosFimEnlace++;
                     }

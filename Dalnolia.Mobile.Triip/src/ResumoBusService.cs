@@ -25,10 +25,10 @@ namespace Dalnolia.Mobile.Triip
                     // missing record gives null, which fails below.
                     var programacao = realm.Find<Programacao>(_sessionService.ProgramacoesEmEdicaoCodigo[0]);
 
-                    var dtViagemStr = _sessionService.DataHoraViagem;
+                    var dtViagem = _sessionService.DataHoraViagem;
                     // Converted to device local time before formatting, so date and time show as
                     // the user's clock reads.
-                    var dtViagemFmt = dtViagemStr.ToLocalTime();
+                    var dtViagemFmt = dtViagem.ToLocalTime();
                     var strDtViagemFmt = dtViagemFmt.ToString("dd/MM/yyyy");
 
                     var strHrViagemFmt = dtViagemFmt.ToString("HH:mm");
