@@ -18,22 +18,17 @@ namespace Dalnolia.Mobile.Triip
 
             confirmar.IsEnabled = false;
             
-            valor.TextChanged += (sender, e) =>
-            {
-                var items = listView.ItemsSource as IList<InserirBilheteWrapper>;
-
-                // Typing or picking a line re-runs this check. A null Text or non-IList source keeps it disabled.
-                confirmar.IsEnabled = valor.Text.Length >= 6 &&
-                                      ((items != null && !items.Any()) || listView.SelectedItem != null);
-            };
-
-            listView.ItemSelected += (sender, e) =>
+            // Typing or picking a line re-runs this check. A null Text or non-IList source keeps it disabled.
+            void HabilitarConfirmar(object sender, System.EventArgs e)
             {
                 var items = listView.ItemsSource as IList<InserirBilheteWrapper>;
 
                 confirmar.IsEnabled = (valor.Text?.Length ?? 0) >= 6 &&
                                       ((items != null && !items.Any()) || listView.SelectedItem != null);
-            };
+            }
+
+            valor.TextChanged += HabilitarConfirmar;
+            listView.ItemSelected += HabilitarConfirmar;
         }
     }
 }
