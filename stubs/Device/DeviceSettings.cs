@@ -22,6 +22,7 @@ namespace Dalnolia.Mobile.Plugin.Host
         public bool Connected { get; set; } = true;
 
         /// <summary>The fixes the GPS reports, one per interval, the last one repeated.</summary>
+        [JsonProperty(ObjectCreationHandling = ObjectCreationHandling.Replace)]
         public List<LocationResult> Positions { get; set; } = new List<LocationResult>
         {
             new LocationResult { Lat = -23.5505, Lon = -46.6333, Speed = 0, LastKnownPDOP = 1.2 }
@@ -30,9 +31,12 @@ namespace Dalnolia.Mobile.Plugin.Host
         public static DeviceSettings Load()
         {
             var path = Path.Combine(DataDir, "device.json");
-            return File.Exists(path)
+            var settings = File.Exists(path)
                 ? JsonConvert.DeserializeObject<DeviceSettings>(File.ReadAllText(path))
                 : new DeviceSettings();
+            if (settings.Positions.Count == 0)
+                settings.Positions = new DeviceSettings().Positions;
+            return settings;
         }
     }
 }
