@@ -156,6 +156,25 @@ namespace Dalnolia.Mobile.Tests
         }
 
         [Fact]
+        public async Task AFieldFlaggedForADriverChangeStoresTheRegistrationConfirmedOnTheChangeScreen()
+        {
+            await IniciarAsync("2");
+            using (var banco = Banco())
+                banco.Write(() => banco.Find<ElementoArvore>("2-0102").Flags.Add(Constants.MACRO_TROCA_MOTORISTA));
+            var vm = await AbrirModuloAsync<ApontamentoViewModel>();
+            await ApontarAsync(vm, "Contrato Escolar");
+
+            // Another driver's registration opens the change screen with it; confirming there stores it.
+            await ApontarAsync(vm, "5678");
+            await Run(Vm<Configuracao.MotoristaViewModel>().ConfirmClickCommand);
+            Assert.Equal("5678", Session.Motorista.Matricula);
+            Assert.Equal("Situação", vm.Title);
+            await ApontarAsync(vm, "Viagem concluída");
+            using var dados = Banco();
+            Assert.Equal(("01", "0101=1 0102=5678 0103=1"), Pacotes(dados).Last());
+        }
+
+        [Fact]
         public async Task AFieldFlaggedForAServerQueryTellsTheDriverWhenTheServerKnowsNoSuchValue()
         {
             await IniciarAsync("1");

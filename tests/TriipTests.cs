@@ -291,24 +291,25 @@ namespace Dalnolia.Mobile.Tests
             await Choose<BilheteWrapper>(b => b.Nome is "ANA PEREIRA" or "EDUARDA NUNES");
             Assert.Equal("2 Passageiros", inicio.Item.Embarques);
 
-            // A number not in the list is offered for manual insertion; inserting it twice is refused.
-            for (var vez = 0; vez < 2; vez++)
+            // A number the search does not find (typed with a dash) is offered for manual insertion: a sold ticket's
+            // number boards that ticket; a new number, inserted twice, is refused the second time.
+            foreach (var numero in new[] { "000-102", "777-888", "777-888" })
             {
                 await Tocar(inicio.BilheteClickCommand, TipoBilhete.Embarque);
-                await Ui(() => Descendants(Screen).OfType<Entry>().First().Text = "777-888");
+                await Ui(() => Descendants(Screen).OfType<Entry>().First().Text = numero);
                 // The first search shows the link at once.
                 var link = Descendants(Screen).OfType<HyperlinkLabel>().Last();
                 Assert.True(((VisualElement)link.Parent).IsVisible && link.IsVisible);
                 await Ui(() => link.GestureRecognizers.OfType<TapGestureRecognizer>().Single().Command.Execute(null));
                 var servicos = Screen.FindByName<ListView>("listView");
                 await Ui(() => servicos.SelectedItem = ((InserirBilheteViewModel)Vm).Items.Single(i => i.Servico == "S101"));
-                await Enter("valor", "777888");
+                await Enter("valor", numero.Replace("-", ""));
                 await Tocar(((InserirBilheteViewModel)Vm).ConfirmClickCommand);
             }
             Assert.Equal(Resource.BilheteDuplicado, LastAlert.Message);
             await Ui(() => Resolve<INavigationService>().NavigateBackAsync());
             await Ui(() => Resolve<INavigationService>().NavigateBackAsync());
-            Assert.Equal(("5 Passagens", "3 Passageiros"), (inicio.Item.Passagens, inicio.Item.Embarques));
+            Assert.Equal(("5 Passagens", "4 Passageiros"), (inicio.Item.Passagens, inicio.Item.Embarques));
 
             // The third sold ticket read from its QR code; read again, it is refused.
             await Tocar(inicio.LerCodigoBarrasClickCommand);
@@ -317,13 +318,13 @@ namespace Dalnolia.Mobile.Tests
             await Scan(BilheteCarla);
             Assert.Equal(Resource.BilheteDuplicado, LastAlert.Message);
             await Ui(() => Resolve<INavigationService>().NavigateBackAsync());
-            Assert.Equal(("5 Passagens", "4 Passageiros"), (inicio.Item.Passagens, inicio.Item.Embarques));
+            Assert.Equal(("5 Passagens", "5 Passageiros"), (inicio.Item.Passagens, inicio.Item.Embarques));
 
-            // The boarding log holds the four, linked to the trip, and is released for the sync at departure.
+            // The boarding log holds the five, linked to the trip, and is released for the sync at departure.
             await Tocar(inicio.ComecarClickCommand);
             var log = Todos<LogViagemEmbarque>().Single();
             Assert.True(log.CanSync);
-            Assert.Equal(new[] { ("000101", 3), ("000103", 1), ("000201", 3), ("777888", 2) },
+            Assert.Equal(new[] { ("000101", 3), ("000102", 2), ("000103", 1), ("000201", 3), ("777888", 2) },
                 log.Bilhetes.Select(b => (b.NumBilheteEmbarque, b.CodigoAnttTipoEntrada)).OrderBy(b => b));
             Assert.All(log.Bilhetes, b => Assert.Equal(Todos<LogInicioFimViagemRegular>().First().GuidViagem, b.GuidViagem));
         }

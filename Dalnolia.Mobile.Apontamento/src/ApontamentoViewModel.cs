@@ -338,11 +338,10 @@ namespace Dalnolia.Mobile.Apontamento
             MessagingCenter.Subscribe<IChangeMotorista>(this, "update_motorista_message", async (sender) =>
             {
                 MessagingCenter.Unsubscribe<IChangeMotorista>(this, "update_motorista_message");
-                // The session's driver registration replaces the field value, and the value is
-                // confirmed again. Because _flagsValidadas is still false, the flags are checked
-                // again. The registration now matches, so _isFlagMotorista turns false and the
-                // value is stored.
-                Item.ElementoArvore.Valor = _userSessionService.Motorista.Matricula;
+                // The session's driver registration goes into the input box, which the confirm
+                // copies into the field value, and the value is confirmed again. The flags were
+                // already checked, so the registration is stored.
+                ValorCampo = _userSessionService.Motorista.Matricula;
                 await ExecuteConfirmValueCommand(Item.ElementoArvore);
             });
         }

@@ -61,8 +61,8 @@ namespace Dalnolia.Mobile.Configuracao
             set => SetProperty(ref _hodometroInserido, value);
         }
 
-        private CalibracaoAvlBaseWrapper CalibracaoAvlBase { get; }
-        private CalibracaoAvlInputWrapper CalibracaoAvlInput { get; }
+        private CalibracaoAvlBaseWrapper CalibracaoAvlBase { get; } = new CalibracaoAvlBaseWrapper();
+        private CalibracaoAvlInputWrapper CalibracaoAvlInput { get; } = new CalibracaoAvlInputWrapper { HorimetrosLidos = Enumerable.Empty<HorimetroWrapper>() };
 
         public ICommand ConfirmarHodometroCommand { get; }
         public ICommand ValidarHorimetroCommand { get; }
@@ -105,8 +105,7 @@ namespace Dalnolia.Mobile.Configuracao
             // must exceed 1.
             if ((DateTimeOffset.Now - CalibracaoAvlBase.DataRegistro).TotalHours > VALIDADE_CALIBRACAO_BASE)
             {
-                // ToList creates a new list, so this Add never reaches HorimetrosLidos itself.
-                CalibracaoAvlInput.HorimetrosLidos.ToList().Add(new HorimetroWrapper()
+                CalibracaoAvlInput.HorimetrosLidos = CalibracaoAvlInput.HorimetrosLidos.Append(new HorimetroWrapper()
                 {
                     HorimetroLido = long.Parse(Horimetro),
                     DataLeitura = _locationService.GetLastKnownLocationResult().DateTimeLocation
@@ -116,7 +115,7 @@ namespace Dalnolia.Mobile.Configuracao
             {
                 if (tentativasValidacao == 2)
                 {
-                    CalibracaoAvlInput.HorimetrosLidos.ToList().Add(new HorimetroWrapper()
+                    CalibracaoAvlInput.HorimetrosLidos = CalibracaoAvlInput.HorimetrosLidos.Append(new HorimetroWrapper()
                     {
                         HorimetroLido = long.Parse(Horimetro),
                         DataLeitura = _locationService.GetLastKnownLocationResult().DateTimeLocation
@@ -125,7 +124,7 @@ namespace Dalnolia.Mobile.Configuracao
                 else
                 {
 
-                    CalibracaoAvlInput.HorimetrosLidos.ToList().Add(new HorimetroWrapper()
+                    CalibracaoAvlInput.HorimetrosLidos = CalibracaoAvlInput.HorimetrosLidos.Append(new HorimetroWrapper()
                     {
                         HorimetroLido = long.Parse(Horimetro),
                         DataLeitura = _locationService.GetLastKnownLocationResult().DateTimeLocation

@@ -425,7 +425,10 @@ namespace Dalnolia.Mobile.Triip
                         //Bilhete duplicado
                         return (null, Resource.BilheteDuplicado);
 
-                    var bilheteDigitadoNew = new Bilhete()
+                    // A sold ticket already downloaded for the line is boarded itself; only an
+                    // unknown number makes a new ticket.
+                    var bilheteDigitadoNew = realm.All<Bilhete>().FirstOrDefault(w =>
+                        w.NumBilheteEmbarque == numeroBilhete && w.Linha == linha) ?? new Bilhete()
                     {
                         NumSerie = "000063",
                         NumBilheteEmbarque = numeroBilhete,
@@ -434,7 +437,7 @@ namespace Dalnolia.Mobile.Triip
 
                     realm.Add(new Embarque {Bilhete=bilheteDigitadoNew},true);
                     transaction.Commit();
-                    // The returned Codigo is whatever the new Bilhete holds after Add.
+                    // The returned Codigo is whatever the Bilhete holds after Add.
                     return (bilheteDigitadoNew.Codigo, String.Empty);
                 }
             }
